@@ -1,0 +1,10 @@
+namespace CyroNix.Utility
+{
+    /// <summary>
+    /// Overloads take zero to three typed arguments; all return nothing.
+    /// </summary>
+    public delegate void Callback();
+    public delegate void Callback<T>(T arg1);
+    public delegate void Callback<T, U>(T arg1, U arg2);
+    public delegate void Callback<T, U, V>(T arg1, U arg2, V arg3);
+}
