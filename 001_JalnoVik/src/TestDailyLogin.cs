@@ -1,4 +1,3 @@
-using CyroNix.Eventful;
 using CyroNix.Networking;
 using MongoDB.Bson;
 using UnityEngine;

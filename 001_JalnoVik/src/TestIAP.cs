@@ -1,6 +1,4 @@
 using CyroNix;
-using CyroNix.ApplicationVersioning;
-using CyroNix.Eventful;
 using CyroNix.IAP;
 using CyroNix.Utility;
 using MongoDB.Bson;

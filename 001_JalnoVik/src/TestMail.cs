@@ -1,8 +1,6 @@
-using CyroNix.Eventful;
 using CyroNix.IAP;
 using CyroNix.Networking;
 using CyroNix.Utility;
-using Assets.Script.JalnoVik.Data;
 using MongoDB.Bson;
 using System;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using CyroNix;
-using CyroNix.GameFramework.AndroidNative;
 using CyroNix.Networking;
 using JalnoVik.Data;
 using MongoDB.Bson;

@@ -1,4 +1,3 @@
-using CyroNix.Eventful;
 using CyroNix.Networking;
 using CyroNix.Utility;
 using MongoDB.Bson;

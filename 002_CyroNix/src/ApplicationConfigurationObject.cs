@@ -21,6 +21,8 @@ namespace CyroNix
 		/// </summary>
 		public bool isOffline;
 		public string applicationDataServerAddress = string.Empty;
+		public string accountServerAddress = string.Empty;
+		public string gameServerAddress = string.Empty;
 	}
 	[System.Serializable]
 	public class AssetBundleConfiguration

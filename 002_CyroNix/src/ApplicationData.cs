@@ -164,6 +164,7 @@ namespace CyroNix
             if (applicationDataInfo["ServerStatus"].AsInt32 == 1)
             {
                 Messenger.Broadcast("ServerAnnouncementEvent", applicationDataInfo["ServerStatus"].AsInt32, applicationDataInfo["ServerMessage"].AsString);
+                errorCode = ApplicationErrorCode.ServerMaintenance;
                 yield break;
             }
             

@@ -45,6 +45,9 @@ namespace CyroNix
         [Description("Cannot connect to server")] NoSocketConnection = 201,
         [Description("File not found")] FileNotFound = 404,
         [Description("Internal server error")] InternalServerError = 500,
-        [Description("Error purchasing product")] ErrorPurchase = 1001
+        [Description("Error purchasing product")] ErrorPurchase = 1001,
+        None = NoError,
+        Success = NoError,
+        SUCCESS = NoError
     }
 }

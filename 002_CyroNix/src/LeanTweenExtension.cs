@@ -58,7 +58,7 @@ public static class LeanTweenExtension
         }
         else
         {
-            throw new UnityException("LeanTween.setSprite(): action not yet supported " + ltdescr.type);
+            throw new UnityException("LeanTween.setText(): action not yet supported " + ltdescr.type);
         }
         // Switching to CALLBACK stops LeanTween's own alpha handling, so the value it tweens only
         // reaches the object through the update callback set above. This runs after the type
@@ -71,7 +71,7 @@ public static class LeanTweenExtension
     {
         if (spriteRenderer == null)
         {
-            throw new UnityException("LeanTween.setText(): no text provided");
+            throw new UnityException("LeanTween.setSprite(): no sprite provided");
         }
 
 

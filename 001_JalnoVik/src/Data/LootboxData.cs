@@ -1,6 +1,5 @@
 namespace JalnoVik.Data {
 	using System.Collections.Generic;
-	using InformationGiverHandler;
 	using MongoDB.Bson;
 	using JalnoVik.UI.MainMenu.Store;
 

@@ -1,7 +1,6 @@
 namespace  JalnoVik.Data {
 
 	using System.Collections.Generic;
-	using InformationGiverHandler;
 	using MongoDB.Bson;
 
 	/// <summary>

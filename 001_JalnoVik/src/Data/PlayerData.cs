@@ -4,7 +4,6 @@ using MongoDB.Bson;
 using System.Linq;
 using System.Collections.Generic;
 using System;
-using JalnoVik.Controller;
 using JalnoVik.UI;
 using Vuforia;
 

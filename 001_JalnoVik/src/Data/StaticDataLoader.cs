@@ -112,7 +112,7 @@ namespace JalnoVik.Data
         /// Files load strictly in this order, each one finishing before the next starts. Reordering
         /// the steps changes the order the data classes are set up in, and makes the progress
         /// fields that several steps share move non-monotonically. The callback receives the error
-        /// code from the last failed download, or the default value if no download ever failed.
+        /// code of the last download, which is NoError once its retries have succeeded.
         /// </summary>
         private IEnumerator DoLoadData(Action<ApplicationErrorCode> callback)
         {
@@ -772,6 +772,9 @@ namespace JalnoVik.Data
                     // missing directories.
                     Directory.CreateDirectory(Application.persistentDataPath + dataPath);
                 }
+
+                // A retry that succeeds clears the error a failed attempt recorded.
+                errorCode = ApplicationErrorCode.NoError;
 
                 // Save Data to Device
                 File.WriteAllBytes(

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using CyroNix.Game;
 using JalnoVik.Data;
 
 namespace JalnoVik.Game

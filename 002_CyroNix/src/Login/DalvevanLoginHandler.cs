@@ -11,7 +11,7 @@ namespace CyroNix.Login
     {
         private ApplicationErrorCode errorCode;
 
-        private string dalvevanServerURL = "https://accounts.example/API/";
+        private string dalvevanServerURL = ApplicationData.ApplicationConfigurationObject.applicationConfiguration.accountServerAddress;
         private string signUpURL = "signup.php";
         private string loginURL = "login.php";
         private string forgotPasswordURL = "forgot-password.php";

@@ -6,6 +6,9 @@ namespace CyroNix.Utility
     public enum LoadType
     {
         Default,
-        Additive
+        Additive,
+        Async,
+        Single = Default,
+        Overlay = Additive
     }
 }

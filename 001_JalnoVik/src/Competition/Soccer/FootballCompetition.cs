@@ -1,4 +1,3 @@
-using CyroNix.Effects;
 using CyroNix.UI;
 using CyroNix.Utility;
 using JalnoVik.Character;

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using CyroNix.Data;
 using CyroNix.Utility;
 using CyroNix.UI;
 using JalnoVik.Character;

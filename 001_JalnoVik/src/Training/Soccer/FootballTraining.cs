@@ -2,7 +2,6 @@ using CyroNix.UI;
 using CyroNix.Utility;
 using JalnoVik.Character;
 using JalnoVik.Data;
-using JalnoVik.Display;
 using JalnoVik.Game;
 using System;
 using System.Collections;

@@ -122,10 +122,10 @@ namespace JalnoVik.UI.Register
             doc["AvatarHead"] = selectedHair;
             doc["AvatarBody"] = selectedClothes;
             doc["LoginMethod"] = RelogData.LoginMethod;
-            // The "ZenraRix" login method sends a different stored ID as LoginID than the other
-            // methods.
-            if (RelogData.LoginMethod == "ZenraRix")
-                doc["LoginID"] = RelogData.ZenraRix;
+            // The "DalvevanID" login method sends the account service's ID as LoginID, not the
+            // stored e-mail the other methods send.
+            if (RelogData.LoginMethod == "DalvevanID")
+                doc["LoginID"] = RelogData.DalvevanID;
             else
                 doc["LoginID"] = RelogData.LoginID;
             doc["SessionID"] = RelogData.sessionID;

@@ -16,6 +16,10 @@ namespace CyroNix.UI.Canvas
         MiddleRight,
         BottomLeft,
         BottomCenter,
-        BottomRight
+        BottomRight,
+        TopLeftCorner = TopLeft,
+        TopRightCorner = TopRight,
+        BottomLeftCorner = BottomLeft,
+        BottomRightCorner = BottomRight
     }
 }

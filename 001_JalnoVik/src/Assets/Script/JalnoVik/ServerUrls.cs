@@ -175,7 +175,7 @@ namespace Assets.Script.JalnoVik
 		/// </summary>
 		public static string GetUrl(string command)
 		{
-			return new Uri(new Uri("https://api.sportsgame.example:5000"), command).ToString();
+			return new Uri(new Uri(CyroNix.ApplicationData.ApplicationConfigurationObject.applicationConfiguration.gameServerAddress), command).ToString();
 		}
 	}
 }

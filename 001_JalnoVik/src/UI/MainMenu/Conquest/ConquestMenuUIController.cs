@@ -9,7 +9,6 @@ namespace JalnoVik.UI.MainMenu.Conquest
 	using CyroNix.Networking;
 	using CyroNix.UI;
 	using CyroNix.Utility;
-	using Debug = CyroNix.Debug;
 	using JalnoVik.Game;
 	using JalnoVik.Data;
 	using Assets.Script.JalnoVik;

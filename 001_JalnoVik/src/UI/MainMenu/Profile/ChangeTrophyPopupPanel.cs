@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using JalnoVik.Data;
-using JalnoVik.Manager;
 using CyroNix.Utility;
 using CyroNix.Networking;
 using CyroNix.UI;

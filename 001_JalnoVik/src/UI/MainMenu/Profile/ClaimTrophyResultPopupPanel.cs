@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
 using JalnoVik.Data;
-using JalnoVik.Manager;
 using CyroNix.Utility;
 using CyroNix.UI;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using CyroNix;
 using CyroNix.Utility;
-using CyroNix.Utility.Resource;
 using CyroNix.UI;
 using CyroNix.Networking;
 using MongoDB.Bson;

@@ -2,7 +2,6 @@ using UnityEngine;
 using CyroNix;
 using CyroNix.UI;
 using CyroNix.Utility;
-using CyroNix.Utility.Resource;
 using System;
 using UnityEngine.UI;
 using TMPro;

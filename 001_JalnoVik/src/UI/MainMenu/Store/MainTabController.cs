@@ -1,6 +1,5 @@
 using CyroNix.UI;
 using CyroNix.Utility;
-using JalnoVik.UI.MainMenu.HowToPlay;
 using MongoDB.Bson;
 using System;
 using UnityEngine;

@@ -4,7 +4,6 @@ using MongoDB.Bson;
 using CyroNix.UI;
 using CyroNix.Utility;
 using CyroNix.Networking;
-using CyroNix.App;
 using JalnoVik.Data;
 using Assets.Script.JalnoVik;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using CyroNix.UI;
-using CyroNix.App;
 using JalnoVik.Data;
 
 namespace JalnoVik.UI.MainMenu.Store

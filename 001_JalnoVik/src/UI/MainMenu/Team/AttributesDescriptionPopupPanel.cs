@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using CyroNix.UI;
 using CyroNix.Utility;
-using CyroNix.App;
 
 namespace JalnoVik.UI.MainMenu.Team
 {

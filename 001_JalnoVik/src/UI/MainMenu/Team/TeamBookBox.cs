@@ -1,6 +1,5 @@
 using UnityEngine;
 using CyroNix.UI;
-using CyroNix.Audio;
 using CyroNix.Utility;
 using JalnoVik.Data;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using CyroNix.UI;
-using CyroNix.Audio;
 using CyroNix.Utility;
 
 namespace JalnoVik.UI.MainMenu.Team

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using CyroNix.Utility;
 using CyroNix.UI;
-using CyroNix.UI.Effects;
 using MongoDB.Bson;
 using TMPro;
 using JalnoVik.Data;
@@ -12,7 +11,6 @@ namespace JalnoVik.UI.MainMenu.Tournament
 {
 	using CyroNix.UI.Canvas;
 	using JalnoVik.Game;
-	using JalnoVik.UI.ActionGame;
 	/// <summary>
 	/// Drives the tournament menu through two string states: currTournamentMenu picks which panel
 	/// is up and what Back does, currTournamentState ("Join", "Play", "Result") picks which action

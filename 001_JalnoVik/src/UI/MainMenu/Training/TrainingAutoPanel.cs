@@ -4,11 +4,8 @@ using TMPro;
 
 using CyroNix.Utility;
 using CyroNix.UI;
-using CyroNix.UI.Animator;
 
-using JalnoVik.View;
 using JalnoVik.Data;
-using JalnoVik.PlayGame;
 
 namespace JalnoVik.UI.MainMenu.Training
 {

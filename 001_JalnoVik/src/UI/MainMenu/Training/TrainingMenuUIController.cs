@@ -3,13 +3,11 @@ using UnityEngine;
 
 using CyroNix.Utility;
 using CyroNix.UI;
-using CyroNix.UI.Effects;
 
 using MongoDB.Bson;
 
 using JalnoVik.Game;
 using JalnoVik.Data;
-using JalnoVik.UI.MainMenu.Achievement;
 
 namespace JalnoVik.UI.MainMenu.Training
 {

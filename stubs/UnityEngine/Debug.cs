@@ -1,0 +1,59 @@
+// Stand-in for the Unity engine: Debug, the log. Messages go to Console.Error; exceptions are also
+// kept in Engine.Exceptions.
+using System;
+
+namespace UnityEngine
+{
+    public static class Debug
+    {
+        public static void Log(object message)
+        {
+            Write(string.Empty, message);
+        }
+
+        public static void Log(object message, Object context)
+        {
+            Write(string.Empty, message);
+        }
+
+        public static void LogWarning(object message)
+        {
+            Write("Warning: ", message);
+        }
+
+        public static void LogWarning(object message, Object context)
+        {
+            Write("Warning: ", message);
+        }
+
+        public static void LogError(object message)
+        {
+            Write("Error: ", message);
+        }
+
+        public static void LogError(object message, Object context)
+        {
+            Write("Error: ", message);
+        }
+
+        public static void LogException(Exception exception)
+        {
+            Engine.RecordException(exception);
+            Console.Error.WriteLine("Exception: " + exception);
+        }
+
+        public static void LogException(Exception exception, Object context)
+        {
+            LogException(exception);
+        }
+
+        private static void Write(string prefix, object message)
+        {
+            string text;
+            if (message == null) text = "Null";
+            else if (message is Object && !(Object)message) text = "null";
+            else text = message.ToString();
+            Console.Error.WriteLine(prefix + text);
+        }
+    }
+}

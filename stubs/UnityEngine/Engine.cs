@@ -1,0 +1,307 @@
+// Stand-in for the Unity engine: Engine, the control panel of the engine stand-in (not a Unity
+// class). The start program and tests drive the player loop with it: one Step() is one frame of
+// exactly FrameTime seconds, so runs are repeatable. It also holds the settings the device would
+// give (data folders, version) and what the app asked the device to do (quit, open a URL).
+//
+// Frame order: input, finished async operations, Start (for scripts created before this frame),
+// FixedUpdate, Update, Invoke calls, coroutines, LateUpdate, WaitForEndOfFrame coroutines,
+// deferred Destroy, then scene loads requested during the frame.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using UnityEngine.Networking;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public static partial class Engine
+    {
+        internal enum FramePhase
+        {
+            Idle,
+            Input,
+            Async,
+            Start,
+            FixedUpdate,
+            Update,
+            Invoke,
+            Coroutines,
+            LateUpdate,
+            EndOfFrame,
+            Destroy
+        }
+
+        /// <summary>Length of one frame in seconds (1/30 s).</summary>
+        public const float FrameTime = 1f / 30f;
+        private const double FrameTimeD = 1.0 / 30.0;
+
+        internal static int frameCount;
+        internal static double timeD;
+        internal static double unscaledTimeD;
+        internal static float deltaTime;
+        internal static float unscaledDeltaTime;
+        internal static float timeScale = 1f;
+        internal static float fixedDeltaTime = FrameTime;
+        internal static bool inFrame;
+        internal static FramePhase phase;
+
+        private static readonly List<Action> nextFrameActions = new List<Action>();
+        private static readonly List<Action> endOfFrameActions = new List<Action>();
+        private static readonly List<Exception> exceptions = new List<Exception>();
+        private static int inFlightRequests;
+
+        static Engine()
+        {
+            string persistent = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+            PersistentDataPath = string.IsNullOrEmpty(persistent) ? Path.Combine(Path.GetTempPath(), "unity-persistent-data") : persistent;
+            string resources = Environment.GetEnvironmentVariable("UNITY_RESOURCES_PATH");
+            ResourcesPath = string.IsNullOrEmpty(resources) ? Path.Combine(Directory.GetCurrentDirectory(), "Resources") : resources;
+            string version = Environment.GetEnvironmentVariable("UNITY_VERSION");
+            Version = string.IsNullOrEmpty(version) ? "1.0" : version;
+        }
+
+        /// <summary>Folder behind Application.persistentDataPath (env UNITY_PERSISTENT_DATA_PATH,
+        /// default: "unity-persistent-data" in the temp folder).</summary>
+        public static string PersistentDataPath { get; set; }
+
+        /// <summary>Folder Resources.Load reads "&lt;path&gt;.json" files from (env
+        /// UNITY_RESOURCES_PATH, default: ./Resources).</summary>
+        public static string ResourcesPath { get; set; }
+
+        /// <summary>Application.version (env UNITY_VERSION, default "1.0").</summary>
+        public static string Version { get; set; }
+
+        /// <summary>Set once the app called Application.Quit.</summary>
+        public static bool QuitRequested { get; internal set; }
+
+        /// <summary>The last URL the app passed to Application.OpenURL.</summary>
+        public static string LastOpenedUrl { get; internal set; }
+
+        /// <summary>Exceptions reported through Debug.LogException (including those thrown by
+        /// scripts during the loop, which are caught and logged as Unity does).</summary>
+        public static IList<Exception> Exceptions
+        {
+            get
+            {
+                lock (exceptions) return new List<Exception>(exceptions).AsReadOnly();
+            }
+        }
+
+        /// <summary>Number of UnityWebRequests sent and not yet answered.</summary>
+        public static int InFlightRequests { get { return Volatile.Read(ref inFlightRequests); } }
+
+        /// <summary>Declares a scene: loading it creates one GameObject per root component type
+        /// and fills their references. The build index is the registration order.</summary>
+        /// <summary>Which component types a scene holds once, shared by every field of that type
+        /// (a controller), rather than one object per field (a widget or a text). Null: all are
+        /// shared.</summary>
+        public static Func<Type, bool> ShareInScene { get; set; }
+
+        public static void RegisterScene(string name, params Type[] rootComponents)
+        {
+            SceneManager.Register(name, rootComponents ?? new Type[0]);
+        }
+
+        /// <summary>Runs one frame.</summary>
+        public static void Step()
+        {
+            if (inFrame) throw new InvalidOperationException("Engine.Step cannot be called from inside a frame.");
+            inFrame = true;
+            try
+            {
+                frameCount++;
+                unscaledDeltaTime = FrameTime;
+                unscaledTimeD = frameCount / 30.0;
+                deltaTime = FrameTime * timeScale;
+                timeD += FrameTimeD * timeScale;
+
+                phase = FramePhase.Input;
+                InputState.BeginFrame();
+
+                phase = FramePhase.Async;
+                RunActions(nextFrameActions);
+
+                phase = FramePhase.Start;
+                foreach (MonoBehaviour b in behaviours.ToArray())
+                {
+                    if (b.isDestroyed || b.startCalled || !b.enableCalled || b.createdFrame >= frameCount) continue;
+                    b.startCalled = true;
+                    Send(b, b.messages.Start);
+                }
+
+                if (timeScale > 0f)
+                {
+                    phase = FramePhase.FixedUpdate;
+                    RunMessage(FramePhase.FixedUpdate);
+                }
+
+                phase = FramePhase.Update;
+                RunMessage(FramePhase.Update);
+
+                phase = FramePhase.Invoke;
+                Scheduler.RunInvokePass();
+
+                phase = FramePhase.Coroutines;
+                Scheduler.RunCoroutinePass();
+
+                phase = FramePhase.LateUpdate;
+                RunMessage(FramePhase.LateUpdate);
+
+                phase = FramePhase.EndOfFrame;
+                Scheduler.RunEndOfFramePass();
+
+                phase = FramePhase.Destroy;
+                RunDestroyPass();
+                RunActions(endOfFrameActions);
+                RunDestroyPass();
+            }
+            finally
+            {
+                inFrame = false;
+                phase = FramePhase.Idle;
+            }
+        }
+
+        /// <summary>Runs n frames.</summary>
+        public static void RunFrames(int n)
+        {
+            for (int i = 0; i < n; i++)
+            {
+                Step();
+                WaitForNetwork();
+            }
+        }
+
+        /// <summary>Runs as many frames as make the given number of seconds.</summary>
+        public static void RunSeconds(float seconds)
+        {
+            RunFrames((int)Math.Ceiling(seconds / FrameTimeD - 1e-6));
+        }
+
+        /// <summary>Steps frames until the condition holds (checked before the first frame and
+        /// after each one) or timeoutSeconds of frame time have passed. While web requests are in
+        /// flight each frame also waits about 1 ms of wall time so real replies can arrive.
+        /// Returns whether the condition held.</summary>
+        public static bool RunUntil(Func<bool> condition, float timeoutSeconds)
+        {
+            if (condition == null) throw new ArgumentNullException("condition");
+            if (condition()) return true;
+            int maxFrames = (int)Math.Ceiling(timeoutSeconds / FrameTimeD - 1e-6);
+            for (int i = 0; i < maxFrames; i++)
+            {
+                Step();
+                if (condition()) return true;
+                WaitForNetwork();
+            }
+            return condition();
+        }
+
+        private static void WaitForNetwork()
+        {
+            if (InFlightRequests > 0) Thread.Sleep(1);
+        }
+
+        /// <summary>Destroys every object and scene (sending OnDisable and OnDestroy), forgets
+        /// coroutines, invokes, input, PlayerPrefs and Resources caches and loaded asset bundles,
+        /// aborts web requests, reseeds Random and sets time back to 0. Registered scenes and the
+        /// settings stay.</summary>
+        public static void Reset()
+        {
+            if (inFrame) throw new InvalidOperationException("Engine.Reset cannot be called from inside a frame.");
+            foreach (GameObject go in AllGameObjects())
+            {
+                if (!go.isDestroyed && go.transformComponent.parentTransform == null) DestroyNow(go);
+            }
+            foreach (GameObject go in gameObjects) go.isDestroyed = true;
+            gameObjects.Clear();
+            behaviours.Clear();
+            pendingDestroys.Clear();
+            Scheduler.Clear();
+            nextFrameActions.Clear();
+            endOfFrameActions.Clear();
+            suspendActivation = 0;
+            creationSceneHandle = 0;
+            SceneManager.ResetState();
+            frameCount = 0;
+            timeD = 0;
+            unscaledTimeD = 0;
+            deltaTime = 0f;
+            unscaledDeltaTime = 0f;
+            timeScale = 1f;
+            fixedDeltaTime = FrameTime;
+            InputState.Reset();
+            PlayerPrefs.ForgetCache();
+            Resources.ForgetCache();
+            AssetBundle.ForgetAll();
+            UnityWebRequest.AbortAll();
+            Random.InitState(Random.DefaultSeed);
+            QuitRequested = false;
+            LastOpenedUrl = null;
+            lock (exceptions) exceptions.Clear();
+        }
+
+        // ---------------------------------------------------------------- internals
+
+        private static void RunMessage(FramePhase which)
+        {
+            foreach (MonoBehaviour b in behaviours.ToArray())
+            {
+                if (b.isDestroyed || !b.startCalled || !b.enableCalled) continue;
+                switch (which)
+                {
+                    case FramePhase.FixedUpdate: Send(b, b.messages.FixedUpdate); break;
+                    case FramePhase.Update: Send(b, b.messages.Update); break;
+                    case FramePhase.LateUpdate: Send(b, b.messages.LateUpdate); break;
+                }
+            }
+        }
+
+        private static void RunActions(List<Action> actions)
+        {
+            if (actions.Count == 0) return;
+            Action[] batch = actions.ToArray();
+            actions.Clear();
+            foreach (Action action in batch)
+            {
+                try
+                {
+                    action();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
+        }
+
+        /// <summary>Runs the action at the start of the next frame (async operations finish
+        /// there).</summary>
+        internal static void RunNextFrame(Action action)
+        {
+            nextFrameActions.Add(action);
+        }
+
+        /// <summary>Runs the action at the end of the current frame, or now between frames.</summary>
+        internal static void RunAtEndOfFrame(Action action)
+        {
+            if (inFrame) endOfFrameActions.Add(action);
+            else action();
+        }
+
+        internal static void RecordException(Exception exception)
+        {
+            lock (exceptions) exceptions.Add(exception);
+        }
+
+        internal static void RequestStarted()
+        {
+            Interlocked.Increment(ref inFlightRequests);
+        }
+
+        internal static void RequestFinished()
+        {
+            Interlocked.Decrement(ref inFlightRequests);
+        }
+    }
+}

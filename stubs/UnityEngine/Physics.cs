@@ -1,0 +1,166 @@
+// Stand-in for the Unity engine: colliders as data (enabled, trigger flag, box) and Physics.Raycast
+// / RaycastAll as a real ray test against the world-space bounding boxes of the active, enabled
+// colliders on the layers of the mask, nearest first. There is no rigid-body simulation.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Collider : Component
+    {
+        [SerializeField]
+        private bool m_Enabled = true;
+        [SerializeField]
+        private bool m_IsTrigger;
+
+        public bool enabled
+        {
+            get { return m_Enabled; }
+            set { m_Enabled = value; }
+        }
+
+        public bool isTrigger
+        {
+            get { return m_IsTrigger; }
+            set { m_IsTrigger = value; }
+        }
+
+        /// <summary>World-space axis-aligned box around the collider.</summary>
+        public Bounds bounds
+        {
+            get { return WorldBox(LocalCenter, LocalSize); }
+        }
+
+        internal virtual Vector3 LocalCenter { get { return Vector3.zero; } }
+        internal virtual Vector3 LocalSize { get { return Vector3.one; } }
+
+        private Bounds WorldBox(Vector3 center, Vector3 size)
+        {
+            Transform t = transform;
+            Vector3 half = size * 0.5f;
+            Vector3 first = t.TransformPoint(center - half);
+            Bounds box = new Bounds(first, Vector3.zero);
+            for (int i = 1; i < 8; i++)
+            {
+                Vector3 corner = new Vector3((i & 1) != 0 ? half.x : -half.x, (i & 2) != 0 ? half.y : -half.y, (i & 4) != 0 ? half.z : -half.z);
+                box.Encapsulate(t.TransformPoint(center + corner));
+            }
+            return box;
+        }
+    }
+
+    public class BoxCollider : Collider
+    {
+        [SerializeField]
+        private Vector3 m_Center = Vector3.zero;
+        [SerializeField]
+        private Vector3 m_Size = Vector3.one;
+
+        public Vector3 center
+        {
+            get { return m_Center; }
+            set { m_Center = value; }
+        }
+
+        public Vector3 size
+        {
+            get { return m_Size; }
+            set { m_Size = value; }
+        }
+
+        internal override Vector3 LocalCenter { get { return m_Center; } }
+        internal override Vector3 LocalSize { get { return m_Size; } }
+    }
+
+    public static class Physics
+    {
+        public const int IgnoreRaycastLayer = 1 << 2;
+        public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
+        public const int AllLayers = ~0;
+
+        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            return RaycastAll(ray, maxDistance, layerMask).Length > 0;
+        }
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            RaycastHit[] hits = RaycastAll(ray, maxDistance, layerMask);
+            hitInfo = hits.Length > 0 ? hits[0] : new RaycastHit();
+            return hits.Length > 0;
+        }
+
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            List<RaycastHit> hits = new List<RaycastHit>();
+            Vector3 origin = ray.origin;
+            Vector3 direction = ray.direction;
+            if (direction == Vector3.zero) return hits.ToArray();
+            foreach (GameObject go in Engine.AllGameObjects())
+            {
+                if (!go.activeInHierarchy || (layerMask & (1 << go.layer)) == 0) continue;
+                foreach (Component c in go.components)
+                {
+                    Collider collider = c as Collider;
+                    if (collider == null || collider.isDestroyed || !collider.enabled) continue;
+                    float distance;
+                    Vector3 normal;
+                    if (IntersectBox(origin, direction, collider.bounds, out distance, out normal) && distance <= maxDistance)
+                    {
+                        RaycastHit hit = new RaycastHit();
+                        hit.m_Collider = collider;
+                        hit.m_Distance = distance;
+                        hit.m_Point = origin + direction * distance;
+                        hit.m_Normal = normal;
+                        hits.Add(hit);
+                    }
+                }
+            }
+            hits.Sort((a, b) => a.distance.CompareTo(b.distance));
+            return hits.ToArray();
+        }
+
+        // Slab test. As in Unity, a box the ray starts inside of is not hit.
+        private static bool IntersectBox(Vector3 origin, Vector3 direction, Bounds box, out float distance, out Vector3 normal)
+        {
+            distance = 0f;
+            normal = Vector3.zero;
+            Vector3 min = box.min;
+            Vector3 max = box.max;
+            double enter = double.NegativeInfinity;
+            double exit = double.PositiveInfinity;
+            int enterAxis = -1;
+            for (int axis = 0; axis < 3; axis++)
+            {
+                double o = origin[axis];
+                double d = direction[axis];
+                if (Math.Abs(d) < 1e-12)
+                {
+                    if (o < min[axis] || o > max[axis]) return false;
+                    continue;
+                }
+                double t1 = (min[axis] - o) / d;
+                double t2 = (max[axis] - o) / d;
+                if (t1 > t2)
+                {
+                    double swap = t1;
+                    t1 = t2;
+                    t2 = swap;
+                }
+                if (t1 > enter)
+                {
+                    enter = t1;
+                    enterAxis = axis;
+                }
+                if (t2 < exit) exit = t2;
+                if (enter > exit) return false;
+            }
+            if (exit < 0 || enter < 0 || enterAxis < 0) return false;
+            distance = (float)enter;
+            Vector3 n = Vector3.zero;
+            n[enterAxis] = direction[enterAxis] > 0 ? -1f : 1f;
+            normal = n;
+            return true;
+        }
+    }
+}

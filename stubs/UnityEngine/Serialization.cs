@@ -1,0 +1,409 @@
+// Stand-in for the Unity engine: Unity's serialization rules and what is built on them.
+// - SerializationRules: which fields Unity serializes (public or [SerializeField], not static,
+//   readonly or [NonSerialized], of a serializable type: primitives, enums, strings, Unity structs,
+//   UnityEngine.Object references, [Serializable] script classes/structs, arrays and Lists of those).
+// - Engine.Instantiate: copies an object tree; each component is a fresh instance (its field
+//   initializers run) that receives only the serialized fields; references into the copied tree
+//   are remapped to the copies.
+// - SceneBuilder: what a scene file would provide. It creates the registered root components and
+//   gives every empty serialized reference an object.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    internal static class SerializationRules
+    {
+        internal const int MaxDepth = 10;
+        private static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
+        private static readonly Dictionary<Type, bool> typeCache = new Dictionary<Type, bool>();
+        private static readonly Assembly engineAssembly = typeof(Object).Assembly;
+
+        /// <summary>The serialized fields of a type, base class fields first.</summary>
+        internal static FieldInfo[] GetSerializedFields(Type type)
+        {
+            FieldInfo[] fields;
+            lock (fieldCache)
+            {
+                if (fieldCache.TryGetValue(type, out fields)) return fields;
+            }
+            List<Type> chain = new List<Type>();
+            for (Type t = type; t != null && t != typeof(object) && t != typeof(Object); t = t.BaseType) chain.Insert(0, t);
+            List<FieldInfo> list = new List<FieldInfo>();
+            foreach (Type t in chain)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
+                    if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
+                    if (!IsSerializableType(f.FieldType)) continue;
+                    list.Add(f);
+                }
+            }
+            fields = list.ToArray();
+            lock (fieldCache)
+            {
+                fieldCache[type] = fields;
+            }
+            return fields;
+        }
+
+        internal static bool IsSerializableType(Type type)
+        {
+            lock (typeCache)
+            {
+                bool cached;
+                if (typeCache.TryGetValue(type, out cached)) return cached;
+            }
+            bool result;
+            if (type.IsArray)
+            {
+                Type element = type.GetElementType();
+                result = type.GetArrayRank() == 1 && IsSerializableElement(element);
+            }
+            else if (IsList(type))
+            {
+                result = IsSerializableElement(type.GetGenericArguments()[0]);
+            }
+            else
+            {
+                result = IsSerializableElement(type);
+            }
+            lock (typeCache)
+            {
+                typeCache[type] = result;
+            }
+            return result;
+        }
+
+        private static bool IsSerializableElement(Type type)
+        {
+            if (type.IsPointer || type == typeof(IntPtr) || type == typeof(UIntPtr)) return false;
+            if (type.IsPrimitive || type.IsEnum || type == typeof(string)) return true;
+            if (typeof(Object).IsAssignableFrom(type)) return true;
+            if (type.IsArray || IsList(type)) return false;
+            if (type.IsValueType && type.Assembly == engineAssembly) return true;
+            return IsScriptSerializable(type);
+        }
+
+        /// <summary>A [Serializable] class or struct of the project's scripts (an assembly built
+        /// against the engine), not a framework or third-party type.</summary>
+        internal static bool IsScriptSerializable(Type type)
+        {
+            if (!type.IsDefined(typeof(SerializableAttribute), false)) return false;
+            if (type.IsAbstract || type.IsInterface || type.ContainsGenericParameters || type.IsPrimitive || type.IsEnum) return false;
+            if (typeof(Delegate).IsAssignableFrom(type) || typeof(Object).IsAssignableFrom(type)) return false;
+            if (type.Assembly == engineAssembly) return true;
+            foreach (AssemblyName reference in type.Assembly.GetReferencedAssemblies())
+            {
+                if (reference.Name == engineAssembly.GetName().Name) return true;
+            }
+            return false;
+        }
+
+        internal static bool IsList(Type type)
+        {
+            return type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
+        }
+
+        /// <summary>A new instance with its field initializers run; a class without a
+        /// parameterless constructor is created empty, as Unity's deserializer does.</summary>
+        internal static object NewInstance(Type type)
+        {
+            if (type.IsValueType || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+            {
+                return Activator.CreateInstance(type, true);
+            }
+            return System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+        }
+    }
+
+    public static partial class Engine
+    {
+        private static readonly object skip = new object();
+
+        internal static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
+        {
+            if (ReferenceEquals(original, null) || original.isDestroyed)
+            {
+                throw new ArgumentException("The Object you want to instantiate is null.");
+            }
+            GameObject sourceObject = original as GameObject;
+            Component sourceComponent = original as Component;
+            if (sourceObject == null && sourceComponent == null) return CloneAsset(original);
+            if (sourceObject == null) sourceObject = sourceComponent.gameObject;
+
+            Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
+            List<KeyValuePair<Component, Component>> pairs = new List<KeyValuePair<Component, Component>>();
+            GameObject copy;
+            int previousScene = creationSceneHandle;
+            suspendActivation++;
+            try
+            {
+                creationSceneHandle = parent != null && !parent.gameObject.isAsset ? parent.gameObject.sceneHandle : 0;
+                copy = CopyTree(sourceObject, null, map, pairs);
+                copy.name = sourceObject.name + "(Clone)";
+                Transform source = sourceObject.transformComponent;
+                Transform target = copy.transformComponent;
+                if (parent != null)
+                {
+                    target.Attach(parent);
+                    if (instantiateInWorldSpace)
+                    {
+                        target.position = source.position;
+                        target.rotation = source.rotation;
+                    }
+                }
+                else
+                {
+                    target.m_LocalPosition = source.position;
+                    target.m_LocalRotation = source.rotation;
+                }
+                foreach (KeyValuePair<Component, Component> pair in pairs)
+                {
+                    CopySerializedFields(pair.Key, pair.Value, map, 0);
+                }
+            }
+            finally
+            {
+                creationSceneHandle = previousScene;
+                suspendActivation--;
+            }
+            RefreshActivation(new List<GameObject> { copy });
+            return sourceComponent != null ? (Object)map[sourceComponent] : copy;
+        }
+
+        private static GameObject CopyTree(GameObject source, GameObject parentCopy, Dictionary<Object, Object> map, List<KeyValuePair<Component, Component>> pairs)
+        {
+            GameObject copy = new GameObject(source.name, false);
+            copy.activeSelfFlag = source.activeSelfFlag;
+            copy.layer = source.layer;
+            copy.tag = source.tag;
+            copy.isBlank = source.isBlank;
+            Transform st = source.transformComponent;
+            Transform ct = copy.transformComponent;
+            ct.m_LocalPosition = st.m_LocalPosition;
+            ct.m_LocalRotation = st.m_LocalRotation;
+            ct.m_LocalScale = st.m_LocalScale;
+            if (parentCopy != null) ct.Attach(parentCopy.transformComponent);
+            map[source] = copy;
+            map[st] = ct;
+            foreach (Component c in source.components.ToArray())
+            {
+                if (c.isDestroyed || c is Transform) continue;
+                Component cc = CreateComponentRaw(copy, c.GetType());
+                if (cc == null) continue;
+                map[c] = cc;
+                pairs.Add(new KeyValuePair<Component, Component>(c, cc));
+            }
+            foreach (Transform child in st.children.ToArray())
+            {
+                CopyTree(child.gameObject, copy, map, pairs);
+            }
+            return copy;
+        }
+
+        private static Object CloneAsset(Object original)
+        {
+            Object copy;
+            if (original is Material)
+            {
+                copy = new Material((Material)original);
+            }
+            else if (original is ScriptableObject)
+            {
+                copy = ScriptableObject.CreateInstanceWithoutMessages(original.GetType());
+                CopySerializedFields(original, copy, new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance), 0);
+            }
+            else
+            {
+                copy = (Object)SerializationRules.NewInstance(original.GetType());
+                CopySerializedFields(original, copy, new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance), 0);
+            }
+            copy.name = original.name + "(Clone)";
+            if (copy is ScriptableObject) SendCreationMessages((ScriptableObject)copy);
+            return copy;
+        }
+
+        private static void CopySerializedFields(object source, object target, Dictionary<Object, Object> map, int depth)
+        {
+            foreach (FieldInfo f in SerializationRules.GetSerializedFields(source.GetType()))
+            {
+                object value = CopyValue(f.GetValue(source), map, depth);
+                if (value != skip) f.SetValue(target, value);
+            }
+        }
+
+        private static object CopyValue(object value, Dictionary<Object, Object> map, int depth)
+        {
+            if (value == null) return null;
+            Object unityObject = value as Object;
+            if (!ReferenceEquals(unityObject, null))
+            {
+                Object mapped;
+                return map.TryGetValue(unityObject, out mapped) ? mapped : unityObject;
+            }
+            Type type = value.GetType();
+            if (type.IsPrimitive || type.IsEnum || type == typeof(string)) return value;
+            if (type.IsArray)
+            {
+                Array source = (Array)value;
+                Array copy = Array.CreateInstance(type.GetElementType(), source.Length);
+                for (int i = 0; i < source.Length; i++)
+                {
+                    object element = CopyValue(source.GetValue(i), map, depth + 1);
+                    if (element != skip) copy.SetValue(element, i);
+                }
+                return copy;
+            }
+            if (SerializationRules.IsList(type))
+            {
+                IList source = (IList)value;
+                IList copy = (IList)Activator.CreateInstance(type);
+                foreach (object item in source)
+                {
+                    object element = CopyValue(item, map, depth + 1);
+                    copy.Add(element == skip ? null : element);
+                }
+                return copy;
+            }
+            if (type.IsValueType && type.Assembly == typeof(Object).Assembly) return value;
+            if (SerializationRules.IsScriptSerializable(type))
+            {
+                if (depth >= SerializationRules.MaxDepth) return type.IsValueType ? value : null;
+                object copy = SerializationRules.NewInstance(type);
+                CopySerializedFields(value, copy, map, depth + 1);
+                return copy;
+            }
+            return skip;
+        }
+    }
+
+    /// <summary>Builds a registered scene: one GameObject per root type (named after the type)
+    /// holding that component, then fills references as the scene file would. A null serialized
+    /// field of type GameObject gets a new blank GameObject named after the field; one of a
+    /// Component type gets the scene's shared instance of that exact type, or a new blank
+    /// GameObject (named after the field) with that component, filled the same way; null arrays and
+    /// Lists become empty, null strings "", null [Serializable] classes new filled instances. New
+    /// objects hang under the root being filled. Awake runs for the whole scene, then OnEnable;
+    /// Start waits for the next frame.</summary>
+    internal static class SceneBuilder
+    {
+        private sealed class BuildState
+        {
+            public int sceneHandle;
+            public readonly Dictionary<Type, Component> shared = new Dictionary<Type, Component>();
+        }
+
+        internal static void Build(int sceneHandle, Type[] rootTypes)
+        {
+            BuildState build = new BuildState();
+            build.sceneHandle = sceneHandle;
+            List<GameObject> roots = new List<GameObject>();
+            List<Component> rootComponents = new List<Component>();
+            int previousScene = Engine.creationSceneHandle;
+            Engine.suspendActivation++;
+            try
+            {
+                Engine.creationSceneHandle = sceneHandle;
+                foreach (Type type in rootTypes)
+                {
+                    GameObject go = new GameObject(type.Name);
+                    go.isBlank = true;
+                    Component c = go.AddComponent(type);
+                    roots.Add(go);
+                    rootComponents.Add(c);
+                    if (c != null && !build.shared.ContainsKey(type)) build.shared[type] = c;
+                }
+                for (int i = 0; i < roots.Count; i++)
+                {
+                    if (rootComponents[i] != null) Fill(rootComponents[i], build, roots[i], 0);
+                }
+            }
+            finally
+            {
+                Engine.creationSceneHandle = previousScene;
+                Engine.suspendActivation--;
+            }
+            Engine.RefreshActivation(roots);
+        }
+
+        private static void Fill(object target, BuildState build, GameObject root, int depth)
+        {
+            if (depth > SerializationRules.MaxDepth) return;
+            foreach (FieldInfo f in SerializationRules.GetSerializedFields(target.GetType()))
+            {
+                Type type = f.FieldType;
+                object value = f.GetValue(target);
+                if (type == typeof(GameObject))
+                {
+                    if (IsNull(value)) f.SetValue(target, NewBlank(f.Name, root));
+                }
+                else if (typeof(Component).IsAssignableFrom(type))
+                {
+                    if (IsNull(value))
+                    {
+                        Component c = ComponentFor(type, f.Name, build, root, depth);
+                        if (c != null) f.SetValue(target, c);
+                    }
+                }
+                else if (type == typeof(string))
+                {
+                    if (value == null) f.SetValue(target, string.Empty);
+                }
+                else if (type.IsArray)
+                {
+                    if (value == null) f.SetValue(target, Array.CreateInstance(type.GetElementType(), 0));
+                }
+                else if (SerializationRules.IsList(type))
+                {
+                    if (value == null) f.SetValue(target, Activator.CreateInstance(type));
+                }
+                else if (SerializationRules.IsScriptSerializable(type))
+                {
+                    if (value == null) value = SerializationRules.NewInstance(type);
+                    Fill(value, build, root, depth + 1);
+                    f.SetValue(target, value);
+                }
+            }
+        }
+
+        private static bool IsNull(object value)
+        {
+            return value == null || (value is Object && !(Object)value);
+        }
+
+        private static GameObject NewBlank(string name, GameObject root)
+        {
+            GameObject go = new GameObject(name);
+            go.isBlank = true;
+            go.transform.Attach(root.transform);
+            return go;
+        }
+
+        private static Component ComponentFor(Type type, string fieldName, BuildState build, GameObject root, int depth)
+        {
+            if (type == typeof(Transform)) return NewBlank(fieldName, root).transform;
+            Component existing;
+            bool share = Engine.ShareInScene == null || Engine.ShareInScene(type);
+            if (share && build.shared.TryGetValue(type, out existing) && existing) return existing;
+            if (type.IsAbstract || type.ContainsGenericParameters || Engine.ConcreteComponentType(type) == null)
+            {
+                foreach (KeyValuePair<Type, Component> pair in build.shared)
+                {
+                    if (type.IsAssignableFrom(pair.Key) && pair.Value) return pair.Value;
+                }
+                return null;
+            }
+            GameObject go = NewBlank(fieldName, root);
+            Component c = go.AddComponent(type);
+            if (c == null) return null;
+            if (share) build.shared[type] = c;
+            Fill(c, build, root, depth + 1);
+            return c;
+        }
+    }
+}
