@@ -176,4 +176,14 @@ namespace JalnoVik
 		[CustomDescription("Mini Trampoline")] MiniTrampoline = 60,
 		[CustomDescription("Grip Strengthener")] GripStrengthener = 70
 	}
+
+	/// <summary>
+	/// FriendData.UserStatus values, in the order Friend.SortFriendList lists friends.
+	/// </summary>
+	public enum FriendStatus
+	{
+		ONLINE = 0,
+		BUSY = 1,
+		OFFLINE = 2
+	}
 }

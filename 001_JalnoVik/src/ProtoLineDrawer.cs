@@ -13,6 +13,8 @@ public class ProtoLineDrawer : MonoBehaviour {
     private bool isMousePressed;
     private List<Vector3> pointsList;
     private Vector3 mousePos;
+    [SerializeField]
+    private JalnoVik.Competition.Trampoline.TrampolineTournamentManager trampolineManager;
 
     void Awake () {
         // Get line renderer component
@@ -53,6 +55,8 @@ public class ProtoLineDrawer : MonoBehaviour {
     void Release()
     {
         isMousePressed = false;
+        // The finished stroke reaches the trampoline as a gesture name, ignored while drawing is off.
+        trampolineManager.CheckGesture(JalnoVik.Competition.Trampoline.TrampolineGestureRecognizer.Recognize(pointsList));
         line.SetVertexCount(0);
         pointsList.RemoveRange(0, pointsList.Count);
     }

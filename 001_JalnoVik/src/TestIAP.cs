@@ -28,7 +28,7 @@ public class TestIAP : MonoBehaviour
   [ContextMenu("BuyItem")]
   public void BuyItem()
   {
-    IAPManager.Buy(IAPProduct.CASH_0, BuyItemCallback);
+    IAPManager.Buy(IAPProduct.STO10001, BuyItemCallback);
   }
 
   void BuyItemCallback(ApplicationErrorCode errorCode, int productID)

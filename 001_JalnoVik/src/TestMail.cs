@@ -14,8 +14,8 @@ public class TestMail : MonoBehaviour
   void CheckMail()
   {
     // Logs both parts of the custom description pair attached to CASH_0.
-    Debug.Log(IAPProduct.CASH_0.GetCustomDescription().Value1);
-    Debug.Log(IAPProduct.CASH_0.GetCustomDescription().Value2);
+    Debug.Log(IAPProduct.STO10001.GetCustomDescription().Value1);
+    Debug.Log(IAPProduct.STO10001.GetCustomDescription().Value2);
     BsonDocument request = new BsonDocument();
     request["Action"] = "CheckMail";
   }

@@ -18,6 +18,10 @@ namespace UnityEngine
         private float m_FarClipPlane = 1000f;
         [SerializeField]
         private float m_Aspect = -1f;
+        [SerializeField]
+        private int m_CullingMask = -1;
+        [SerializeField]
+        private float m_Depth;
 
         /// <summary>The first enabled camera tagged "MainCamera", else the first enabled
         /// camera.</summary>
@@ -75,6 +79,20 @@ namespace UnityEngine
         {
             get { return m_Aspect > 0f ? m_Aspect : (float)pixelWidth / pixelHeight; }
             set { m_Aspect = value; }
+        }
+
+        /// <summary>The layers the camera sees (and mouse messages pick on); all by default.</summary>
+        public int cullingMask
+        {
+            get { return m_CullingMask; }
+            set { m_CullingMask = value; }
+        }
+
+        /// <summary>Drawing order; the highest depth gets mouse messages first.</summary>
+        public float depth
+        {
+            get { return m_Depth; }
+            set { m_Depth = value; }
         }
 
         public int pixelWidth { get { return Screen.width; } }

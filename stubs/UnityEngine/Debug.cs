@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: Debug, the log. Messages go to Console.Error; exceptions are also
-// kept in Engine.Exceptions.
+// kept in Engine.Exceptions. DrawLine draws nothing.
 using System;
 
 namespace UnityEngine
@@ -34,6 +34,23 @@ namespace UnityEngine
         public static void LogError(object message, Object context)
         {
             Write("Error: ", message);
+        }
+
+        /// <summary>Nothing is drawn: lines are a scene-view aid.</summary>
+        public static void DrawLine(Vector3 start, Vector3 end)
+        {
+        }
+
+        public static void DrawLine(Vector3 start, Vector3 end, Color color)
+        {
+        }
+
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration)
+        {
+        }
+
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest)
+        {
         }
 
         public static void LogException(Exception exception)

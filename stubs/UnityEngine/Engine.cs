@@ -4,8 +4,10 @@
 // give (data folders, version) and what the app asked the device to do (quit, open a URL).
 //
 // Frame order: input, finished async operations, Start (for scripts created before this frame),
-// FixedUpdate, Update, Invoke calls, coroutines, LateUpdate, WaitForEndOfFrame coroutines,
-// deferred Destroy, then scene loads requested during the frame.
+// FixedUpdate, the physics step (trigger and collision messages from overlapping colliders), mouse
+// messages (OnMouseDown...), Update, Invoke calls, coroutines, legacy Animation playback,
+// LateUpdate, WaitForEndOfFrame coroutines, deferred Destroy, then scene loads requested during
+// the frame.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,9 +26,12 @@ namespace UnityEngine
             Async,
             Start,
             FixedUpdate,
+            Physics,
+            Mouse,
             Update,
             Invoke,
             Coroutines,
+            Animation,
             LateUpdate,
             EndOfFrame,
             Destroy
@@ -71,6 +76,11 @@ namespace UnityEngine
 
         /// <summary>Application.version (env UNITY_VERSION, default "1.0").</summary>
         public static string Version { get; set; }
+
+        /// <summary>Length in seconds of the blank placeholder clips that stand for missing
+        /// animation clips (legacy Animation) and of a placeholder particle effect's run
+        /// (default 1).</summary>
+        public static float PlaceholderClipLength { get; set; } = 1f;
 
         /// <summary>Set once the app called Application.Quit.</summary>
         public static bool QuitRequested { get; internal set; }
@@ -134,7 +144,13 @@ namespace UnityEngine
                 {
                     phase = FramePhase.FixedUpdate;
                     RunMessage(FramePhase.FixedUpdate);
+
+                    phase = FramePhase.Physics;
+                    Contacts.Step();
                 }
+
+                phase = FramePhase.Mouse;
+                MouseEvents.Step();
 
                 phase = FramePhase.Update;
                 RunMessage(FramePhase.Update);
@@ -144,6 +160,9 @@ namespace UnityEngine
 
                 phase = FramePhase.Coroutines;
                 Scheduler.RunCoroutinePass();
+
+                phase = FramePhase.Animation;
+                Animation.UpdateAll(deltaTime);
 
                 phase = FramePhase.LateUpdate;
                 RunMessage(FramePhase.LateUpdate);
@@ -218,6 +237,9 @@ namespace UnityEngine
             behaviours.Clear();
             pendingDestroys.Clear();
             Scheduler.Clear();
+            Animation.ForgetAll();
+            Contacts.Clear();
+            MouseEvents.Clear();
             nextFrameActions.Clear();
             endOfFrameActions.Clear();
             suspendActivation = 0;

@@ -276,11 +276,18 @@ namespace UnityEngine
 
         internal static void Send(Object target, MethodInfo method)
         {
+            Send(target, method, null);
+        }
+
+        /// <summary>Calls a message; a method with one parameter gets arg (trigger, collision
+        /// messages). A message written as a coroutine is started as one.</summary>
+        internal static void Send(Object target, MethodInfo method, object arg)
+        {
             if (method == null) return;
             object result;
             try
             {
-                result = method.Invoke(target, null);
+                result = method.Invoke(target, method.GetParameters().Length == 1 ? new object[] { arg } : null);
             }
             catch (TargetInvocationException e)
             {
@@ -462,6 +469,39 @@ namespace UnityEngine
         public MethodInfo OnDisable;
         public MethodInfo OnDestroy;
 
+        // Physics and mouse messages (with their argument, or none, as the script declares them).
+        public MethodInfo OnTriggerEnter;
+        public MethodInfo OnTriggerStay;
+        public MethodInfo OnTriggerExit;
+        public MethodInfo OnCollisionEnter;
+        public MethodInfo OnCollisionStay;
+        public MethodInfo OnCollisionExit;
+        public MethodInfo OnMouseDown;
+        public MethodInfo OnMouseUp;
+        public MethodInfo OnMouseUpAsButton;
+        public MethodInfo OnMouseDrag;
+        public MethodInfo OnMouseEnter;
+        public MethodInfo OnMouseOver;
+        public MethodInfo OnMouseExit;
+
+        public bool HasContactMessages
+        {
+            get
+            {
+                return OnTriggerEnter != null || OnTriggerStay != null || OnTriggerExit != null
+                    || OnCollisionEnter != null || OnCollisionStay != null || OnCollisionExit != null;
+            }
+        }
+
+        public bool HasMouseMessages
+        {
+            get
+            {
+                return OnMouseDown != null || OnMouseUp != null || OnMouseUpAsButton != null || OnMouseDrag != null
+                    || OnMouseEnter != null || OnMouseOver != null || OnMouseExit != null;
+            }
+        }
+
         public static MessageTable Get(Type type)
         {
             MessageTable table;
@@ -475,6 +515,19 @@ namespace UnityEngine
             table.LateUpdate = FindMessage(type, "LateUpdate");
             table.OnDisable = FindMessage(type, "OnDisable");
             table.OnDestroy = FindMessage(type, "OnDestroy");
+            table.OnTriggerEnter = FindMessage(type, "OnTriggerEnter", typeof(Collider));
+            table.OnTriggerStay = FindMessage(type, "OnTriggerStay", typeof(Collider));
+            table.OnTriggerExit = FindMessage(type, "OnTriggerExit", typeof(Collider));
+            table.OnCollisionEnter = FindMessage(type, "OnCollisionEnter", typeof(Collision));
+            table.OnCollisionStay = FindMessage(type, "OnCollisionStay", typeof(Collision));
+            table.OnCollisionExit = FindMessage(type, "OnCollisionExit", typeof(Collision));
+            table.OnMouseDown = FindMessage(type, "OnMouseDown");
+            table.OnMouseUp = FindMessage(type, "OnMouseUp");
+            table.OnMouseUpAsButton = FindMessage(type, "OnMouseUpAsButton");
+            table.OnMouseDrag = FindMessage(type, "OnMouseDrag");
+            table.OnMouseEnter = FindMessage(type, "OnMouseEnter");
+            table.OnMouseOver = FindMessage(type, "OnMouseOver");
+            table.OnMouseExit = FindMessage(type, "OnMouseExit");
             cache[type] = table;
             return table;
         }
@@ -485,6 +538,19 @@ namespace UnityEngine
             for (Type t = type; t != null && t.Assembly != typeof(MessageTable).Assembly; t = t.BaseType)
             {
                 MethodInfo m = FindDeclared(t, name, 0);
+                if (m != null) return m;
+            }
+            return null;
+        }
+
+        // A message taking one argument of the given type, or none.
+        private static MethodInfo FindMessage(Type type, string name, Type argType)
+        {
+            for (Type t = type; t != null && t.Assembly != typeof(MessageTable).Assembly; t = t.BaseType)
+            {
+                MethodInfo m = FindDeclared(t, name, 1);
+                if (m != null && m.GetParameters()[0].ParameterType.IsAssignableFrom(argType)) return m;
+                m = FindDeclared(t, name, 0);
                 if (m != null) return m;
             }
             return null;

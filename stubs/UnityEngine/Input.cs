@@ -158,6 +158,30 @@ namespace UnityEngine
             get { return InputState.keysDown.Count > 0 || InputState.mouseDown[0] || InputState.mouseDown[1] || InputState.mouseDown[2]; }
         }
 
+        /// <summary>Unity's default axes from the keys held: "Horizontal" (left arrow or A: -1,
+        /// right arrow or D: +1) and "Vertical" (down arrow or S: -1, up arrow or W: +1); both
+        /// directions held give 0.</summary>
+        public static float GetAxisRaw(string axisName)
+        {
+            switch (axisName)
+            {
+                case "Horizontal":
+                    return KeyAxis(KeyCode.LeftArrow, KeyCode.A, KeyCode.RightArrow, KeyCode.D);
+                case "Vertical":
+                    return KeyAxis(KeyCode.DownArrow, KeyCode.S, KeyCode.UpArrow, KeyCode.W);
+                default:
+                    throw new ArgumentException("Input Axis " + axisName + " is not setup.\n To change the input settings use: Edit -> Settings -> Input");
+            }
+        }
+
+        private static float KeyAxis(KeyCode negative, KeyCode altNegative, KeyCode positive, KeyCode altPositive)
+        {
+            float v = 0f;
+            if (GetKey(negative) || GetKey(altNegative)) v -= 1f;
+            if (GetKey(positive) || GetKey(altPositive)) v += 1f;
+            return v;
+        }
+
         /// <summary>Unity's key names: "a", "1", "space", "escape", "return", "left", "up" ...</summary>
         private static KeyCode KeyFromName(string name)
         {

@@ -132,6 +132,38 @@ namespace UnityEngine
             return (T)Engine.Instantiate(original, parent, false);
         }
 
+        /// <summary>A copy placed at the world position and rotation.</summary>
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        {
+            return Engine.Instantiate(original, null, false, true, position, rotation);
+        }
+
+        /// <summary>A copy under the parent, placed at the world position and rotation.</summary>
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
+        {
+            return Engine.Instantiate(original, parent, false, true, position, rotation);
+        }
+
+        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
+        {
+            return Engine.Instantiate(original, parent, instantiateInWorldSpace);
+        }
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        {
+            return (T)Engine.Instantiate(original, null, false, true, position, rotation);
+        }
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
+        {
+            return (T)Engine.Instantiate(original, parent, false, true, position, rotation);
+        }
+
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
+        {
+            return (T)Engine.Instantiate(original, parent, worldPositionStays);
+        }
+
         public static T FindObjectOfType<T>() where T : Object
         {
             return (T)FindObjectOfType(typeof(T));

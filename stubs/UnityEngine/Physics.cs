@@ -1,6 +1,7 @@
-// Stand-in for the Unity engine: colliders as data (enabled, trigger flag, box) and Physics.Raycast
-// / RaycastAll as a real ray test against the world-space bounding boxes of the active, enabled
-// colliders on the layers of the mask, nearest first. There is no rigid-body simulation.
+// Stand-in for the Unity engine: colliders as data (enabled, trigger flag, box, attached Rigidbody)
+// and Physics.Raycast / RaycastAll as a real ray test against the world-space bounding boxes of the
+// active, enabled colliders on the layers of the mask, nearest first. There is no rigid-body
+// simulation; trigger and collision messages come from overlapping boxes (see Contacts).
 using System;
 using System.Collections.Generic;
 
@@ -23,6 +24,22 @@ namespace UnityEngine
         {
             get { return m_IsTrigger; }
             set { m_IsTrigger = value; }
+        }
+
+        /// <summary>The Rigidbody on this GameObject or the nearest parent that has one.</summary>
+        public Rigidbody attachedRigidbody
+        {
+            get
+            {
+                Transform t = transform;
+                while (t != null)
+                {
+                    Component body = t.gameObject.FindComponent(typeof(Rigidbody));
+                    if (body != null) return (Rigidbody)body;
+                    t = t.parentTransform;
+                }
+                return null;
+            }
         }
 
         /// <summary>World-space axis-aligned box around the collider.</summary>
@@ -88,6 +105,21 @@ namespace UnityEngine
             RaycastHit[] hits = RaycastAll(ray, maxDistance, layerMask);
             hitInfo = hits.Length > 0 ? hits[0] : new RaycastHit();
             return hits.Length > 0;
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            return Raycast(new Ray(origin, direction), maxDistance, layerMask);
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
+        }
+
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            return RaycastAll(new Ray(origin, direction), maxDistance, layerMask);
         }
 
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)

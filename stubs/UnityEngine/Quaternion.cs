@@ -47,6 +47,123 @@ namespace UnityEngine
             return Euler(euler.x, euler.y, euler.z);
         }
 
+        /// <summary>The rotation whose forward axis is along forward and whose up axis is as near
+        /// upwards as possible (identity for a zero forward).</summary>
+        public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
+        {
+            Vector3 z = forward.normalized;
+            if (z == Vector3.zero) return identity;
+            Vector3 x = Vector3.Cross(upwards, z);
+            if (x.sqrMagnitude < 1e-12f)
+            {
+                // Forward is along up: any up at right angles to it does.
+                x = Vector3.Cross(Math.Abs(z.y) < 0.9f ? Vector3.up : Vector3.forward, z);
+            }
+            x = x.normalized;
+            Vector3 y = Vector3.Cross(z, x);
+            return FromBasis(x, y, z);
+        }
+
+        public static Quaternion LookRotation(Vector3 forward)
+        {
+            return LookRotation(forward, Vector3.up);
+        }
+
+        // Rotation matrix columns x, y, z to a quaternion.
+        private static Quaternion FromBasis(Vector3 x, Vector3 y, Vector3 z)
+        {
+            float m00 = x.x, m01 = y.x, m02 = z.x;
+            float m10 = x.y, m11 = y.y, m12 = z.y;
+            float m20 = x.z, m21 = y.z, m22 = z.z;
+            float trace = m00 + m11 + m22;
+            Quaternion q;
+            if (trace > 0f)
+            {
+                float s = (float)Math.Sqrt(trace + 1f) * 2f;
+                q = new Quaternion((m21 - m12) / s, (m02 - m20) / s, (m10 - m01) / s, 0.25f * s);
+            }
+            else if (m00 > m11 && m00 > m22)
+            {
+                float s = (float)Math.Sqrt(1f + m00 - m11 - m22) * 2f;
+                q = new Quaternion(0.25f * s, (m01 + m10) / s, (m02 + m20) / s, (m21 - m12) / s);
+            }
+            else if (m11 > m22)
+            {
+                float s = (float)Math.Sqrt(1f + m11 - m00 - m22) * 2f;
+                q = new Quaternion((m01 + m10) / s, 0.25f * s, (m12 + m21) / s, (m02 - m20) / s);
+            }
+            else
+            {
+                float s = (float)Math.Sqrt(1f + m22 - m00 - m11) * 2f;
+                q = new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s);
+            }
+            return Normalize(q);
+        }
+
+        public static Quaternion Normalize(Quaternion q)
+        {
+            float n = (float)Math.Sqrt(Dot(q, q));
+            if (n < Mathf.Epsilon) return identity;
+            return new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
+        }
+
+        public Quaternion normalized { get { return Normalize(this); } }
+
+        /// <summary>Spherical interpolation along the shorter arc, t clamped to 0..1.</summary>
+        public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
+        {
+            return SlerpUnclamped(a, b, Mathf.Clamp01(t));
+        }
+
+        public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
+        {
+            a = Normalize(a);
+            b = Normalize(b);
+            double cos = Dot(a, b);
+            if (cos < 0)
+            {
+                b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
+                cos = -cos;
+            }
+            double wa, wb;
+            if (cos > 0.9995)
+            {
+                wa = 1 - t;
+                wb = t;
+            }
+            else
+            {
+                double angle = Math.Acos(Math.Min(1.0, cos));
+                double sin = Math.Sin(angle);
+                wa = Math.Sin((1 - t) * angle) / sin;
+                wb = Math.Sin(t * angle) / sin;
+            }
+            return Normalize(new Quaternion((float)(wa * a.x + wb * b.x), (float)(wa * a.y + wb * b.y), (float)(wa * a.z + wb * b.z), (float)(wa * a.w + wb * b.w)));
+        }
+
+        /// <summary>Normalised linear interpolation along the shorter arc, t clamped to 0..1.</summary>
+        public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
+        {
+            t = Mathf.Clamp01(t);
+            if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
+            return Normalize(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
+        }
+
+        /// <summary>Angle in degrees between two rotations.</summary>
+        public static float Angle(Quaternion a, Quaternion b)
+        {
+            float dot = Math.Min(Math.Abs(Dot(Normalize(a), Normalize(b))), 1f);
+            return dot > 0.999999f ? 0f : (float)(Math.Acos(dot) * 2.0 * Mathf.Rad2Deg);
+        }
+
+        /// <summary>Turns from towards to by at most maxDegreesDelta degrees.</summary>
+        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
+        {
+            float angle = Angle(from, to);
+            if (angle == 0f) return to;
+            return SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
+        }
+
         public static Quaternion Inverse(Quaternion rotation)
         {
             float n = rotation.x * rotation.x + rotation.y * rotation.y + rotation.z * rotation.z + rotation.w * rotation.w;

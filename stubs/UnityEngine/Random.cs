@@ -17,6 +17,17 @@ namespace UnityEngine
             get { return (float)(generator.Next(0, 16777217) / 16777216.0); }
         }
 
+        /// <summary>A point inside the circle of radius 1, uniform over its area.</summary>
+        public static Vector2 insideUnitCircle
+        {
+            get
+            {
+                double radius = System.Math.Sqrt(value);
+                double angle = value * 2.0 * System.Math.PI;
+                return new Vector2((float)(radius * System.Math.Cos(angle)), (float)(radius * System.Math.Sin(angle)));
+            }
+        }
+
         public static float Range(float minInclusive, float maxInclusive)
         {
             return minInclusive + (maxInclusive - minInclusive) * value;

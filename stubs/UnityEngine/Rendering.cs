@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: the rendering classes as data holders only (nothing is drawn):
-// Renderer, SpriteRenderer, MeshRenderer, Sprite, Texture, Texture2D, Material, plus the TextAsset
-// asset type. Bounds come from the transform's position and scale.
+// Renderer, SpriteRenderer, MeshRenderer, Sprite, Texture, Texture2D, Material (named colours,
+// floats, textures and texture offsets/scales), SortingLayer, plus the TextAsset asset type. Bounds
+// come from the transform's position and scale.
 using System;
 using System.Collections.Generic;
 
@@ -300,6 +301,51 @@ namespace UnityEngine
             set { properties["_MainTex"] = value; }
         }
 
+        public Vector2 mainTextureOffset
+        {
+            get { return GetTextureOffset("_MainTex"); }
+            set { SetTextureOffset("_MainTex", value); }
+        }
+
+        public Vector2 mainTextureScale
+        {
+            get { return GetTextureScale("_MainTex"); }
+            set { SetTextureScale("_MainTex", value); }
+        }
+
+        public void SetTexture(string name, Texture value)
+        {
+            properties[name] = value;
+        }
+
+        public Texture GetTexture(string name)
+        {
+            object value;
+            return properties.TryGetValue(name, out value) ? value as Texture : null;
+        }
+
+        public void SetTextureOffset(string name, Vector2 value)
+        {
+            properties[name + "_Offset"] = value;
+        }
+
+        public Vector2 GetTextureOffset(string name)
+        {
+            object value;
+            return properties.TryGetValue(name + "_Offset", out value) && value is Vector2 ? (Vector2)value : Vector2.zero;
+        }
+
+        public void SetTextureScale(string name, Vector2 value)
+        {
+            properties[name + "_Scale"] = value;
+        }
+
+        public Vector2 GetTextureScale(string name)
+        {
+            object value;
+            return properties.TryGetValue(name + "_Scale", out value) && value is Vector2 ? (Vector2)value : Vector2.one;
+        }
+
         public void SetFloat(string name, float value)
         {
             properties[name] = value;
@@ -343,6 +389,26 @@ namespace UnityEngine
         public override string ToString()
         {
             return m_Text;
+        }
+    }
+
+    /// <summary>The sorting layers. The project's layers are not declared here: a name gets an
+    /// id the first time it is used (Default is 0).</summary>
+    public struct SortingLayer
+    {
+        private int m_Id;
+
+        public int id { get { return m_Id; } }
+        public string name { get { return SortingLayers.NameOf(m_Id); } }
+
+        public static int NameToID(string name)
+        {
+            return SortingLayers.IdOf(name);
+        }
+
+        public static string IDToName(int id)
+        {
+            return SortingLayers.NameOf(id);
         }
     }
 

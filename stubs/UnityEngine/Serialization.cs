@@ -127,6 +127,13 @@ namespace UnityEngine
 
         internal static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
         {
+            return Instantiate(original, parent, instantiateInWorldSpace, false, Vector3.zero, Quaternion.identity);
+        }
+
+        /// <summary>Copies the object; with hasPose the copy's root gets the given world position
+        /// and rotation (under the parent, if any) before it receives Awake.</summary>
+        internal static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace, bool hasPose, Vector3 position, Quaternion rotation)
+        {
             if (ReferenceEquals(original, null) || original.isDestroyed)
             {
                 throw new ArgumentException("The Object you want to instantiate is null.");
@@ -161,6 +168,11 @@ namespace UnityEngine
                 {
                     target.m_LocalPosition = source.position;
                     target.m_LocalRotation = source.rotation;
+                }
+                if (hasPose)
+                {
+                    target.position = position;
+                    target.rotation = rotation;
                 }
                 foreach (KeyValuePair<Component, Component> pair in pairs)
                 {

@@ -36,6 +36,26 @@ namespace TMPro
             }
         }
 
+        /// <summary>Local box of the laid-out text, estimated (nothing is laid out): each line is
+        /// 1.2 em high and each visible character (rich-text tags left out) 0.5 em wide, an em
+        /// being fontSize * UnitsPerPoint; centred on the origin. Empty text gives an empty box.</summary>
+        public Bounds textBounds
+        {
+            get
+            {
+                string visible = System.Text.RegularExpressions.Regex.Replace(text ?? string.Empty, "<[^>]*>", string.Empty);
+                string[] lines = visible.Replace("\r", string.Empty).Split('\n');
+                int longest = 0;
+                foreach (string line in lines) longest = System.Math.Max(longest, line.Length);
+                if (longest == 0) return new Bounds(Vector3.zero, Vector3.zero);
+                float em = m_fontSize * UnitsPerPoint;
+                return new Bounds(Vector3.zero, new Vector3(longest * 0.5f * em, lines.Length * 1.2f * em, 0f));
+            }
+        }
+
+        /// <summary>Size of one font point in the text's local units.</summary>
+        internal virtual float UnitsPerPoint { get { return 1f; } }
+
         /// <summary>This text's own font material (made on first access).</summary>
         public virtual Material fontMaterial
         {
@@ -54,6 +74,9 @@ namespace TMPro
     [RequireComponent(typeof(MeshRenderer))]
     public class TextMeshPro : TMP_Text
     {
+        /// <summary>A 3D text's point is a tenth of a world unit.</summary>
+        internal override float UnitsPerPoint { get { return 0.1f; } }
+
         public Renderer renderer
         {
             get { return GetComponent<MeshRenderer>(); }

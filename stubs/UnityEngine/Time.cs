@@ -4,10 +4,11 @@ namespace UnityEngine
 {
     public static class Time
     {
-        /// <summary>Seconds the current frame covers (fixedDeltaTime inside FixedUpdate).</summary>
+        /// <summary>Seconds the current frame covers (fixedDeltaTime inside FixedUpdate and the
+        /// trigger/collision messages of the physics step).</summary>
         public static float deltaTime
         {
-            get { return Engine.phase == Engine.FramePhase.FixedUpdate ? Engine.fixedDeltaTime : Engine.deltaTime; }
+            get { return Engine.phase == Engine.FramePhase.FixedUpdate || Engine.phase == Engine.FramePhase.Physics ? Engine.fixedDeltaTime : Engine.deltaTime; }
         }
 
         public static float unscaledDeltaTime { get { return Engine.unscaledDeltaTime; } }

@@ -245,6 +245,31 @@ namespace UnityEngine
             else rotation = q * rotation;
         }
 
+        /// <summary>Turns the forward axis towards the target's position, up towards worldUp.</summary>
+        public void LookAt(Transform target)
+        {
+            if (target != null) LookAt(target.position, Vector3.up);
+        }
+
+        public void LookAt(Transform target, Vector3 worldUp)
+        {
+            if (target != null) LookAt(target.position, worldUp);
+        }
+
+        public void LookAt(Vector3 worldPosition)
+        {
+            LookAt(worldPosition, Vector3.up);
+        }
+
+        /// <summary>Turns the forward axis towards the point, up towards worldUp; a point at the
+        /// transform's own position leaves the rotation as it is.</summary>
+        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+        {
+            Vector3 direction = worldPosition - position;
+            if (direction.sqrMagnitude < 1e-12f) return;
+            rotation = Quaternion.LookRotation(direction, worldUp);
+        }
+
         public IEnumerator GetEnumerator()
         {
             return new List<Transform>(children).GetEnumerator();

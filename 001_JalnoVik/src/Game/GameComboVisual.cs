@@ -38,6 +38,15 @@ namespace JalnoVik.Game
             this.originalBreakTime = breakTime;
         }
 
+        /// <summary>
+        /// Same as above but keeps the current break time, the 1 second default unless a break
+        /// time was set before.
+        /// </summary>
+        public void SetComboSettings()
+        {
+            SetComboSettings(this.originalBreakTime);
+        }
+
         public void ShowCombo(int comboValue, Vector3 showPosition)
         {
             this.transform.localPosition = showPosition;

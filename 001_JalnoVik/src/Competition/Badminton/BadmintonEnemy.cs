@@ -222,7 +222,7 @@ namespace JalnoVik.Competition.Badminton
         {
             // character init
             character = Instantiate(CharacterFactory.GetRandomCharacter().GetComponent<JalnoVik.Character.CharacterController>());
-            character.InitializeRandomCharacter((int)SportType.Badminton);
+            character.InitializeRandomCharacter((int)Sport.Badminton);
             character.transform.parent = transform;
             character.transform.localPosition = Vector3.zero;
             character.transform.localEulerAngles = new Vector3(0f, -90f, 0f);

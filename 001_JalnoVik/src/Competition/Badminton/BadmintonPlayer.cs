@@ -120,7 +120,7 @@ namespace JalnoVik.Competition.Badminton
             // character init
             Gender unitGender = PlayerData.GetUnit(PlayerData.GetEquippedUnit((int)GameManager.SportType), (int)GameManager.SportType).Gender;
             character = Instantiate(CharacterFactory.GetCharacter(unitGender).GetComponent<JalnoVik.Character.CharacterController>());
-            character.InitializeCharacter(PlayerData.GetEquippedUnit((int)SportType.Badminton), -1);
+            character.InitializeCharacter(PlayerData.GetEquippedUnit((int)Sport.Badminton), -1);
             character.transform.parent = transform;
             character.transform.localPosition = Vector3.zero;
             character.transform.localEulerAngles = new Vector3(0f, 90f, 0f);
@@ -191,7 +191,7 @@ namespace JalnoVik.Competition.Badminton
             if (isActive)
             {
                 // start moving
-                if (buttonState == ButtonState.OnPressStart)
+                if (buttonState == ButtonState.Down)
                 {
                     isMoving = true;
                     OnMoveStart();
@@ -201,21 +201,21 @@ namespace JalnoVik.Competition.Badminton
                 if (!isHitting)
                 {
                     // stop moving
-                    if (buttonState == ButtonState.OnPressEnd || buttonState == ButtonState.OnPressOut)
+                    if (buttonState == ButtonState.Up || buttonState == ButtonState.Exit)
                     {
                         isMoving = false;
                         character.PlayAnimation("BadmintonIdle", 0f);
                     }
 
                     // while hold moving
-                    else if (buttonState == ButtonState.OnPressHold)
+                    else if (buttonState == ButtonState.Hold)
                     {
                         if (isMoving)
                         {
                             character.PlayAnimation("BadmintonIdle", 0f);
                         }
                     }
-                    else if (buttonState == ButtonState.OnMove)
+                    else if (buttonState == ButtonState.Moved)
                     {
                         if (isMoving)
                         {
@@ -265,11 +265,11 @@ namespace JalnoVik.Competition.Badminton
                 }
                 else
                 {
-                    if (buttonState == ButtonState.OnPressEnd || buttonState == ButtonState.OnPressOut)
+                    if (buttonState == ButtonState.Up || buttonState == ButtonState.Exit)
                     {
                         isMoving = false;
                     }
-                    else if (buttonState == ButtonState.OnMove)
+                    else if (buttonState == ButtonState.Moved)
                     {
                         moveDirection = joystick.joystickDeltaPos;
                         moveDirection.z = moveDirection.y;

@@ -130,27 +130,27 @@ namespace JalnoVik.Competition.Badminton
 
         protected override void DoTouchDownEvent()
         {
-            Messenger.Broadcast(eventName, this, ButtonState.OnPressStart);
+            Messenger.Broadcast(eventName, this, ButtonState.Down);
         }
 
         protected override void DoTouchUpEvent()
         {
-            Messenger.Broadcast(eventName, this, ButtonState.OnPressEnd);
+            Messenger.Broadcast(eventName, this, ButtonState.Up);
         }
 
         protected override void DoTouchMoveEvent()
         {
-            Messenger.Broadcast(eventName, this, ButtonState.OnMove);
+            Messenger.Broadcast(eventName, this, ButtonState.Moved);
         }
 
         protected override void DoTouchExitEvent()
         {
-            Messenger.Broadcast(eventName, this, ButtonState.OnPressOut);
+            Messenger.Broadcast(eventName, this, ButtonState.Exit);
         }
 
         protected override void DoTouchHoldEvent()
         {
-            Messenger.Broadcast(eventName, this, ButtonState.OnPressHold);
+            Messenger.Broadcast(eventName, this, ButtonState.Hold);
         }
     }
 }

@@ -69,7 +69,7 @@ namespace JalnoVik.Competition.PencakSilat
 
         void AlternateTapHandler(ButtonHandler eventObject, ButtonState buttonState)
         {
-            if (buttonState == ButtonState.DOWN)
+            if (buttonState == ButtonState.Down)
             {
                 Debug.Log(eventObject.name);
                 // Sides are matched by collider GameObject name, so the scene names must stay

@@ -60,7 +60,7 @@ namespace JalnoVik.Competition.PencakSilat
 
         private void RepeatedTapInputHandler(ButtonHandler eventObject, ButtonState buttonState)
         {
-            if(buttonState == ButtonState.Pressed)
+            if(buttonState == ButtonState.Down)
             {
                 gameManager.StoreScore(100f / 14f);
                 tapAmount++;

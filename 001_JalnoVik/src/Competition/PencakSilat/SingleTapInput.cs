@@ -78,7 +78,7 @@ namespace JalnoVik.Competition.PencakSilat
 
         private void SingleTapHandler(ButtonHandler eventObject, ButtonState buttonState)
         {
-            if(buttonState == ButtonState.Pressed)
+            if(buttonState == ButtonState.Down)
             {
                 tapAmount++;
                 GameObject effectInstance = Instantiate(tapEffect, eventObject.transform.position, Quaternion.identity);

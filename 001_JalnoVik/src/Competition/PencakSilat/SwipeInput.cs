@@ -65,11 +65,11 @@ namespace JalnoVik.Competition.PencakSilat
 
 		private void SwipeInputHandler(ButtonHandler eventObject, ButtonState buttonState)
 		{
-			if (buttonState == ButtonState.TOUCH)
+			if (buttonState == ButtonState.Down)
 			{
 				this.initialTouchPosition = eventObject.currPos;
 			}
-			else if (buttonState == ButtonState.DRAGGING)
+			else if (buttonState == ButtonState.Moved)
 			{
 				// The axis with the larger movement decides the direction. A drag with no movement
 				// keeps the previous inputDirection.
@@ -95,7 +95,7 @@ namespace JalnoVik.Competition.PencakSilat
 						inputDirection = "down";
 					}
 				}
-				// Checked on every DRAGGING event, so one long drag can advance several arrows if
+				// Checked on every Moved event, so one long drag can advance several arrows if
 				// it keeps matching. A wrong direction is ignored, not penalised.
 				if (inputDirection == intendedDirection[tapAmount])
 				{

@@ -19,9 +19,20 @@ namespace JalnoVik.Competition.Rowing
 	}
 
 
+	/// <summary>
+	/// Normal is 0, so a RowingTrigger left unset removes the logs and stones it touches.
+	/// </summary>
 	public enum TriggerState
 	{
-		BoatBack
+		Normal, BoatBack
+	}
+
+	/// <summary>
+	/// Indices of a rowing unit's three statuses, in the order the team menu labels them.
+	/// </summary>
+	public enum RowingStatus
+	{
+		PaddlingSpeed, Hydrodynamics, PaddlingStrength
 	}
 
 	public enum Type

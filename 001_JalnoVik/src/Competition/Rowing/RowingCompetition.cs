@@ -189,7 +189,7 @@ namespace JalnoVik.Competition.Rowing
             rowingLevelManager.enabled = true;
             rowingController.enabled = true;
 
-            UnitData unit = PlayerData.GetUnit(PlayerData.GetEquippedUnit((int)SportType.ROWING), (int)SportType.ROWING);
+            UnitData unit = PlayerData.GetUnit(PlayerData.GetEquippedUnit((int)Sport.Rowing), (int)Sport.Rowing);
 
             // Set attributes from unit status
             attributePaddlingSpeed = unit.CalculatedUnitStatus((int)RowingStatus.PaddlingSpeed);

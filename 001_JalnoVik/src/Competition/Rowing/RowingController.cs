@@ -225,7 +225,7 @@ namespace JalnoVik.Competition.Rowing
                     eventName = eventObject.name;
                 }
 
-                else if (buttonState == ButtonState.Swipe)
+                else if (buttonState == ButtonState.Moved)
                 {
                     switch (eventObject.name)
                     {
@@ -244,7 +244,7 @@ namespace JalnoVik.Competition.Rowing
                     }
                 }
 
-                else if (buttonState == ButtonState.Up || buttonState == ButtonState.OutsideUp)
+                else if (buttonState == ButtonState.Up || buttonState == ButtonState.Exit)
                 {
                     // Each release restarts the cooldown, so the next stroke waits SwipeCooldown
                     // seconds.

@@ -43,4 +43,13 @@ namespace JalnoVik.Competition.Soccer
 	{
 		None, Left, Right
 	}
+
+	/// <summary>
+	/// Indices of a football unit's three statuses, in the order the team menu labels them
+	/// (Dribble Speed, Stamina, Move Cooldown).
+	/// </summary>
+	public enum AttributeType
+	{
+		DRIBBLE_SPEED, STAMINA, MOVE_SPEED
+	}
 }

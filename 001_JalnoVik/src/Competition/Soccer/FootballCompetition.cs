@@ -223,7 +223,7 @@ namespace JalnoVik.Competition.Soccer
             Messenger.AddListener<ButtonHandler, ButtonState>("SwipeControlEvent", SwipeControlHandler);
             GameManager.SetEndGameCallback(EndGame);
 
-            UnitData unitData = PlayerData.GetUnit(PlayerData.GetEquippedUnit((int)SportType.Football), (int)SportType.Football);
+            UnitData unitData = PlayerData.GetUnit(PlayerData.GetEquippedUnit((int)Sport.Football), (int)Sport.Football);
 
             attributeDribbleSpeed = unitData.CalculatedUnitStatus((int)AttributeType.DRIBBLE_SPEED);
             attributeStamina = unitData.CalculatedUnitStatus((int)AttributeType.STAMINA);
@@ -619,11 +619,11 @@ namespace JalnoVik.Competition.Soccer
                 // Touches are ignored entirely while the cooldown set on release is still running.
                 if (cooldown <= 0f)
                 {
-                    if (buttonState == ButtonState.DOWN)
+                    if (buttonState == ButtonState.Down)
                     {
                         TouchDown();
                     }
-                    if (buttonState == ButtonState.UP)
+                    if (buttonState == ButtonState.Up)
                     {
                         TouchUp();
                     }

@@ -129,8 +129,8 @@ namespace JalnoVik.Competition.Trampoline
             InitializePlayer();
             AudioManager.PlayBGM("Archer", true);
 
-            var tmpPlayerAttr = PlayerData.GetEquippedUnit((int)SportType.Trampoline);
-            UnitData tmpPlayerUnitData = PlayerData.GetUnit(tmpPlayerAttr, (int)SportType.Trampoline);
+            var tmpPlayerAttr = PlayerData.GetEquippedUnit((int)Sport.Trampoline);
+            UnitData tmpPlayerUnitData = PlayerData.GetUnit(tmpPlayerAttr, (int)Sport.Trampoline);
             attributeAcrobatic = tmpPlayerUnitData.CalculatedUnitStatus((int)Status.Acrobatic);
             attributeJumpingPower = tmpPlayerUnitData.CalculatedUnitStatus((int)Status.JumpingPower);
             attributeRotateSkill = tmpPlayerUnitData.CalculatedUnitStatus((int)Status.RotateSkill);
@@ -164,19 +164,19 @@ namespace JalnoVik.Competition.Trampoline
         }
 
         /// <summary>
-        /// Input counts only after gameStart. Both Finish and Out clear a held direction, so
+        /// Input counts only after gameStart. Both Up and Exit clear a held direction, so
         /// sliding off a button releases it.
         /// </summary>
         private void TrampolineButtonHandler(CyroNix.UI.ButtonHandler eventObject, CyroNix.UI.ButtonState buttonState)
         {
             if (gameStart)
             {
-                if (buttonState == CyroNix.UI.ButtonState.Begin)
+                if (buttonState == CyroNix.UI.ButtonState.Down)
                 {
                     if (eventObject.name == "RightButton") { isRight = true; }
                     else if (eventObject.name == "LeftButton") { isLeft = true; }
                 }
-                if (buttonState == CyroNix.UI.ButtonState.Finish || buttonState == CyroNix.UI.ButtonState.Out)
+                if (buttonState == CyroNix.UI.ButtonState.Up || buttonState == CyroNix.UI.ButtonState.Exit)
                 {
                     if (eventObject.name == "RightButton") { isRight = false; }
                     else if (eventObject.name == "LeftButton") { isLeft = false; }

@@ -76,7 +76,7 @@ namespace JalnoVik.Training.Archery
 
 		private void ShootControllerHandler(ButtonHandler eventObject, ButtonState buttonState)
 		{
-			if(gameStart && buttonState == ButtonState.PointerDown && cooldown <= 0)
+			if(gameStart && buttonState == ButtonState.Down && cooldown <= 0)
 			{
 				AudioManager.PlaySFX("ArcheryBowReleased");
 				// Maps the touch position to a point 20 units ahead: screen centre is (0,0), the

@@ -133,7 +133,7 @@ namespace JalnoVik.Training.Badminton
 
 		private void BadmintonButtonHandlerEvent(ButtonHandler buttonObject, ButtonState buttonState)
 		{
-			if (buttonState == ButtonState.PointerDown)
+			if (buttonState == ButtonState.Down)
 			{
 				// Buttons are told apart by GameObject name, so renaming them breaks aiming.
 				if (buttonObject.name == "LeftArrow")
@@ -147,7 +147,7 @@ namespace JalnoVik.Training.Badminton
 					isAimLeft = false;
 				}
 			}
-			else if (buttonState == ButtonState.PointerUp || buttonState == ButtonState.PointerExit)
+			else if (buttonState == ButtonState.Up || buttonState == ButtonState.Exit)
 			{
 				if (buttonObject.name == "LeftArrow")
 				{

@@ -66,7 +66,7 @@ namespace JalnoVik.Training.Rowing
                 effect.transform.parent = this.transform.parent;
                 gameManager.ScoreCallback(acc);
                 Debug.Log("ASD");
-                gameManager.RemoveNode(this.gameObject);
+                gameManager.RemoveNode(this.gameObject, true);
             }
 
             public override void OnRelease()

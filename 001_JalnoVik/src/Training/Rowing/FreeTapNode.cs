@@ -54,7 +54,7 @@ namespace JalnoVik.Training.Rowing
                         tailMoving = false;
                         tail.transform.position = new Vector3(0f, 0f, 0.15f);
                         gameManager.FreeNodeFinish(amountPressed);
-                        gameManager.RemoveNode(this.gameObject);
+                        gameManager.RemoveNode(this.gameObject, true);
                     }
 
                 }

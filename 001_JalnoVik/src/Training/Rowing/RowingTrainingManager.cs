@@ -283,7 +283,7 @@ namespace JalnoVik.Training.Rowing
         {
             if (gameState == GameState.Start)
             {
-                if (buttonState == ButtonState.Pressed)
+                if (buttonState == ButtonState.Down)
                 {
                     switch (eventObject.name)
                     {
@@ -297,7 +297,7 @@ namespace JalnoVik.Training.Rowing
                             break;
                     }
                 }
-                else if (buttonState == ButtonState.Released)
+                else if (buttonState == ButtonState.Up)
                 {
                     switch (eventObject.name)
                     {

@@ -168,17 +168,17 @@ namespace JalnoVik.Training.Soccer
         #region Events
         private void SoccerControllerHandler(ButtonHandler eventObject, ButtonState buttonState)
         {
-            // Input is only read while the timer runs; a drag is applied only before TOUCHSTART
+            // Input is only read while the timer runs; a drag is applied only before Down
             // has been seen, because isTouching is then set and blocks later events until none
             // clears it.
             if (countdownBegin && !isTouching)
             {
-                if (buttonState == ButtonState.TOUCHSTART)
+                if (buttonState == ButtonState.Down)
                 {
                     isTouching = true;
                 }
 
-                if (buttonState == ButtonState.TOUCHDRAG)
+                if (buttonState == ButtonState.Moved)
                 {
                     // deltaPos is scaled down by 100 before it moves the on-screen knob, which is
                     // clamped to -4..4.
@@ -189,7 +189,7 @@ namespace JalnoVik.Training.Soccer
                     rotationZ = controllerXPos;
                 }
 
-                else if (buttonState == ButtonState.TOUCHEND)
+                else if (buttonState == ButtonState.Up)
                 {
                     isTouching = false;
                     controllerXPos = 0;

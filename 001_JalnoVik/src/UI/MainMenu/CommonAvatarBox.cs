@@ -46,7 +46,7 @@ namespace JalnoVik.UI.MainMenu
         {
             if (broadcastUpAsButtonEvent)
             {
-                CyroNix.Utility.Messenger.Broadcast<CyroNix.UI.ButtonHandler, CyroNix.UI.ButtonState, CommonAvatarBox>(eventName, this, CyroNix.UI.ButtonState.TouchUpAsButton, avatarBox);
+                CyroNix.Utility.Messenger.Broadcast<CyroNix.UI.ButtonHandler, CyroNix.UI.ButtonState, CommonAvatarBox>(eventName, this, CyroNix.UI.ButtonState.UpAsButton, avatarBox);
             }
         }
     }

@@ -58,7 +58,7 @@ namespace JalnoVik.UI.MainMenu
             {
                 unitBox = gameObject.GetComponent<CommonUnitBox>();
             }
-            CyroNix.Utility.Messenger.Broadcast<CyroNix.UI.ButtonHandler, CyroNix.UI.ButtonState, string>(eventName, this, CyroNix.UI.ButtonState.TouchUpAsButton, unitBox.UnitID);
+            CyroNix.Utility.Messenger.Broadcast<CyroNix.UI.ButtonHandler, CyroNix.UI.ButtonState, string>(eventName, this, CyroNix.UI.ButtonState.UpAsButton, unitBox.UnitID);
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using CyroNix.UI;
+using CyroNix.Utility;
 using JalnoVik.Gacha;
 using JalnoVik.UI.MainMenu.Challenge;
 using JalnoVik.UI.MainMenu.ResourceStore;

@@ -60,7 +60,7 @@ namespace JalnoVik.UI.MainMenu
             {
                 sportBox = gameObject.GetComponent<SportBox>();
             }
-            CyroNix.Utility.Messenger.Broadcast<CyroNix.UI.ButtonHandler, CyroNix.UI.ButtonState, int>(eventName, this, CyroNix.UI.ButtonState.TouchUpAsButton, sportBox.SportID);
+            CyroNix.Utility.Messenger.Broadcast<CyroNix.UI.ButtonHandler, CyroNix.UI.ButtonState, int>(eventName, this, CyroNix.UI.ButtonState.UpAsButton, sportBox.SportID);
         }
     }
 }

@@ -197,7 +197,7 @@ namespace JalnoVik.UI.MainMenu.Challenge
 					isTimerOn = false;
 					// Fires once, because the handler deactivates the popup, which stops further
 					// ticks.
-					PopupButtonEventHandler(cancelButton, ButtonState.TOUCH_UP_AS_BUTTON);
+					PopupButtonEventHandler(cancelButton, ButtonState.UpAsButton);
 				}
 			}
 		}

@@ -16,7 +16,7 @@ namespace JalnoVik.UI.MainMenu.Challenge
 
 		protected override void DoTouchUpAsButtonEvent()
 		{
-			Messenger.Broadcast<ButtonHandler, ButtonState, FriendGroup>(eventName, this, ButtonState.TOUCH_UP_AS_BUTTON, friendGroup);
+			Messenger.Broadcast<ButtonHandler, ButtonState, FriendGroup>(eventName, this, ButtonState.UpAsButton, friendGroup);
 		}
 	}
 }

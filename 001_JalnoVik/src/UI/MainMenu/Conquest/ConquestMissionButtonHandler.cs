@@ -16,7 +16,7 @@ namespace JalnoVik.UI.MainMenu.Conquest
 
 		protected override void DoTouchUpAsButtonEvent()
 		{
-			Messenger.Broadcast<ButtonHandler, ButtonState, MissionPanel>(eventName, this, ButtonState.TouchUpAsButton, missionPanel);
+			Messenger.Broadcast<ButtonHandler, ButtonState, MissionPanel>(eventName, this, ButtonState.UpAsButton, missionPanel);
 		}
 	}
 }

@@ -16,7 +16,7 @@ namespace JalnoVik.UI.MainMenu.Conquest
 
 		protected override void DoTouchUpAsButtonEvent()
 		{
-			Messenger.Broadcast<ButtonHandler, ButtonState, ConquestNationPanel>(eventName, this, ButtonState.TouchUpAsButton, conquestNationPanel);
+			Messenger.Broadcast<ButtonHandler, ButtonState, ConquestNationPanel>(eventName, this, ButtonState.UpAsButton, conquestNationPanel);
 		}
 	}
 }

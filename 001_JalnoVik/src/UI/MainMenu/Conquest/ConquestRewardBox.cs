@@ -3,6 +3,7 @@ namespace JalnoVik.UI.MainMenu.Conquest
 	using TMPro;
 	using UnityEngine;
 	using UnityEngine.UI;
+	using CyroNix;
 	using CyroNix.UI;
 	using CyroNix.Utility;
 	using JalnoVik.Data;

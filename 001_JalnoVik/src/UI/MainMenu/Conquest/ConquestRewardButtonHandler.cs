@@ -19,7 +19,7 @@ namespace JalnoVik.UI.MainMenu.Conquest
 			{
 				conquestRewardBox = gameObject.GetComponent<ConquestRewardBox>();
 			}
-			Messenger.Broadcast<ButtonHandler, ButtonState, ConquestRewardBox>(eventName, this, ButtonState.TouchUpAsButton, conquestRewardBox);
+			Messenger.Broadcast<ButtonHandler, ButtonState, ConquestRewardBox>(eventName, this, ButtonState.UpAsButton, conquestRewardBox);
 		}
 	}
 }

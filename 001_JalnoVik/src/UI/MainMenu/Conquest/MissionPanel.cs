@@ -6,6 +6,7 @@ namespace JalnoVik.UI.MainMenu.Conquest
 
 	using MongoDB.Bson;
 
+	using CyroNix;
 	using CyroNix.Networking;
 	using CyroNix.UI;
 	using CyroNix.Utility;

@@ -1,6 +1,7 @@
 namespace JalnoVik.UI.MainMenu.DailyLogin
 {
 	using JalnoVik.Data;
+	using CyroNix;
 	using CyroNix.Utility;
 	using UnityEngine;
 	using UnityEngine.UI;

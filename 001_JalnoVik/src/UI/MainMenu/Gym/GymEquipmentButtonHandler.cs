@@ -27,7 +27,7 @@ namespace JalnoVik.UI.MainMenu.Gym
         {
             // Sends the equipment as an int so listeners receive the same ID the tile was built
             // from.
-            Messenger.Broadcast<ButtonHandler, ButtonState, int>(eventName, this, ButtonState.TouchUpAsButton, (int)gymEquipment);
+            Messenger.Broadcast<ButtonHandler, ButtonState, int>(eventName, this, ButtonState.UpAsButton, (int)gymEquipment);
         }
 
         public override void ActivateObject()

@@ -252,7 +252,7 @@ namespace JalnoVik.UI.MainMenu.Gym
             // here.
             for (int i = 0; i < sportArray.Length; i++)
             {
-                if ((int) sportArray.GetValue(i) != (int) Sport.None)
+                if ((int) sportArray.GetValue(i) != (int) Sport.Null)
                     sportList.Add((int) sportArray.GetValue(i));
             }
 
@@ -475,7 +475,7 @@ namespace JalnoVik.UI.MainMenu.Gym
             List<int> equipmentList = new List<int>();
             for (int i = 0; i < equipmentArray.Length; i++)
             {
-                if ((int) equipmentArray.GetValue(i) != (int) GymEquipment.None)
+                if ((int) equipmentArray.GetValue(i) != (int) GymEquipment.Null)
                     equipmentList.Add((int) equipmentArray.GetValue(i));
             }
 

@@ -18,7 +18,7 @@ namespace JalnoVik.UI.MainMenu.Gym
             if (gymRoomBox == null)
                 gymRoomBox = gameObject.GetComponent<GymRoomBox>();
 
-            Messenger.Broadcast<ButtonHandler, ButtonState, GymRoomBox>(eventName, this, ButtonState.Pressed, gymRoomBox);
+            Messenger.Broadcast<ButtonHandler, ButtonState, GymRoomBox>(eventName, this, ButtonState.UpAsButton, gymRoomBox);
         }
     }
 }

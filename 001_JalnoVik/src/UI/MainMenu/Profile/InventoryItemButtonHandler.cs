@@ -18,7 +18,7 @@ namespace JalnoVik.UI.MainMenu.Profile
 				inventoryBox = gameObject.GetComponent<InventoryBox>();
 			}
 			
-			Messenger.Broadcast(eventName, this, ButtonState.Released, inventoryBox);
+			Messenger.Broadcast(eventName, this as ButtonHandler, ButtonState.UpAsButton, inventoryBox);
 		}
 	}
 }

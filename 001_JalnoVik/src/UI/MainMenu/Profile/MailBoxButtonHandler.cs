@@ -19,7 +19,7 @@ namespace JalnoVik.UI.MainMenu.Profile
             {
                 mailBox = gameObject.GetComponent<MailBox>();
             }
-            Messenger.Broadcast(eventName, this as ButtonHandler, ButtonState.TouchUpAsButton, mailBox);
+            Messenger.Broadcast(eventName, this as ButtonHandler, ButtonState.UpAsButton, mailBox);
         }
     }
 }

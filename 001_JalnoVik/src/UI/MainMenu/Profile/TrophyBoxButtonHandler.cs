@@ -23,7 +23,7 @@ namespace JalnoVik.UI.MainMenu.Profile
             {
                 // The argument types here must match the listener's registered signature exactly,
                 // or the Messenger cannot pair them; other trophyBoxType values broadcast nothing.
-                Messenger.Broadcast<ButtonHandler, ButtonState, CommonTrophyBox>(eventName, this, ButtonState.TouchUpInside, trophyBox as CommonTrophyBox);
+                Messenger.Broadcast<ButtonHandler, ButtonState, CommonTrophyBox>(eventName, this, ButtonState.UpAsButton, trophyBox as CommonTrophyBox);
             }
             else if(trophyBoxType == "Change")
             {

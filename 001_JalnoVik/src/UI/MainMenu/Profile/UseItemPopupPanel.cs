@@ -26,7 +26,7 @@ namespace JalnoVik.UI.MainMenu.Profile
             {
                 popupDetail = _popupDetail;
 
-                itemBox.SetItemBoxData(itemDetail);
+                itemBox.SetItemBoxData(itemDetail, -1);
                 popupTextMessage.text = "<color=green>" + itemDetail.itemName + "</color>";
                 itemDescriptionText.text = itemDetail.itemDescription;
 

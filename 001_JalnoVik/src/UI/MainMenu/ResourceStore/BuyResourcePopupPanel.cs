@@ -38,7 +38,7 @@ namespace JalnoVik.UI.MainMenu.ResourceStore
                 
                 // The price icon is named after the price type: Money gives "MoneyIcon", and any
                 // other type gives "DiamondIcon".
-                priceIcon.sprite = AssetBundleManager.RequestAsset<Sprite>("ui/resources", ((purchasedResource.priceType == ResourceType.Money) ? "Money" : "Diamond") + "Icon");
+                priceIcon.sprite = AssetBundleManager.RequestAsset<Sprite>("ui/resources", ((purchasedResource.priceType == (int)ResourceType.Money) ? "Money" : "Diamond") + "Icon");
                 priceText.text = purchasedResource.price.ToString();
                 goodsIcon.sprite = AssetBundleManager.RequestAsset<Sprite>("ui/resources", purchasedResource.goodsID);
 

@@ -20,7 +20,7 @@ namespace JalnoVik.UI.MainMenu.Store
             {
                 avatarPartGoodsBox = this.gameObject.GetComponent<AvatarPartGoodsBox>();
             }
-            Messenger.Broadcast<ButtonHandler, ButtonState, AvatarPartGoodsData>(eventName, this, ButtonState.TouchUpAsButton, avatarPartGoodsBox.goodsData);
+            Messenger.Broadcast<ButtonHandler, ButtonState, AvatarPartGoodsData>(eventName, this, ButtonState.UpAsButton, avatarPartGoodsBox.goodsData);
         }
 
         public void SetActiveState(bool isActive)

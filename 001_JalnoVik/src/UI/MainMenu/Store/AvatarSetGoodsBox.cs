@@ -22,7 +22,7 @@ namespace JalnoVik.UI.MainMenu.Store
                 avatarSetGoodsBox = gameObject.GetComponent<AvatarSetGoodsBox>();
             }
 
-            Messenger.Broadcast<ButtonHandler, ButtonState, AvatarSetGoodsData>(eventName, this, ButtonState.Released, avatarSetGoodsBox.goodsData);
+            Messenger.Broadcast<ButtonHandler, ButtonState, AvatarSetGoodsData>(eventName, this, ButtonState.UpAsButton, avatarSetGoodsBox.goodsData);
         }
 
         public void ActivateAvatarSetButton()

@@ -95,7 +95,7 @@ namespace JalnoVik.UI.MainMenu.Team
 			{
 				// Touch-down applies one step at once and starts the hold; Update takes over after
 				// 0.5 s.
-				if(buttonState == ButtonState.TouchDown)
+				if(buttonState == ButtonState.Down)
 				{
 					currPressedQuantityButton = buttonHandler;
 					isQuantityButtonHold	= true;
@@ -120,8 +120,8 @@ namespace JalnoVik.UI.MainMenu.Team
 					// Sent even when the count did not change at a bound.
 					Messenger.Broadcast("UpdateExperienceBar");
 				}
-				else if(buttonState == ButtonState.TouchUp ||
-						buttonState == ButtonState.TouchUpOutside)
+				else if(buttonState == ButtonState.Up ||
+						buttonState == ButtonState.Exit)
 				{
 					// Any release ends both the hold and the repeat.
 					currPressedQuantityButton	= null;

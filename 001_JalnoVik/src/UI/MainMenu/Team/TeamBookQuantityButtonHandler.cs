@@ -28,7 +28,7 @@ namespace JalnoVik.UI.MainMenu.Team
 
 			// Sent with three arguments, unlike the two-argument listener in TeamBookBox, so only
 			// listeners of that shape receive it.
-			Messenger.Broadcast<ButtonHandler, ButtonState, TeamBookBox>(eventName, this, ButtonState.TouchUpAsButton, teamBookBox);
+			Messenger.Broadcast<ButtonHandler, ButtonState, TeamBookBox>(eventName, this, ButtonState.UpAsButton, teamBookBox);
 		}
 	}
 }

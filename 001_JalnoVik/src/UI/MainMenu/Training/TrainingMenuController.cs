@@ -131,15 +131,15 @@ namespace JalnoVik.UI.MainMenu.Training
 			autoTrainingType = -1;
 			if (buttonObject.transform.parent.name == "SmallTrainingAuto")
 			{
-				autoTrainingType = (int)BookSize.SmallBook;
+				autoTrainingType = (int)BookSize.Small;
 			}
 			else if (buttonObject.transform.parent.name == "MediumTrainingAuto")
 			{
-				autoTrainingType = (int)BookSize.MediumBook;
+				autoTrainingType = (int)BookSize.Medium;
 			}
 			else if (buttonObject.transform.parent.name == "LargeTrainingAuto")
 			{
-				autoTrainingType = (int)BookSize.LargeBook;
+				autoTrainingType = (int)BookSize.Large;
 			}
 
 			//Check if energy is enough

@@ -42,7 +42,7 @@ namespace JalnoVik.UI.MainMenu.Training
 			List<int> tempSportArray = new List<int> ();
 			for(int i = 0; i < sportArray.Length; i++)
 			{
-				if((int)sportArray.GetValue(i) != (int)Sport.None)
+				if((int)sportArray.GetValue(i) != (int)Sport.Null)
 				{
 					tempSportArray.Add ((int)sportArray.GetValue (i));
 				}

@@ -86,7 +86,7 @@ namespace JalnoVik.UI.MainMenu.Training
             if (sportBox == null)
                 sportBox = gameObject.GetComponent<TrainingSportBox>();
 
-            Messenger.Broadcast<ButtonHandler, ButtonState, int>(eventName, this, ButtonState.TouchUpAsButton, sportBox.TrainingDetail.sportID);
+            Messenger.Broadcast<ButtonHandler, ButtonState, int>(eventName, this, ButtonState.UpAsButton, sportBox.TrainingDetail.sportID);
         }
     }
 }

@@ -17,7 +17,7 @@ namespace JalnoVik.UI.MainMenu.ResourceStore.Diamond
         //Broadcast event by string name
         protected override void DoTouchUpAsButtonEvent()
         {
-            Messenger.Broadcast<ButtonHandler, ButtonState, ResourceGoodsData>( eventName, this, ButtonState.TouchUpInside, diamondBox.ResourceGoodsData);
+            Messenger.Broadcast<ButtonHandler, ButtonState, ResourceGoodsData>( eventName, this, ButtonState.UpAsButton, diamondBox.ResourceGoodsData);
         }
 
     }

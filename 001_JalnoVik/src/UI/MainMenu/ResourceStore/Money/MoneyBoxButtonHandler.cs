@@ -12,7 +12,7 @@ namespace JalnoVik.UI.MainMenu.ResourceStore.Money
         {
             // Carries the box's goods data with the event so the controller knows which pack was
             // tapped without looking it up.
-            Messenger.Broadcast<ButtonHandler, ButtonState, ResourceGoodsData>(eventName, this, ButtonState.TouchUp, moneyBox.ResourceGoodsData);
+            Messenger.Broadcast<ButtonHandler, ButtonState, ResourceGoodsData>(eventName, this, ButtonState.UpAsButton, moneyBox.ResourceGoodsData);
         }
     }
 }

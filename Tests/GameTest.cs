@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using GameServer;
+using JalnoVik.Host;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace JalnoVik.Tests
+{
+    /// <summary>
+    /// A job's test: the server stand-in on a free port, and a freshly started device (the
+    /// game's static state as after a restart) driven through the start program's commands.
+    /// </summary>
+    public abstract class GameTest : EngineTest
+    {
+        protected readonly RunningServer server;
+        protected readonly StringWriter output = new StringWriter();
+        protected Device device;
+
+        protected GameTest(params string[] serverSettings)
+        {
+            RestartProcessStatics();
+            string root = JalnoVik.Host.Program.FindRepositoryRoot();
+            ServerSettings settings = ServerSettings.FromArgsAndEnvironment(serverSettings.Concat(new[] { "--port", "0", "--data", Path.Combine(root, "001_JalnoVik") }).ToArray());
+            server = GameServer.Program.Start(settings);
+            device = JalnoVik.Host.Program.Start(root, server.Port, dataPath, output);
+        }
+
+        public override void Dispose()
+        {
+            base.Dispose();
+            server.Stop();
+        }
+
+        /// <summary>
+        /// Runs start-program commands, one a line.
+        /// </summary>
+        protected void Play(params string[] commands)
+        {
+            foreach (string command in commands)
+            {
+                device.Run(command);
+            }
+        }
+
+        protected string Shown
+        {
+            get { return string.Join("\n", device.Screen()); }
+        }
+
+        protected bool IsLoaded(string scene)
+        {
+            return SceneManager.GetSceneByName(scene).isLoaded;
+        }
+
+        /// <summary>
+        /// Static fields of the game and framework go back to their initial values, as when the
+        /// app process starts again.
+        /// </summary>
+        private static void RestartProcessStatics()
+        {
+            foreach (Assembly assembly in new[] { typeof(CyroNix.ApplicationManager).Assembly, typeof(JalnoVik.Data.PlayerData).Assembly })
+            {
+                foreach (Type type in assembly.GetTypes().SelectMany(ClosedTypes).Distinct())
+                {
+                    foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (!field.IsLiteral && !field.IsInitOnly)
+                            field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+                    }
+                    if (type.TypeInitializer != null)
+                        type.TypeInitializer.Invoke(null, null);
+                }
+            }
+        }
+
+        private static IEnumerable<Type> ClosedTypes(Type type)
+        {
+            for (Type t = type; t != null; t = t.BaseType)
+            {
+                if (!t.ContainsGenericParameters)
+                    yield return t;
+            }
+        }
+    }
+}

@@ -1,0 +1,210 @@
+// Stand-in for the Unity engine: the message side of the physics step. There is no rigid-body
+// simulation; once per frame, right after FixedUpdate (skipped while Time.timeScale is 0), the
+// world bounding boxes of the enabled colliders on active GameObjects are tested pairwise, and
+// pairs that start, go on or stop overlapping (touching counts) get Unity's messages:
+// - OnTriggerEnter/Stay/Exit(Collider other) when either collider is a trigger and at least one
+//   of them has a Rigidbody (its own or a parent's, kinematic or not), as in Unity;
+// - OnCollisionEnter/Stay/Exit(Collision other) when neither is a trigger and at least one has a
+//   non-kinematic Rigidbody.
+// Colliders of the same Rigidbody, and pairs without any Rigidbody, never report. Each message goes
+// to every MonoBehaviour (enabled or not, as in Unity) on the collider's GameObject and, when the
+// collider belongs to a Rigidbody on another GameObject, on that one too. As in Unity, a pair that
+// ends because a collider was disabled, deactivated or destroyed gets no Exit.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    internal static class Contacts
+    {
+        private enum Kind
+        {
+            None,
+            Trigger,
+            Collision
+        }
+
+        private sealed class Pair
+        {
+            public Collider a;
+            public Collider b;
+            public Kind kind;
+            public Bounds boxA;
+            public Bounds boxB;
+        }
+
+        private static List<Pair> touching = new List<Pair>();
+
+        internal static void Clear()
+        {
+            touching.Clear();
+        }
+
+        internal static void Step()
+        {
+            List<Collider> colliders = new List<Collider>();
+            foreach (GameObject go in Engine.AllGameObjects())
+            {
+                if (go.isAsset || !go.activeInHierarchy) continue;
+                foreach (Component c in go.components)
+                {
+                    Collider collider = c as Collider;
+                    if (collider != null && !collider.isDestroyed && collider.enabled) colliders.Add(collider);
+                }
+            }
+            if (colliders.Count < 2 && touching.Count == 0) return;
+
+            int n = colliders.Count;
+            Bounds[] boxes = new Bounds[n];
+            Rigidbody[] bodies = new Rigidbody[n];
+            for (int i = 0; i < n; i++)
+            {
+                boxes[i] = colliders[i].bounds;
+                bodies[i] = colliders[i].attachedRigidbody;
+            }
+
+            List<Pair> now = new List<Pair>();
+            for (int i = 0; i < n; i++)
+            {
+                for (int j = i + 1; j < n; j++)
+                {
+                    Kind kind = KindOf(colliders[i], bodies[i], colliders[j], bodies[j]);
+                    if (kind == Kind.None || !Overlap(boxes[i], boxes[j])) continue;
+                    Pair p = new Pair();
+                    p.a = colliders[i];
+                    p.b = colliders[j];
+                    p.kind = kind;
+                    p.boxA = boxes[i];
+                    p.boxB = boxes[j];
+                    now.Add(p);
+                }
+            }
+
+            List<Pair> before = touching;
+            touching = now;
+            foreach (Pair p in now)
+            {
+                Pair old = Find(before, p.a, p.b);
+                bool stay = old != null && old.kind == p.kind;
+                if (old != null && !stay) SendPair(old, false, true);
+                SendPair(p, stay, false);
+            }
+            foreach (Pair old in before)
+            {
+                if (Find(now, old.a, old.b) != null) continue;
+                if (!Usable(old.a) || !Usable(old.b)) continue;
+                SendPair(old, false, true);
+            }
+        }
+
+        private static Kind KindOf(Collider a, Rigidbody bodyA, Collider b, Rigidbody bodyB)
+        {
+            if (bodyA == null && bodyB == null) return Kind.None;
+            if (bodyA != null && ReferenceEquals(bodyA, bodyB)) return Kind.None;
+            if (a.isTrigger || b.isTrigger) return Kind.Trigger;
+            bool dynamicA = bodyA != null && !bodyA.isKinematic;
+            bool dynamicB = bodyB != null && !bodyB.isKinematic;
+            return dynamicA || dynamicB ? Kind.Collision : Kind.None;
+        }
+
+        private static bool Overlap(Bounds a, Bounds b)
+        {
+            Vector3 aMin = a.min, aMax = a.max, bMin = b.min, bMax = b.max;
+            return aMin.x <= bMax.x && bMin.x <= aMax.x
+                && aMin.y <= bMax.y && bMin.y <= aMax.y
+                && aMin.z <= bMax.z && bMin.z <= aMax.z;
+        }
+
+        private static Pair Find(List<Pair> list, Collider a, Collider b)
+        {
+            foreach (Pair p in list)
+            {
+                if ((ReferenceEquals(p.a, a) && ReferenceEquals(p.b, b)) || (ReferenceEquals(p.a, b) && ReferenceEquals(p.b, a))) return p;
+            }
+            return null;
+        }
+
+        private static bool Usable(Collider c)
+        {
+            return !c.isDestroyed && c.enabled && c.gameObject != null && c.gameObject.activeInHierarchy;
+        }
+
+        // Tells both sides; stay: the pair was already touching; exit: it has stopped touching.
+        private static void SendPair(Pair p, bool stay, bool exit)
+        {
+            if (p.kind == Kind.Trigger)
+            {
+                Deliver(p.a, p.b, p.kind, stay, exit, null);
+                Deliver(p.b, p.a, p.kind, stay, exit, null);
+            }
+            else
+            {
+                Deliver(p.a, p.b, p.kind, stay, exit, MakeCollision(p.a, p.boxA, p.b, p.boxB));
+                Deliver(p.b, p.a, p.kind, stay, exit, MakeCollision(p.b, p.boxB, p.a, p.boxA));
+            }
+        }
+
+        private static void Deliver(Collider self, Collider other, Kind kind, bool stay, bool exit, Collision collision)
+        {
+            if (self.isDestroyed || self.gameObject == null) return;
+            List<GameObject> receivers = new List<GameObject> { self.gameObject };
+            Rigidbody body = self.attachedRigidbody;
+            if (body != null && body.gameObject != self.gameObject) receivers.Add(body.gameObject);
+            foreach (GameObject go in receivers)
+            {
+                foreach (Component c in go.components.ToArray())
+                {
+                    MonoBehaviour mb = c as MonoBehaviour;
+                    if (mb == null || mb.isDestroyed || !go.activeInHierarchy) continue;
+                    MessageTable table = mb.messages;
+                    if (table == null || !table.HasContactMessages) continue;
+                    if (kind == Kind.Trigger)
+                    {
+                        Engine.Send(mb, exit ? table.OnTriggerExit : stay ? table.OnTriggerStay : table.OnTriggerEnter, other);
+                    }
+                    else
+                    {
+                        Engine.Send(mb, exit ? table.OnCollisionExit : stay ? table.OnCollisionStay : table.OnCollisionEnter, collision);
+                    }
+                }
+            }
+        }
+
+        // The collision as seen from self: the other side, and one contact in the middle of the
+        // overlap, its normal along the axis of least penetration pointing from other to self.
+        private static Collision MakeCollision(Collider self, Bounds selfBox, Collider other, Bounds otherBox)
+        {
+            Collision collision = new Collision();
+            collision.m_Collider = other;
+            collision.m_Rigidbody = other.attachedRigidbody;
+            Rigidbody selfBody = self.attachedRigidbody;
+            Vector3 selfVelocity = selfBody != null ? selfBody.velocity : Vector3.zero;
+            Vector3 otherVelocity = collision.m_Rigidbody != null ? collision.m_Rigidbody.velocity : Vector3.zero;
+            collision.m_RelativeVelocity = selfVelocity - otherVelocity;
+
+            Vector3 lo = Vector3.Max(selfBox.min, otherBox.min);
+            Vector3 hi = Vector3.Min(selfBox.max, otherBox.max);
+            int axis = 0;
+            float least = float.MaxValue;
+            for (int i = 0; i < 3; i++)
+            {
+                float depth = hi[i] - lo[i];
+                if (depth < least)
+                {
+                    least = depth;
+                    axis = i;
+                }
+            }
+            Vector3 normal = Vector3.zero;
+            normal[axis] = selfBox.center[axis] >= otherBox.center[axis] ? 1f : -1f;
+            ContactPoint contact = new ContactPoint();
+            contact.m_Point = (lo + hi) * 0.5f;
+            contact.m_Normal = normal;
+            contact.m_ThisCollider = self;
+            contact.m_OtherCollider = other;
+            contact.m_Separation = -Math.Max(0f, least);
+            collision.m_Contacts = new[] { contact };
+            return collision;
+        }
+    }
+}
