@@ -29,6 +29,17 @@ namespace JalnoVik.Tests
             device = JalnoVik.Host.Program.Start(root, server.Port, dataPath, output);
         }
 
+        /// <summary>
+        /// Closes the app and opens it again, on this device's storage or on another device's.
+        /// </summary>
+        protected void Restart(string storage)
+        {
+            Engine.Reset();
+            CyroNix.Utility.Messenger.Cleanup();
+            RestartProcessStatics();
+            device = JalnoVik.Host.Program.Start(JalnoVik.Host.Program.FindRepositoryRoot(), server.Port, storage, output);
+        }
+
         public override void Dispose()
         {
             base.Dispose();
@@ -56,11 +67,36 @@ namespace JalnoVik.Tests
             return SceneManager.GetSceneByName(scene).isLoaded;
         }
 
+        private static readonly Dictionary<FieldInfo, object> initialStatics = new Dictionary<FieldInfo, object>();
+
         /// <summary>
-        /// Static fields of the game and framework go back to their initial values, as when the
+        /// Records the game's and framework's static fields as a freshly started process has
+        /// them, before any test runs.
+        /// </summary>
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void RecordProcessStatics()
+        {
+            foreach (FieldInfo field in GameStatics())
+            {
+                System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(field.DeclaringType.TypeHandle);
+                initialStatics[field] = field.GetValue(null);
+            }
+        }
+
+        /// <summary>
+        /// Static fields go back to their initial values (collections empty again), as when the
         /// app process starts again.
         /// </summary>
         private static void RestartProcessStatics()
+        {
+            foreach (KeyValuePair<FieldInfo, object> initial in initialStatics)
+            {
+                object value = initial.Value is System.Collections.ICollection ? Activator.CreateInstance(initial.Value.GetType()) : initial.Value;
+                initial.Key.SetValue(null, value);
+            }
+        }
+
+        private static IEnumerable<FieldInfo> GameStatics()
         {
             foreach (Assembly assembly in new[] { typeof(CyroNix.ApplicationManager).Assembly, typeof(JalnoVik.Data.PlayerData).Assembly })
             {
@@ -69,10 +105,8 @@ namespace JalnoVik.Tests
                     foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
                         if (!field.IsLiteral && !field.IsInitOnly)
-                            field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+                            yield return field;
                     }
-                    if (type.TypeInitializer != null)
-                        type.TypeInitializer.Invoke(null, null);
                 }
             }
         }
