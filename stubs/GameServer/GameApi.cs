@@ -30,11 +30,23 @@ namespace GameServer
         public void Map(IEndpointRouteBuilder routes)
         {
             MapAccount(routes);
+            MapMainMenu(routes);
+            MapShop(routes);
+            MapProfile(routes);
+            MapProgress(routes);
+            MapSocial(routes);
 
             // Any other /api path: the token is checked first, as every protected call does.
             routes.MapMethods("/api/{**path}", new[] { "GET", "POST" }, (HttpContext context, string path) => Protected(context, (player, request) =>
                 Wire.Failure("This server does not answer /api/" + path + " yet"), 404));
         }
+
+        // Each area of the game API maps its paths in its own GameApi.<Area>.cs file.
+        partial void MapMainMenu(IEndpointRouteBuilder routes);
+        partial void MapShop(IEndpointRouteBuilder routes);
+        partial void MapProfile(IEndpointRouteBuilder routes);
+        partial void MapProgress(IEndpointRouteBuilder routes);
+        partial void MapSocial(IEndpointRouteBuilder routes);
 
         /// <summary>
         /// Runs a token-protected call: reads the body (POST), finds the player of the

@@ -108,6 +108,10 @@ namespace UnityEngine
         /// shared.</summary>
         public static Func<Type, bool> ShareInScene { get; set; }
 
+        /// <summary>For a component type a scene creates, the other component types its scene file
+        /// holds on the same object. Null: none.</summary>
+        public static Func<Type, IEnumerable<Type>> SceneCompanions { get; set; }
+
         public static void RegisterScene(string name, params Type[] rootComponents)
         {
             SceneManager.Register(name, rootComponents ?? new Type[0]);

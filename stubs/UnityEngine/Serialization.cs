@@ -8,6 +8,7 @@
 // - SceneBuilder: what a scene file would provide. It creates the registered root components and
 //   gives every empty serialized reference an object.
 using System;
+using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
@@ -332,7 +333,11 @@ namespace UnityEngine
                 }
                 for (int i = 0; i < roots.Count; i++)
                 {
-                    if (rootComponents[i] != null) Fill(rootComponents[i], build, roots[i], 0);
+                    if (rootComponents[i] != null)
+                    {
+                        Fill(rootComponents[i], build, roots[i], 0);
+                        AddCompanions(rootComponents[i], build, roots[i], 0);
+                    }
                 }
             }
             finally
@@ -415,7 +420,23 @@ namespace UnityEngine
             if (c == null) return null;
             if (share) build.shared[type] = c;
             Fill(c, build, root, depth + 1);
+            AddCompanions(c, build, root, depth + 1);
             return c;
+        }
+
+        /// <summary>The other components the scene file holds on the same object as this one
+        /// (Engine.SceneCompanions), added and filled the same way.</summary>
+        private static void AddCompanions(Component c, BuildState build, GameObject root, int depth)
+        {
+            if (Engine.SceneCompanions == null) return;
+            foreach (Type companionType in Engine.SceneCompanions(c.GetType()))
+            {
+                if (c.gameObject.GetComponents<Component>().Any(existing => companionType.IsInstanceOfType(existing))) continue;
+                Component companion = c.gameObject.AddComponent(companionType);
+                if (companion == null) continue;
+                if (!build.shared.ContainsKey(companionType) && (Engine.ShareInScene == null || Engine.ShareInScene(companionType))) build.shared[companionType] = companion;
+                Fill(companion, build, root, depth + 1);
+            }
         }
     }
 }
