@@ -46,6 +46,35 @@ namespace JalnoVik.Tests
             server.Stop();
         }
 
+        protected void SignUp(string nick, string email, string password)
+        {
+            Play("tap InstructionBox LoadingButtonEvent",
+                "tap CreateNewAccountButton LoginButtonEvent",
+                "type UsernameTextField LoginTextEvent " + nick,
+                "type EmailTextField LoginTextEvent " + email,
+                "type PasswordTextField LoginTextEvent " + password,
+                "tap SignUpButton RegisterButtonEvent");
+        }
+
+        protected void RegisterTeam(string team)
+        {
+            Play("tap Flag#28 FlagButtonEvent",
+                "type UsernameTextField@playerNameText UsernameEvent " + team,
+                "tap NextButton NextButtonEvent",
+                "tap FemaleButton#1 GenderButtonEvent",
+                "tap SkinButton#2 SkinColorEvent",
+                "tap ConfirmButton ConfirmButtonEvent");
+        }
+
+        /// <summary>
+        /// A new user signs up and registers a team: the main menu is open afterwards.
+        /// </summary>
+        protected void NewPlayerInMainMenu(string nick, string email, string team)
+        {
+            SignUp(nick, email, "secret12");
+            RegisterTeam(team);
+        }
+
         /// <summary>
         /// Runs start-program commands, one a line.
         /// </summary>

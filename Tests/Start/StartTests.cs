@@ -14,26 +14,6 @@ namespace JalnoVik.Tests.Start
     /// </summary>
     public class StartTests : GameTest
     {
-        private void SignUp(string nick, string email, string password)
-        {
-            Play("tap InstructionBox LoadingButtonEvent",
-                "tap CreateNewAccountButton LoginButtonEvent",
-                "type UsernameTextField LoginTextEvent " + nick,
-                "type EmailTextField LoginTextEvent " + email,
-                "type PasswordTextField LoginTextEvent " + password,
-                "tap SignUpButton RegisterButtonEvent");
-        }
-
-        private void RegisterTeam(string team)
-        {
-            Play("tap Flag#28 FlagButtonEvent",
-                "type UsernameTextField@playerNameText UsernameEvent " + team,
-                "tap NextButton NextButtonEvent",
-                "tap FemaleButton#1 GenderButtonEvent",
-                "tap SkinButton#2 SkinColorEvent",
-                "tap ConfirmButton ConfirmButtonEvent");
-        }
-
         [Fact]
         public void LoadingDownloadsDataAndBundlesThenOpensLogin()
         {
