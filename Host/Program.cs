@@ -63,6 +63,7 @@ namespace JalnoVik.Host
             Engine.PersistentDataPath = storage;
             Engine.ResourcesPath = Resources(root, port, storage);
             Scenes.Register();
+            Engine.AwaitingReplies = NetworkLink.Awaiting;
             SceneManager.LoadScene("LoadingScene");
             Device device = new Device(output);
             device.Settle();
@@ -70,8 +71,8 @@ namespace JalnoVik.Host
         }
 
         /// <summary>
-        /// The shipped resources name the server at port 5080; for another port the device gets a
-        /// copy that names that one.
+        /// The shipped resources name the server at port 5080 (its TCP endpoint at 5081); for another
+        /// port the device gets a copy that names that one.
         /// </summary>
         private static string Resources(string root, int port, string storage)
         {
@@ -83,7 +84,8 @@ namespace JalnoVik.Host
             Directory.CreateDirectory(copy);
             foreach (string file in Directory.GetFiles(shipped, "*.json"))
             {
-                string text = File.ReadAllText(file).Replace("127.0.0.1:5080", "127.0.0.1:" + port);
+                string text = File.ReadAllText(file).Replace("127.0.0.1:5080", "127.0.0.1:" + port)
+                    .Replace("\"serverPort\": " + ServerSettings.TcpPortFor(5080), "\"serverPort\": " + ServerSettings.TcpPortFor(port));
                 File.WriteAllText(Path.Combine(copy, Path.GetFileName(file)), text);
             }
             return copy;

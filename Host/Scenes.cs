@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using CyroNix.UI;
 using JalnoVik.Competition.Archery;
 using JalnoVik.Competition.Badminton;
@@ -32,6 +33,48 @@ namespace JalnoVik.Host
     /// </summary>
     public static class Scenes
     {
+        /// <summary>
+        /// The lists of widgets, rows and tabs that the scene files fill and the code reaches by
+        /// position ("object.field" or "ComponentType.field", see Engine.SceneListLength).
+        /// </summary>
+        private static readonly Dictionary<string, int> ListLengths = new Dictionary<string, int>
+        {
+            { "profileTabGroup.tabList", 5 },
+            { "tutorialManager.tutorialPages", 3 },
+            { "storeTabGroup.tabList", 3 },
+            { "TournamentSceneUIController.tournamentPanelList", 4 },
+            { "MainTabUIController.goodsBoxes", 3 },
+            { "TrainingSelectionPopupPanel.trainingAutoPanel", 3 },
+            { "ConquestMenuUIController.conquestMissionDetailMedalSpriteList", 3 },
+            { "ConquestMenuUIController.conquestMissionDetailMissionTextList", 3 },
+            { "MissionPanel.medalSpriteList", 3 },
+            { "TournamentSceneUIController.rewardObjectList", 4 },
+            { "TournamentSceneUIController.eventRewardObjectList", 4 },
+            { "TournamentSceneUIController.sportGroupList", 8 },
+            { "TournamentResult.sportList", 8 },
+            { "TournamentResult.resultList", 8 },
+            { "TournamentEventResult.sportList", 8 },
+            { "TournamentEventResult.resultList", 8 },
+            { "ResultBar.scoreList", 8 },
+            { "TournamentLeaderboard.leaderboardList", 7 },
+            { "TournamentEventLeaderboard.leaderboardList", 7 },
+            { "TournamentResultPopupPanel.starSprite", 6 },
+            { "GachaSceneController.elevenGacha", 11 },
+            { "BuyAvatarPopupPanel.avatarsBox", 3 },
+            { "sortTabGroup.tabList", 3 },
+            { "TrophyTabUIController.trophyBoxList", 3 },
+            { "AttributesDescriptionPopupPanel.attributesName", 3 },
+            { "AttributesDescriptionPopupPanel.attributesDescription", 3 },
+            { "UseBookPopupPanel.bookBoxList", 3 },
+            { "GymMenuUIController.attributeLabelText", 3 },
+            { "GymMenuUIController.attributeValueText", 3 },
+            { "GymMenuUIController.promoteProgressIcon", 2 },
+            { "TeamMenuUIController.attributeLabelText", 3 },
+            { "TeamMenuUIController.attributeValueText", 3 },
+            { "TeamMenuUIController.promoteProgressIcon", 2 },
+            { "friendTabGroup.tabList", 3 },
+        };
+
         public static void Register()
         {
             Engine.RegisterScene("LoadingScene", typeof(LoadingSceneController));
@@ -50,7 +93,7 @@ namespace JalnoVik.Host
             Engine.RegisterScene("FootballTraining", typeof(FootballTraining));
             Engine.RegisterScene("PencakSilatCompetition", typeof(PencakSilatTournament));
             Engine.RegisterScene("PencakSilatTraining", typeof(PencakSilatTrainingManager));
-            Engine.RegisterScene("PoleVaultCompetition", typeof(PoleVaultTournament));
+            Engine.RegisterScene("PoleVaultCompetition", typeof(PoleVaultTournament), typeof(SceneCamera));
             Engine.RegisterScene("PoleVaultTraining", typeof(PoleVaultTrainingGame));
             Engine.RegisterScene("RowingCompetition", typeof(RowingCompetition));
             Engine.RegisterScene("RowingTraining", typeof(RowingTrainingManager));
@@ -72,9 +115,22 @@ namespace JalnoVik.Host
                 return ui != null ? new[] { ui } : System.Type.EmptyTypes;
             };
 
+            Engine.SceneListLength = path =>
+            {
+                int length;
+                return ListLengths.TryGetValue(path, out length) ? length : 0;
+            };
+
+            // A popup waits hidden in the scene until the code shows it (BasePopupPanel.ShowPopup).
+            Engine.SceneStartsHidden = type => typeof(BasePopupPanel).IsAssignableFrom(type);
+
             Engine.ShareInScene = type => type.Assembly != typeof(GameObject).Assembly
                 && !typeof(TouchableObject).IsAssignableFrom(type)
                 && !(type.Namespace ?? string.Empty).StartsWith("CyroNix.UI");
+
+            DeveloperScenes.Register();
+            MiniGameScenes.Register();
+            SportScenes.Register();
         }
     }
 }

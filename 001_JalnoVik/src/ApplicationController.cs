@@ -149,6 +149,7 @@ public class ApplicationController : MonoBehaviour
 	private void LoginCallback(BsonDocument data)
 	{
 		Debug.Log("<color=red>LoginCallback</color>");
+		HttpNetwork.SetToken(data["Token"].AsString);
 		PlayerData.SetupPlayerData(data);
 
 		if (loadingPanel != null)

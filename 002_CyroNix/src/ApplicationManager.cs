@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 using CyroNix.Login;
+using CyroNix.Networking;
 using CyroNix.SocialMedia;
 using CyroNix.Utility;
 
@@ -49,6 +50,7 @@ namespace CyroNix
             yield return CoroutineHelper.StartQualetraCoroutine(InitializeAssetBundleManager());
             yield return CoroutineHelper.StartQualetraCoroutine(InitializeLoginManager());
             yield return CoroutineHelper.StartQualetraCoroutine(InitializeSocialMediaManager());
+            yield return CoroutineHelper.StartQualetraCoroutine(InitializeNetworkManager());
         }
 
         private IEnumerator InitializeApplicationData()
@@ -119,6 +121,24 @@ namespace CyroNix
                 isError = true;
                 errorCode = SocialMediaManager.ErrorCode;
                 Debug.Log("Error initialize social media manager " + errorCode);
+                yield return null;
+            }
+        }
+
+        private IEnumerator InitializeNetworkManager()
+        {
+            if (isError)
+                yield break;
+
+            //Initialize network manager (it connects only when the configuration's useServer is set)
+            if (!QualetraNetworkManager.Initialized)
+                yield return CoroutineHelper.StartQualetraCoroutine(QualetraNetworkManager.Instance.InitializeNetworkManager());
+
+            if (!QualetraNetworkManager.Initialized)
+            {
+                isError = true;
+                errorCode = QualetraNetworkManager.ErrorCode;
+                Debug.Log("Error initialize network manager " + errorCode);
                 yield return null;
             }
         }

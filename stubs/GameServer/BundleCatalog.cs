@@ -145,6 +145,7 @@ namespace GameServer
             Add("ui/event/tournament", "TORMENEXBadge");                     // + event tournament IDs (not listed)
             Add("ui/profile", "GiftIcon");
             Add("ui/news", "NWS0001TabBtn", "NWS0001TabBtnActive", "NWS0001Banner"); // NWS0001 = the QR tab (NewsMenuController)
+            Add("ui/news", "NWS0002TabBtn", "NWS0002TabBtnActive", "NWS0002Banner"); // the second news tab (/api/news lists the banners)
             Add("ui/resources", "MoneyIcon", "DiamondIcon", "EnergyIcon");   // ItemBox, store popups, mail attachments
             foreach (int sportID in StaticData.SportIDs)
             {

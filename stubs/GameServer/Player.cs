@@ -75,6 +75,10 @@ namespace GameServer
         public List<GymRoom> GymRooms = new List<GymRoom>();
         public List<MailRecord> Mail = new List<MailRecord>();
         public List<BoostRecord> Boosts = new List<BoostRecord>();
+        /// <summary>Conquest medals, claimed conquest rewards, event points and what is being played (GameApi.Progress.cs).</summary>
+        public ProgressRecord Progress = new ProgressRecord();
+        /// <summary>The UTC days the player claimed the daily login reward (/api/daily-login/claim).</summary>
+        public List<DateTime> DailyLoginDays = new List<DateTime>();
 
         /// <summary>PlayerData.MaxEnergy: 20 at level 1, one more per level.</summary>
         public int MaxEnergy { get { return 20 + Level - 1; } }
@@ -105,6 +109,20 @@ namespace GameServer
             }
             int passed = (int)Math.Floor((utcNow - EnergyRegenStartUtc).TotalSeconds);
             return Math.Max(1, EnergyRegenSeconds - passed);
+        }
+
+        /// <summary>GET /api/daily-login DailyLoginData: bit (day - 1) set for each claimed day of that month.</summary>
+        public int DailyLoginBits(int year, int month)
+        {
+            int bits = 0;
+            foreach (DateTime day in DailyLoginDays)
+            {
+                if (day.Year == year && day.Month == month)
+                {
+                    bits |= 1 << (day.Day - 1);
+                }
+            }
+            return bits;
         }
 
         public int Achievement(string key)

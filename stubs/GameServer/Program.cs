@@ -5,6 +5,7 @@
 //   /bundles/..., /localization/...  asset bundles and the language bundles
 //   /accounts/API/*.php              Dalvevan account service
 //   /api/...                         game API (ServerUrls)
+// and, on the next port (ServerSettings.TcpPortFor), the TCP endpoint of the network manager.
 // Main runs it until Ctrl+C (or, with --write-bundles, writes the blank asset bundles and exits);
 // Start runs it in-process (for tests) and returns a handle to stop it.
 
@@ -106,7 +107,7 @@ namespace GameServer
             {
                 boundPort = new Uri(addresses.Addresses.First()).Port;
             }
-            return new RunningServer(app, state, settings, boundPort);
+            return new RunningServer(app, state, settings, boundPort) { Tcp = new TcpEndpoint(state, ServerSettings.TcpPortFor(boundPort)) };
         }
     }
 
@@ -117,6 +118,9 @@ namespace GameServer
         public ServerState State { get; private set; }
         public ServerSettings Settings { get; private set; }
         public int Port { get; private set; }
+
+        /// <summary>The TCP endpoint of the network manager, on ServerSettings.TcpPortFor(Port).</summary>
+        public TcpEndpoint Tcp { get; internal set; }
 
         /// <summary>http://127.0.0.1:port (the game API base address).</summary>
         public string BaseUrl { get { return "http://127.0.0.1:" + Port; } }
@@ -142,6 +146,10 @@ namespace GameServer
                 return;
             }
             stopped = true;
+            if (Tcp != null)
+            {
+                Tcp.Dispose();
+            }
             await App.StopAsync();
             await App.DisposeAsync();
         }

@@ -15,6 +15,12 @@ namespace GameServer
     {
         public const int DefaultPort = 5080;
 
+        /// <summary>The TCP endpoint's port for an HTTP port: the next one (5081 beside 5080, as in the ApplicationConfiguration resource).</summary>
+        public static int TcpPortFor(int httpPort)
+        {
+            return httpPort + 1;
+        }
+
         /// <summary>TCP port on 127.0.0.1. 0 lets the system pick a free port.</summary>
         public int Port = DefaultPort;
 

@@ -51,6 +51,18 @@ namespace GameServer
         /// <summary>Game API: issued tokens (one live token per player) to UserID.</summary>
         public readonly Dictionary<string, string> Tokens = new Dictionary<string, string>(StringComparer.Ordinal);
 
+        /// <summary>Game API: challenges between friends, oldest first (ChallengeID = position + 1).</summary>
+        public readonly List<Challenge> Challenges = new List<Challenge>();
+
+        /// <summary>Game API: the tournaments, their rounds and rooms (GameApi.Progress.cs).</summary>
+        public readonly TournamentBoard Tournaments = new TournamentBoard();
+
+        /// <summary>Game API: registered QR cards (QRID to the UserID that registered it).</summary>
+        public readonly Dictionary<string, string> QRCards = new Dictionary<string, string>(StringComparer.Ordinal);
+
+        /// <summary>Game API: store transactions whose diamonds were credited (/api/store/buy-diamond).</summary>
+        public readonly HashSet<string> StoreTransactions = new HashSet<string>(StringComparer.Ordinal);
+
         private int userCounter;
 
         public Account FindAccountByEmail(string email)

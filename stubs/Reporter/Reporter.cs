@@ -3,36 +3,29 @@
 // from OnGUI, which may run several times a frame) prints on the console, the device's screen,
 // each collected line not printed before (then forgets it), as "[Reporter] <line>".
 //
-// Where the lines come from: the engine stand-in's Debug class writes to Console.Error and has no
-// event for listeners, and it has no Application.logMessageReceived. The Reporter therefore
-// subscribes to the event `public static event System.Action<string> LogWritten` of
-// UnityEngine.Debug, raised with each line the log writes, as soon as the engine has it; it looks
-// the event up by reflection so that it builds against the engine with or without it. Without the
-// event it collects nothing.
+// Where the lines come from: the engine stand-in has no Application.logMessageReceived; the
+// Reporter subscribes to UnityEngine.Debug.LogWritten, raised with each line the log writes.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 public class Reporter : MonoBehaviour
 {
-    private static readonly EventInfo logEvent = typeof(Debug).GetEvent("LogWritten", BindingFlags.Public | BindingFlags.Static);
-
     private readonly object gate = new object();
     private readonly List<string> lines = new List<string>();
     private Action<string> handler;
 
     private void OnEnable()
     {
-        if (logEvent == null || handler != null) return;
+        if (handler != null) return;
         handler = Capture;
-        logEvent.AddEventHandler(null, handler);
+        Debug.LogWritten += handler;
     }
 
     private void OnDisable()
     {
         if (handler == null) return;
-        logEvent.RemoveEventHandler(null, handler);
+        Debug.LogWritten -= handler;
         handler = null;
     }
 

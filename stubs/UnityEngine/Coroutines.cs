@@ -104,6 +104,11 @@ namespace UnityEngine
         internal bool m_IsDone;
         internal float m_Progress;
 
+        public AsyncOperation()
+        {
+            Engine.TrackOperation(this);
+        }
+
         public bool isDone { get { return GetIsDone(); } }
         public float progress { get { return GetProgress(); } }
 

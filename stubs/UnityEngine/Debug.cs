@@ -1,11 +1,15 @@
 // Stand-in for the Unity engine: Debug, the log. Messages go to Console.Error; exceptions are also
-// kept in Engine.Exceptions. DrawLine draws nothing.
+// kept in Engine.Exceptions. Each line written is also raised as LogWritten (for log viewers such
+// as the Reporter), on the thread that logged it. DrawLine draws nothing.
 using System;
 
 namespace UnityEngine
 {
     public static class Debug
     {
+        /// <summary>Raised with each line the log writes (as on the console), from any thread.</summary>
+        public static event Action<string> LogWritten;
+
         public static void Log(object message)
         {
             Write(string.Empty, message);
@@ -57,6 +61,7 @@ namespace UnityEngine
         {
             Engine.RecordException(exception);
             Console.Error.WriteLine("Exception: " + exception);
+            Raise("Exception: " + exception);
         }
 
         public static void LogException(Exception exception, Object context)
@@ -71,6 +76,13 @@ namespace UnityEngine
             else if (message is Object && !(Object)message) text = "null";
             else text = message.ToString();
             Console.Error.WriteLine(prefix + text);
+            Raise(prefix + text);
+        }
+
+        private static void Raise(string line)
+        {
+            Action<string> listeners = LogWritten;
+            if (listeners != null) listeners(line);
         }
     }
 }

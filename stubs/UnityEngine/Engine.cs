@@ -6,8 +6,8 @@
 // Frame order: input, finished async operations, Start (for scripts created before this frame),
 // FixedUpdate, the physics step (trigger and collision messages from overlapping colliders), mouse
 // messages (OnMouseDown...), Update, Invoke calls, coroutines, legacy Animation playback,
-// LateUpdate, WaitForEndOfFrame coroutines, deferred Destroy, then scene loads requested during
-// the frame.
+// LateUpdate, OnGUI (once a frame: there are no GUI events to repeat it for), WaitForEndOfFrame
+// coroutines, deferred Destroy, then scene loads requested during the frame.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -33,6 +33,7 @@ namespace UnityEngine
             Coroutines,
             Animation,
             LateUpdate,
+            OnGUI,
             EndOfFrame,
             Destroy
         }
@@ -101,6 +102,35 @@ namespace UnityEngine
         /// <summary>Number of UnityWebRequests sent and not yet answered.</summary>
         public static int InFlightRequests { get { return Volatile.Read(ref inFlightRequests); } }
 
+        private static readonly List<AsyncOperation> operations = new List<AsyncOperation>();
+
+        internal static void TrackOperation(AsyncOperation operation)
+        {
+            lock (operations) operations.Add(operation);
+        }
+
+        /// <summary>What the game is still waiting on: web requests in flight and unfinished
+        /// asynchronous operations (bundle and scene loads).</summary>
+        public static int PendingOperations
+        {
+            get
+            {
+                lock (operations)
+                {
+                    operations.RemoveAll(o => o.isDone);
+                    return operations.Count + InFlightRequests;
+                }
+            }
+        }
+
+        /// <summary>Other work outside the player loop that answers in wall time, such as a
+        /// socket's connect and replies: while it returns true, frames wait for it as for web
+        /// requests. Null: none.</summary>
+        public static Func<bool> AwaitingReplies { get; set; }
+
+        /// <summary>Web requests in flight, or AwaitingReplies.</summary>
+        public static bool Waiting { get { return InFlightRequests > 0 || (AwaitingReplies != null && AwaitingReplies()); } }
+
         /// <summary>Declares a scene: loading it creates one GameObject per root component type
         /// and fills their references. The build index is the registration order.</summary>
         /// <summary>Which component types a scene holds once, shared by every field of that type
@@ -111,6 +141,24 @@ namespace UnityEngine
         /// <summary>For a component type a scene creates, the other component types its scene file
         /// holds on the same object. Null: none.</summary>
         public static Func<Type, IEnumerable<Type>> SceneCompanions { get; set; }
+
+        /// <summary>For an empty serialized List or array of components or GameObjects, named
+        /// "&lt;object&gt;.&lt;field&gt;" (the object the scene made for a field is named after
+        /// that field) or else "&lt;component type&gt;.&lt;field&gt;", how many elements its scene
+        /// file holds; each is an object of its own, filled the same way. Null: none.</summary>
+        public static Func<string, int> SceneListLength { get; set; }
+
+        /// <summary>Which component types a scene file holds on an object that starts inactive,
+        /// for the code to show when needed (a popup). Null: none.</summary>
+        public static Func<Type, bool> SceneStartsHidden { get; set; }
+
+        /// <summary>What a scene file sets in a serialized field (scene name, field), where it is
+        /// not the usual filling: return SceneFills for the usual filling, any other value (null
+        /// too: a reference the scene leaves empty) is set as it is. Null: the usual filling.</summary>
+        public static Func<string, System.Reflection.FieldInfo, object> SceneFieldValue { get; set; }
+
+        /// <summary>The SceneFieldValue answer for "fill this field as usual".</summary>
+        public static readonly object SceneFills = new object();
 
         public static void RegisterScene(string name, params Type[] rootComponents)
         {
@@ -171,6 +219,9 @@ namespace UnityEngine
                 phase = FramePhase.LateUpdate;
                 RunMessage(FramePhase.LateUpdate);
 
+                phase = FramePhase.OnGUI;
+                RunMessage(FramePhase.OnGUI);
+
                 phase = FramePhase.EndOfFrame;
                 Scheduler.RunEndOfFramePass();
 
@@ -220,9 +271,14 @@ namespace UnityEngine
             return condition();
         }
 
+        /// <summary>While something is waited for, the frame waits in wall time until a request
+        /// finishes, or at most 10 ms, so a slow machine spends no more game time on a reply than a
+        /// phone would.</summary>
         private static void WaitForNetwork()
         {
-            if (InFlightRequests > 0) Thread.Sleep(1);
+            if (!Waiting) return;
+            int requests = InFlightRequests;
+            SpinWait.SpinUntil(() => InFlightRequests != requests, 10);
         }
 
         /// <summary>Destroys every object and scene (sending OnDisable and OnDestroy), forgets
@@ -232,6 +288,7 @@ namespace UnityEngine
         public static void Reset()
         {
             if (inFrame) throw new InvalidOperationException("Engine.Reset cannot be called from inside a frame.");
+            lock (operations) operations.Clear();
             foreach (GameObject go in AllGameObjects())
             {
                 if (!go.isDestroyed && go.transformComponent.parentTransform == null) DestroyNow(go);
@@ -279,6 +336,7 @@ namespace UnityEngine
                     case FramePhase.FixedUpdate: Send(b, b.messages.FixedUpdate); break;
                     case FramePhase.Update: Send(b, b.messages.Update); break;
                     case FramePhase.LateUpdate: Send(b, b.messages.LateUpdate); break;
+                    case FramePhase.OnGUI: Send(b, b.messages.OnGUI); break;
                 }
             }
         }

@@ -466,6 +466,7 @@ namespace UnityEngine
         public MethodInfo FixedUpdate;
         public MethodInfo Update;
         public MethodInfo LateUpdate;
+        public MethodInfo OnGUI;
         public MethodInfo OnDisable;
         public MethodInfo OnDestroy;
 
@@ -513,6 +514,7 @@ namespace UnityEngine
             table.FixedUpdate = FindMessage(type, "FixedUpdate");
             table.Update = FindMessage(type, "Update");
             table.LateUpdate = FindMessage(type, "LateUpdate");
+            table.OnGUI = FindMessage(type, "OnGUI");
             table.OnDisable = FindMessage(type, "OnDisable");
             table.OnDestroy = FindMessage(type, "OnDestroy");
             table.OnTriggerEnter = FindMessage(type, "OnTriggerEnter", typeof(Collider));

@@ -135,7 +135,8 @@ namespace UnityEngine
         {
             List<T> result = new List<T>();
             CollectInChildren(transformComponent, typeof(T), includeInactive, result, true);
-            return result.Count > 0 ? result[0] : default(T);
+            // A blank object stands for a prefab that held one in its tree.
+            return result.Count > 0 ? result[0] : isBlank ? GetComponent<T>() : default(T);
         }
 
         public T[] GetComponentsInChildren<T>()

@@ -4,7 +4,8 @@
 //   UnityEngine.Object references, [Serializable] script classes/structs, arrays and Lists of those).
 // - Engine.Instantiate: copies an object tree; each component is a fresh instance (its field
 //   initializers run) that receives only the serialized fields; references into the copied tree
-//   are remapped to the copies.
+//   are remapped to the copies. The objects the scene made for a copied object's fields are its
+//   parts, as a prefab holds them: the copy gets copies of them, hung under it.
 // - SceneBuilder: what a scene file would provide. It creates the registered root components and
 //   gives every empty serialized reference an object.
 using System;
@@ -153,6 +154,7 @@ namespace UnityEngine
             {
                 creationSceneHandle = parent != null && !parent.gameObject.isAsset ? parent.gameObject.sceneHandle : 0;
                 copy = CopyTree(sourceObject, null, map, pairs);
+                CopyParts(map, pairs);
                 copy.name = sourceObject.name + "(Clone)";
                 Transform source = sourceObject.transformComponent;
                 Transform target = copy.transformComponent;
@@ -217,6 +219,28 @@ namespace UnityEngine
                 CopyTree(child.gameObject, copy, map, pairs);
             }
             return copy;
+        }
+
+        /// <summary>Copies, under the copy of their owner, the parts (SceneBuilder.Parts) of every
+        /// copied object that are not in the copied tree, and theirs in turn.</summary>
+        private static void CopyParts(Dictionary<Object, Object> map, List<KeyValuePair<Component, Component>> pairs)
+        {
+            for (bool added = true; added;)
+            {
+                added = false;
+                foreach (KeyValuePair<Object, Object> entry in map.ToArray())
+                {
+                    GameObject owner = entry.Key as GameObject;
+                    List<GameObject> parts;
+                    if (owner == null || !SceneBuilder.Parts.TryGetValue(owner, out parts)) continue;
+                    foreach (GameObject part in parts.ToArray())
+                    {
+                        if (part.isDestroyed || map.ContainsKey(part)) continue;
+                        SceneBuilder.Own((GameObject)entry.Value, CopyTree(part, (GameObject)entry.Value, map, pairs));
+                        added = true;
+                    }
+                }
+            }
         }
 
         private static Object CloneAsset(Object original)
@@ -300,8 +324,10 @@ namespace UnityEngine
     /// field of type GameObject gets a new blank GameObject named after the field; one of a
     /// Component type gets the scene's shared instance of that exact type, or a new blank
     /// GameObject (named after the field) with that component, filled the same way; null arrays and
-    /// Lists become empty, null strings "", null [Serializable] classes new filled instances. New
-    /// objects hang under the root being filled. Awake runs for the whole scene, then OnEnable;
+    /// Lists become empty, or hold the elements Engine.SceneListLength gives, null strings "", null
+    /// [Serializable] classes new filled instances. New objects hang under the object whose
+    /// field they fill (shared ones under the root being filled); those of the types
+    /// Engine.SceneStartsHidden names start inactive. Awake runs for the whole scene, then OnEnable;
     /// Start waits for the next frame.</summary>
     internal static class SceneBuilder
     {
@@ -309,6 +335,23 @@ namespace UnityEngine
         {
             public int sceneHandle;
             public readonly Dictionary<Type, Component> shared = new Dictionary<Type, Component>();
+            /// <summary>The object whose fields are being filled.</summary>
+            public GameObject owner;
+        }
+
+        /// <summary>The objects made for an object's fields (not shared ones), by owner.</summary>
+        internal static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, List<GameObject>> Parts = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, List<GameObject>>();
+
+        /// <summary>Records the part and hangs it under its owner, as a scene file holds an
+        /// object's own widgets, texts and parts, so they show and hide with it.</summary>
+        internal static GameObject Own(GameObject owner, GameObject part)
+        {
+            if (owner != null)
+            {
+                Parts.GetOrCreateValue(owner).Add(part);
+                part.transform.Attach(owner.transform);
+            }
+            return part;
         }
 
         internal static void Build(int sceneHandle, Type[] rootTypes)
@@ -351,13 +394,21 @@ namespace UnityEngine
         private static void Fill(object target, BuildState build, GameObject root, int depth)
         {
             if (depth > SerializationRules.MaxDepth) return;
+            GameObject previousOwner = build.owner;
+            if (target is Component) build.owner = ((Component)target).gameObject;
             foreach (FieldInfo f in SerializationRules.GetSerializedFields(target.GetType()))
             {
+                object set = Engine.SceneFieldValue == null ? Engine.SceneFills : Engine.SceneFieldValue(SceneManager.FindRecord(build.sceneHandle).name, f);
+                if (set != Engine.SceneFills)
+                {
+                    f.SetValue(target, set);
+                    continue;
+                }
                 Type type = f.FieldType;
                 object value = f.GetValue(target);
                 if (type == typeof(GameObject))
                 {
-                    if (IsNull(value)) f.SetValue(target, NewBlank(f.Name, root));
+                    if (IsNull(value)) f.SetValue(target, Own(build.owner, NewBlank(f.Name, root)));
                 }
                 else if (typeof(Component).IsAssignableFrom(type))
                 {
@@ -373,11 +424,22 @@ namespace UnityEngine
                 }
                 else if (type.IsArray)
                 {
-                    if (value == null) f.SetValue(target, Array.CreateInstance(type.GetElementType(), 0));
+                    if (value == null || ((Array)value).Length == 0)
+                    {
+                        IList items = Elements(type.GetElementType(), target, f.Name, build, root, depth);
+                        Array array = Array.CreateInstance(type.GetElementType(), items.Count);
+                        items.CopyTo(array, 0);
+                        f.SetValue(target, array);
+                    }
                 }
                 else if (SerializationRules.IsList(type))
                 {
-                    if (value == null) f.SetValue(target, Activator.CreateInstance(type));
+                    if (value == null || ((IList)value).Count == 0)
+                    {
+                        IList list = (IList)(value ?? Activator.CreateInstance(type));
+                        foreach (object item in Elements(type.GetGenericArguments()[0], target, f.Name, build, root, depth)) list.Add(item);
+                        f.SetValue(target, list);
+                    }
                 }
                 else if (SerializationRules.IsScriptSerializable(type))
                 {
@@ -386,6 +448,38 @@ namespace UnityEngine
                     f.SetValue(target, value);
                 }
             }
+            build.owner = previousOwner;
+        }
+
+        /// <summary>The elements the scene file holds in an empty list of components or
+        /// GameObjects (Engine.SceneListLength), each a new object named after the field and its
+        /// index.</summary>
+        private static IList Elements(Type element, object target, string fieldName, BuildState build, GameObject root, int depth)
+        {
+            List<object> items = new List<object>();
+            Component owner = target as Component;
+            bool reference = element == typeof(GameObject) || (typeof(Component).IsAssignableFrom(element) && !element.IsAbstract && Engine.ConcreteComponentType(element) != null);
+            int count = 0;
+            if (reference && owner != null && Engine.SceneListLength != null)
+            {
+                count = Engine.SceneListLength(owner.gameObject.name + "." + fieldName);
+                if (count == 0) count = Engine.SceneListLength(owner.GetType().Name + "." + fieldName);
+            }
+            for (int i = 0; i < count; i++)
+            {
+                GameObject go = Own(build.owner, NewBlank(fieldName + i, root));
+                if (element == typeof(GameObject))
+                {
+                    items.Add(go);
+                    continue;
+                }
+                Component c = element == typeof(Transform) ? go.transform : go.AddComponent(element);
+                if (c == null) continue;
+                Fill(c, build, root, depth + 1);
+                AddCompanions(c, build, root, depth + 1);
+                items.Add(c);
+            }
+            return items;
         }
 
         private static bool IsNull(object value)
@@ -403,7 +497,7 @@ namespace UnityEngine
 
         private static Component ComponentFor(Type type, string fieldName, BuildState build, GameObject root, int depth)
         {
-            if (type == typeof(Transform)) return NewBlank(fieldName, root).transform;
+            if (type == typeof(Transform)) return Own(build.owner, NewBlank(fieldName, root)).transform;
             Component existing;
             bool share = Engine.ShareInScene == null || Engine.ShareInScene(type);
             if (share && build.shared.TryGetValue(type, out existing) && existing) return existing;
@@ -416,9 +510,11 @@ namespace UnityEngine
                 return null;
             }
             GameObject go = NewBlank(fieldName, root);
+            go.activeSelfFlag = Engine.SceneStartsHidden == null || !Engine.SceneStartsHidden(type);
             Component c = go.AddComponent(type);
             if (c == null) return null;
             if (share) build.shared[type] = c;
+            else Own(build.owner, go);
             Fill(c, build, root, depth + 1);
             AddCompanions(c, build, root, depth + 1);
             return c;

@@ -144,7 +144,7 @@ namespace JalnoVik.Data
         }
 
         /// <summary>
-        /// Derives the current energy from the stored full-refill timer, writing the result back to
+        /// Derives the current energy from the remaining full-refill timer, writing the result back to
         /// the field. Each 300 seconds of timer still left is one missing point; with MaxEnergy 24
         /// and a timer of 700, ceil(700 / 300) = 3 gives energy 21.
         /// </summary>
@@ -154,7 +154,7 @@ namespace JalnoVik.Data
             {
                 if (instance.energy < MaxEnergy)
                 {
-                    float time =  instance.energyTimer;
+                    float time =  EnergyTimer;
                     int remainingMinute;
 
                     if(time <= 0)
@@ -166,8 +166,6 @@ namespace JalnoVik.Data
                         remainingMinute = Mathf.CeilToInt(time / 300);
 
                     }
-                    // The stored energyTimer is read here, not EnergyTimer, so the value only
-                    // changes when the timer field itself is changed.
                     instance.energy = MaxEnergy - remainingMinute;
                 }
                 return instance.energy;
@@ -462,6 +460,10 @@ namespace JalnoVik.Data
                         // being left, not the one entered.
                         instance.rankStar = TournamentRankData.GetRankDetail(instance.rank).requirement - 1;
                         instance.rank--;
+                    }
+                    else
+                    {
+                        instance.rankStar += starGained;
                     }
                 }
             }
@@ -800,13 +802,13 @@ namespace JalnoVik.Data
         }
 
         /// <summary>
-        /// Removal matches each entry by reference through Remove, and items not found are skipped.
+        /// Removal matches each entry by MailID, and items not found are skipped.
         /// </summary>
         public static void RemoveMail(List<MailData> removedMail)
         {
             for (int i = 0; i < removedMail.Count; i++)
             {
-                instance.mailList.Remove(removedMail[i]);
+                instance.mailList.RemoveAll(mail => mail.MailID == removedMail[i].MailID);
             }
         }
 

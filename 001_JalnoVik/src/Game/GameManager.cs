@@ -240,6 +240,8 @@ namespace JalnoVik.Game
         {
 			if(data ["Result"].AsBoolean == true)
             {
+                // The score is on the server: the main menu now waits for the opponent's.
+                Messenger.Broadcast<string, BsonDocument>("ChallengeEvent", "Done", new BsonDocument("Score", gameScore));
 				resultPanel.ShowOKButton();
 			}
             else

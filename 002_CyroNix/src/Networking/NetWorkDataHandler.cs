@@ -19,7 +19,7 @@ namespace CyroNix.Networking
                 case "CancelChallenge":
                 case "ChallengeResult":
                     {
-                        Messenger.Broadcast<BsonDocument>("ChallengeEvent", data["Data"].AsBsonDocument);
+                        Messenger.Broadcast<string, BsonDocument>("ChallengeEvent", data["Data"]["Action"].AsString, data["Data"].AsBsonDocument);
                     }
                     break;
 

@@ -45,8 +45,8 @@ namespace JalnoVik.Competition.Badminton
         #region Score Rule
         /// <summary>
         /// Score is 30 per player point plus 20 per point of lead, with a time bonus only for a
-        /// finished game the player leads. For example, 15–10 with 40 s left gives 450 + 100 + 260
-        /// = 810. The result is never below 0.
+        /// finished game the player leads. For example, 15–10 with 40 s left gives 450 + 100 + 220
+        /// = 770. The result is never below 0.
         /// </summary>
         private int currentScore
         {
@@ -58,7 +58,7 @@ namespace JalnoVik.Competition.Badminton
                 {
                     // gameTime counts down from 120, so the bonus is 180 or more, and larger the
                     // more time is left.
-                    score += 300 - (int)gameTime;
+                    score += 180 + (int)gameTime;
                 }
                 if (score < 0)
                     score = 0;
@@ -368,9 +368,8 @@ namespace JalnoVik.Competition.Badminton
                         if (isPlayerWin)
                         {
                             playerPoint++;
-                            // Both branches give the serve to the enemy, so after the first rally
-                            // the player never serves.
-                            isPlayerServe = false;
+                            // The winner of the rally serves next.
+                            isPlayerServe = true;
                             if (listOfTrackingType.Contains(MissionType.Point))
                             {
                                 gameMissionTracker.UpdateMissionValue(MissionType.Point, playerPoint);

@@ -261,17 +261,11 @@ namespace JalnoVik.Competition.PencakSilat
                     score = score + amount;
                 }
 
+                // At 0 HP Damage has already ended the game.
                 if(playerHP > 0)
                 {
                     AudioManager.PlaySFX("PencakSilatPunchMiss");
                     character.PlayAnimation("PencakSilatAttackMiss");
-                }
-                
-                else
-                {
-                    character.PlayAnimation("PencakSilatPlayerDefeat", 0);
-                    enemy.PlayAnimation("PencakSilatEnemyIdle", 0);
-                    DoGameOver();
                 }
             }
 
@@ -337,8 +331,7 @@ namespace JalnoVik.Competition.PencakSilat
             if(gameTimer <= 0)
             {
                 gameTimer = 0;
-                // DoGameOver runs every frame once the timer hits zero, because gameStart is
-                // cleared and Update stops calling StartTimer.
+                // DoGameOver runs once: it clears gameStart, so Update stops calling StartTimer.
                 DoGameOver();
             }
 

@@ -486,7 +486,8 @@ namespace JalnoVik.Competition.PoleVault
 			yield return new WaitUntil(() => state == "Prepare Vault");
 			runParticle.SetActive(false);
 
-			if (Mathf.Abs(45 - characterHolder.transform.position.z) <= 5)
+			// A plant is only possible from z 28.5 to 32; the later in that window, the larger the bonus.
+			if (Mathf.Abs(30.25f - characterHolder.transform.position.z) <= 1.75f)
 			{
 				score += Mathf.Round((characterHolder.transform.position.z - 28.5f) / 3.5f * 300);
 				scoreText.text = score.ToString();

@@ -427,7 +427,7 @@ namespace JalnoVik.Competition.Soccer
         {
             // A full run along z from -148 to 26 (174 units) maps to 28 + 2 * stageLevel points.
             // At stage 1, each 5.8 units is worth one point.
-            finalScore += Mathf.Round(finalScore + (((transform.position.z + 148f) / ((174f / (28 + 2 * (stageLevel)))))));
+            finalScore += Mathf.Round(((transform.position.z + 148f) / ((174f / (28 + 2 * (stageLevel))))));
             if (listOfTrackingType.Contains(MissionType.Score))
             {
                 gameMissionTracker.UpdateMissionValue(MissionType.Score, finalScore);

@@ -168,10 +168,8 @@ namespace JalnoVik.Training.Soccer
         #region Events
         private void SoccerControllerHandler(ButtonHandler eventObject, ButtonState buttonState)
         {
-            // Input is only read while the timer runs; a drag is applied only before Down
-            // has been seen, because isTouching is then set and blocks later events until none
-            // clears it.
-            if (countdownBegin && !isTouching)
+            // Input is only read while the timer runs; isTouching is set on Down and cleared on Up.
+            if (countdownBegin)
             {
                 if (buttonState == ButtonState.Down)
                 {

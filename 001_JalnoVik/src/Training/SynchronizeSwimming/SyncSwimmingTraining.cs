@@ -65,6 +65,12 @@ namespace JalnoVik.Training.SynchronizeSwimming
             }
         }
 
+        private void Awake()
+        {
+            // The 90 s clock waits through the tutorial and countdown: StartGame clears the flag.
+            isGameOver = true;
+        }
+
         public override void InitializeGame()
         {
             AudioManager.PlayBGM("Archer", true);

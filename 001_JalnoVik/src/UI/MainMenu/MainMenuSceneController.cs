@@ -242,7 +242,9 @@ namespace JalnoVik.UI.MainMenu
 
             Messenger.RemoveListener<string>("HeaderEvent", HeaderEventHandler);
             Messenger.RemoveListener<string>("MainMenuEvent", MainMenuEventHandler);
+            Messenger.RemoveListener<string>("ChangePlayerStatus", ChangePlayerStatusEventHandler);
             Messenger.RemoveListener <string, BsonDocument> ("ChallengeEvent",ChallengeEventHandler);
+            Messenger.RemoveListener("DisconnectEvent", DisconnectEventHandler);
 
             Messenger.RemoveListener<ButtonHandler, ButtonState>("HeaderButtonEvent", HeaderButtonEventHandler);
             Messenger.RemoveListener<ButtonHandler, ButtonState>("BackButtonEvent", BackButtonEventHandler);
@@ -513,16 +515,18 @@ namespace JalnoVik.UI.MainMenu
         /// <summary>
         /// This handles challenge events pushed from other menus. "Challenge" records an outgoing
         /// challenge sent by this player and starts status polling. The other actions mirror the
-        /// poll replies handled in CheckChallengeStatusEventHandler. "Challenge" is a separate if
-        /// from the Accepted/Rejected/Cancel chain, so it never also triggers one of those.
+        /// poll replies handled in CheckChallengeStatusEventHandler; "Done" (from GameManager, once
+        /// the score is submitted) records our score and starts the opponent's score poll.
+        /// "Challenge" is a separate if from the Accepted/Rejected/Cancel/Done chain, so it never
+        /// also triggers one of those.
         /// </summary>
         private void ChallengeEventHandler(string action, BsonDocument data = null)
         {
             if (action == "Challenge")
             {
                 isChallenger = true;
-                // data must be non-null for the "Challenge" action. The other actions do not read
-                // it.
+                // data must be non-null for the "Challenge" and "Done" actions. The other actions
+                // do not read it.
                 challengeID = data["ChallengeID"].AsInt32;
                 challengeSportID = data["SportID"].AsInt32;
                 challengeEnemyName = data["ChallengerName"].AsString;
@@ -564,6 +568,11 @@ namespace JalnoVik.UI.MainMenu
                     PopupEffect.Elastic, PopupEffect.Elastic);
 
                 mainMenuUIController.ShowPopup(popupDetail);
+            }
+            else if (action == "Done")
+            {
+                challengeSelfScore = data["Score"].AsInt32;
+                challengeState = ChallengeState.ChallengeDone;
             }
         }
 

@@ -183,7 +183,7 @@ namespace JalnoVik.UI.MainMenu.Challenge
 			{
 				currentAutoRejectTime -= Time.deltaTime;
 
-				if (currentAutoRejectTime < 4)
+				if (currentAutoRejectTime < 3.5f)
 				{
 					timerText.text = "<color=red>" + currentAutoRejectTime.ToString("0") + "</color>";
 				}

@@ -63,10 +63,10 @@ namespace JalnoVik.UI.MainMenu.Challenge
 			nameText.text = friendData.Username;
 			levelText.text = friendData.Level.ToString();
 
-			// The badge is chosen from PlayerData.Rank, not from friendData. Spaces are stripped
-			// from the rank description to form the asset name in "ui/badge", e.g. "Gold League"
-			// becomes "GoldLeague".
-			string playerRankName = EnumHelper.GetDescriptionValue<PlayerRank>((PlayerRank)PlayerData.Rank);
+			// The badge is chosen from the friend's rank. Spaces are stripped from the rank
+			// description to form the asset name in "ui/badge", e.g. "Gold League" becomes
+			// "GoldLeague".
+			string playerRankName = EnumHelper.GetDescriptionValue<PlayerRank>((PlayerRank)friendData.Rank);
 			playerRankName = playerRankName.Replace(" ", string.Empty);
 
 			badgeSprite.sprite = AssetBundleManager.RequestAsset<Sprite>("ui/badge", playerRankName);

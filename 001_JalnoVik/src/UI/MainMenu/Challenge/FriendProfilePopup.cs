@@ -42,9 +42,9 @@ namespace JalnoVik.UI.MainMenu.Challenge
                 popupDetail = _popupDetail;
                 popupTextMessage.text = friendData.Username;
                 avatarFlag.sprite = AssetBundleManager.RequestAsset<Sprite>("ui/flag", ((CountryCode)friendData.Nationality).ToString());
-                // The badge comes from PlayerData.Rank, not from friendData; spaces are stripped
-                // from the rank description to form the asset name.
-                string badgeName = EnumHelper.GetDescriptionValue((PlayerRank)PlayerData.Rank);
+                // The badge comes from the friend's rank; spaces are stripped from the rank
+                // description to form the asset name.
+                string badgeName = EnumHelper.GetDescriptionValue((PlayerRank)friendData.Rank);
                 badgeName = badgeName.Replace(" ", string.Empty);
                 badgeSprite.sprite = AssetBundleManager.RequestAsset<Sprite>("ui/badge", badgeName);
                 ChangeBlockButtonState(friendData.IsBlocked);

@@ -171,7 +171,7 @@ namespace JalnoVik.UI.MainMenu.DailyLogin
                 PlayerData.Achievement.AddConditionValue("DailyLogin", 1);
 
                 // Marking today lets the box handler skip any later claim.
-                this.attendanceData[DateTime.Now.Day - 1] = 1;
+                this.attendanceData[this.TodaysDate - 1] = 1;
             }
             else
             {

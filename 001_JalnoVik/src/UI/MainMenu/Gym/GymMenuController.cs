@@ -121,7 +121,7 @@ namespace JalnoVik.UI.MainMenu.Gym
 					if (this.currentGymLevel >= 37)
 					{
 						PopupDetail popupDetail = new PopupDetail();
-						popupDetail.SetPopupDetail("Gym already at max level", UpgradeCallback, () =>
+						popupDetail.SetPopupDetail("Gym already at max level", null, () =>
 						{
 							CyroNix.Utility.Messenger.Broadcast("MainMenuEvent", "ActivateMainMenuInput");
 						}, PopupEffect.Elastic, PopupEffect.Elastic);

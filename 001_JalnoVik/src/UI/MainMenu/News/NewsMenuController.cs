@@ -41,8 +41,8 @@ namespace JalnoVik.UI.MainMenu.News
 			// Input stays off until the request returns; the menu object is only activated on a
 			// successful reply.
 			HttpNetwork.Get(ServerUrls.GetUrl("/api/news"), NewsDataCallback);
-			DeactivateInput();
 			base.ShowMenu();
+			DeactivateInput();
 		}
 		
 		public override void ActivateInput()
@@ -63,6 +63,7 @@ namespace JalnoVik.UI.MainMenu.News
 			{
 				gameObject.SetActive(true);
 				newsMenuUIController.SetupNewsTab(data["News"].AsBsonArray);
+				ActivateInput();
 			}
 			else
 			{

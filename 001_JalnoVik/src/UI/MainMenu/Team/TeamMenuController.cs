@@ -270,7 +270,7 @@ namespace JalnoVik.UI.MainMenu.Team
                     else if (PlayerData.Money < TransactionCostData.PromoteCost[(int)currentUnit.Rank])
                     {
                         PopupDetail insufficientPopup = new PopupDetail();
-                        insufficientPopup.SetPopupDetail("Promote Unit");
+                        insufficientPopup.SetPopupDetail("Promote Unit", null, () => Messenger.Broadcast("MainMenuEvent", "ActivateMainMenuInput"));
                         Messenger.Broadcast<string, PopupDetail>("ShowInsufficientResourcePopupEvent", "Money", insufficientPopup);
                     }
                     else
@@ -297,7 +297,7 @@ namespace JalnoVik.UI.MainMenu.Team
                     else if (PlayerData.Money < TransactionCostData.RetireCost[(int)currentUnit.Rank])
                     {
                         PopupDetail insufficientPopup = new PopupDetail();
-                        insufficientPopup.SetPopupDetail("Retire Unit");
+                        insufficientPopup.SetPopupDetail("Retire Unit", null, () => Messenger.Broadcast("MainMenuEvent", "ActivateMainMenuInput"));
                         Messenger.Broadcast<string, PopupDetail>("ShowInsufficientResourcePopupEvent", "Money", insufficientPopup);
                     }
                     else
@@ -528,6 +528,7 @@ namespace JalnoVik.UI.MainMenu.Team
                 // were built from BookSize 0..2.
                 for (int i = 0; i < usedBooksID.Count; i++)
                     PlayerData.UseConsumableItem(usedBooksID[i], usedBooksQuantity[i]);
+                PlayerData.Achievement.AddConditionValue("ConsumeBook", usedBooksQuantity[0] + usedBooksQuantity[1] + usedBooksQuantity[2]);
 
                 AudioManager.PlaySFX("ExpBook");
 

@@ -52,16 +52,6 @@ namespace JalnoVik.UI.MainMenu.Team
             totalExp += 200 * this.bookBoxList[1].CurrentBookAmount;
             totalExp += 500 * this.bookBoxList[2].CurrentBookAmount;
 
-            int totalBook = 0;
-            for (int i = 0; i < this.bookBoxList.Count; i++)
-            {
-               totalBook += this.bookBoxList[i].CurrentBookAmount;
-            }
-
-            // Runs on every quantity change, so the achievement counter gets the full current
-            // total each time the preview updates, not only when books are used.
-            JalnoVik.Data.PlayerData.Achievement.AddConditionValue("ConsumeBook", totalBook);
-
             int currExp = this.unitData.Experience + totalExp;
             int currLevel = this.unitData.Level;
 

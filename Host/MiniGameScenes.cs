@@ -1,0 +1,212 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using JalnoVik.Training.Rowing;
+using JalnoVik.Training.Soccer;
+using JalnoVik.Training.Trampoline;
+using UnityEngine;
+
+namespace JalnoVik.Host
+{
+    /// <summary>
+    /// What the scene files of the Rowing, Football, Synchronized Swimming and Trampoline games (and
+    /// the result, countdown and combo parts every game holds) set where it differs from the usual
+    /// filling: their lists of prefabs and art.
+    /// </summary>
+    public static class MiniGameScenes
+    {
+        /// <summary>Prefab and part lists the code reaches by index ("ComponentType.field").</summary>
+        private static readonly Dictionary<string, int> ListLengths = new Dictionary<string, int>
+        {
+            { "RowingArena.arenaPrefabs", 1 },
+            { "TrampolineArena.arenaPrefabs", 1 },
+            { "SyncSwimmingCompetition.swimmingStyleRenderers", 7 },
+            { "GameMissionTracker.medallionIcon", 3 },
+            { "PlayerResultPanel.levelUpObject", 2 },
+        };
+
+        /// <summary>Art lists the code reaches by index: digits 0-9 unless named here.</summary>
+        private static readonly Dictionary<string, int> SpriteListLengths = new Dictionary<string, int>
+        {
+            { "GameCountdown.countdownSprite", 4 },
+            { "RowingTrainingManager.accSprites", 5 },
+            { "SyncSwimmingCompetition.symbolSprite", 5 },
+            { "SyncSwimmingCompetition.symbolSpriteWrong", 5 },
+            { "SyncSwimmingCompetition.accuracyTextSprite", 5 },
+        };
+
+        /// <summary>Numbers the scene files set in the games' fields ("ComponentType.field").</summary>
+        private static readonly Dictionary<string, object> Settings = new Dictionary<string, object>
+        {
+            { "RowingTrainingManager.rangeThreshold", 1.5f },
+            { "TrampolineTrainingManager.sensitivity", 0.02f },
+            { "TrampolineTrainingManager.speedThreshold", 400f },
+            { "TrampolineTrainingManager.maxJumpPower", 700f },
+        };
+
+        private static Sprite BlankSprite(string name)
+        {
+            Texture2D blank = new Texture2D(1, 1);
+            blank.name = name;
+            return Sprite.Create(blank, new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
+        }
+
+        /// <summary>A prefab: an object under the scene's inactive holder of prefabs, holding
+        /// these components, each of their empty references set as its prefab file sets them (a
+        /// component of the prefab itself, or a part of its own).</summary>
+        private static GameObject Prefab(string name, params Type[] components)
+        {
+            GameObject holder = GameObject.Find("Prefabs");
+            if (holder == null)
+            {
+                holder = new GameObject("Prefabs");
+                holder.SetActive(false);
+            }
+            GameObject prefab = new GameObject(name);
+            prefab.transform.parent = holder.transform;
+            foreach (Type type in components)
+                prefab.AddComponent(type);
+            foreach (MonoBehaviour script in prefab.GetComponents<MonoBehaviour>())
+            {
+                for (Type t = script.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+                {
+                    foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) continue;
+                        if (field.GetValue(script) != null && !field.GetValue(script).Equals(null)) continue;
+                        object value = null;
+                        if (field.FieldType == typeof(Sprite))
+                            value = BlankSprite(field.Name);
+                        else if (field.FieldType == typeof(GameObject))
+                            value = Part(prefab, field.Name);
+                        else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract)
+                            value = prefab.GetComponent(field.FieldType) ?? Part(prefab, field.Name).AddComponent(field.FieldType);
+                        if (value != null)
+                            field.SetValue(script, value);
+                    }
+                }
+            }
+            return prefab;
+        }
+
+        private static GameObject Part(GameObject owner, string name)
+        {
+            GameObject part = new GameObject(name);
+            part.transform.parent = owner.transform;
+            return part;
+        }
+
+        /// <summary>The rowing training's notes: normal, combination, hold and free-tap.</summary>
+        private static GameObject[] RowingNotes()
+        {
+            return new[]
+            {
+                Prefab("NormalNode", typeof(SpriteRenderer), typeof(NodeScript), typeof(NormalNode)),
+                Prefab("CombinationNode", typeof(SpriteRenderer), typeof(NodeScript), typeof(CombinationNode)),
+                HoldNote(),
+                Prefab("FreeTapNode", typeof(SpriteRenderer), typeof(NodeScript), typeof(FreeTapNode)),
+            };
+        }
+
+        /// <summary>A hold note: head, tail and the line between them, drawn by the line's child.</summary>
+        private static GameObject HoldNote()
+        {
+            GameObject note = Prefab("HoldNode", typeof(SpriteRenderer), typeof(NodeScript), typeof(HoldNode));
+            Part(note.transform.Find("connectingLine").gameObject, "line").AddComponent<SpriteRenderer>();
+            note.transform.Find("tail").gameObject.AddComponent<SpriteRenderer>();
+            return note;
+        }
+
+        /// <summary>The football training's thrown balls or hazards: the object with its trail as
+        /// the first child.</summary>
+        private static GameObject[] ThrownObjects(string name, int count)
+        {
+            GameObject[] thrown = new GameObject[count];
+            for (int i = 0; i < count; i++)
+            {
+                GameObject trail = new GameObject("trail");
+                thrown[i] = Prefab(name + i, typeof(Rigidbody), typeof(BoxCollider), typeof(MeshRenderer), typeof(ObjectController));
+                trail.transform.parent = thrown[i].transform;
+                trail.AddComponent<TrailRenderer>();
+            }
+            return thrown;
+        }
+
+        /// <summary>The trampoline training's trampolines: a wide bed (collider) that scores the
+        /// landing on it.</summary>
+        private static GameObject[] Trampolines()
+        {
+            GameObject[] trampolines = new GameObject[3];
+            for (int i = 0; i < trampolines.Length; i++)
+            {
+                trampolines[i] = Prefab("trampoline" + i, typeof(Animation), typeof(TrampolineBounce));
+                trampolines[i].AddComponent<BoxCollider>().size = new Vector3(10f, 3f, 10f);
+            }
+            return trampolines;
+        }
+
+        /// <summary>The trampoline jumper: it stands above the beds with its collider and body.</summary>
+        private static GameObject TrampolinePlayer()
+        {
+            GameObject player = new GameObject("playerObject");
+            player.transform.position = new Vector3(0f, 0.5f, 0f);
+            player.AddComponent<BoxCollider>();
+            player.AddComponent<Rigidbody>().isKinematic = true;
+            return player;
+        }
+
+        /// <summary>The trampolines' parent, which tells them the game they score in.</summary>
+        private static Transform TrampolineContainer()
+        {
+            GameObject container = new GameObject("trampolineContainer");
+            TrampolineContainer script = container.AddComponent<TrampolineContainer>();
+            typeof(TrampolineContainer).GetField("gameManager", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(script, UnityEngine.Object.FindObjectOfType<TrampolineTrainingManager>());
+            return container.transform;
+        }
+
+        public static void Register()
+        {
+            Func<string, int> listLength = Engine.SceneListLength;
+            Engine.SceneListLength = path =>
+            {
+                int length;
+                if (ListLengths.TryGetValue(path, out length)) return length;
+                return listLength != null ? listLength(path) : 0;
+            };
+
+            Func<string, FieldInfo, object> fieldValue = Engine.SceneFieldValue;
+            Engine.SceneFieldValue = (scene, field) =>
+            {
+                string name = field.DeclaringType.Name + "." + field.Name;
+                object setting;
+                if (Settings.TryGetValue(name, out setting))
+                    return setting;
+                if (name == "RowingTrainingManager.nodeType")
+                    return RowingNotes();
+                if (name == "FootballTraining.thrownBall")
+                    return ThrownObjects("ball", 3);
+                if (name == "FootballTraining.thrownHazard")
+                    return ThrownObjects("hazard", 3);
+                if (name == "FootballTraining.laneColor")
+                    return new[] { Color.red, Color.yellow, Color.green, new Color(0f, 1f, 1f), Color.blue };
+                if (name == "TrampolineTrainingManager.trampolinePrefab")
+                    return Trampolines();
+                if (name == "TrampolineTrainingManager.playerObject")
+                    return TrampolinePlayer();
+                if (name == "TrampolineTrainingManager.trampolineContainer")
+                    return TrampolineContainer();
+                string area = field.DeclaringType.Namespace ?? string.Empty;
+                if (field.FieldType == typeof(Sprite[]) && (area == "JalnoVik.Game" || area.StartsWith("JalnoVik.Training") || area.StartsWith("JalnoVik.Competition")))
+                {
+                    int length;
+                    if (!SpriteListLengths.TryGetValue(field.DeclaringType.Name + "." + field.Name, out length)) length = 10;
+                    Sprite[] sprites = new Sprite[length];
+                    for (int i = 0; i < length; i++)
+                        sprites[i] = BlankSprite(field.Name + i);
+                    return sprites;
+                }
+                return fieldValue != null ? fieldValue(scene, field) : Engine.SceneFills;
+            };
+        }
+    }
+}
