@@ -57,8 +57,7 @@ namespace JalnoVik.UI.MainMenu.Profile
 		{
 			for(int i = 0; i < avatarBoxList.Count; i++)
 			{
-				// Boxes never filled hold no detail yet.
-				if(avatarBoxList[i].avatarDetail != null && avatarBoxList[i].avatarDetail.avatarID == avatarID)
+				if(avatarBoxList[i].avatarDetail.avatarID == avatarID)
 				{
 					return avatarBoxList[i];
 				}
@@ -69,11 +68,7 @@ namespace JalnoVik.UI.MainMenu.Profile
 		public void ChangeCurrentSelectedAvatar(string avatarID)
 		{
 			CommonAvatarBox avatarBox = GetAvatarBox(avatarID);
-			// No box holds the ID of an empty slot (no accessory worn): nothing is marked.
-			if(avatarBox == null)
-			{
-				return;
-			}
+			// Throws if no box holds this ID, so the equipped avatar must be in the current list.
 			if(avatarBox.avatarDetail.avatarEffects.effectType != "None")
 			{
 				currentAvatarEffect.text = avatarBox.avatarDetail.avatarEffects.effectType + "+" + avatarBox.avatarDetail.avatarEffects.effectValue;	
