@@ -93,7 +93,7 @@ namespace JalnoVik.Tests.MainMenu
         {
             Delegate listeners;
             return Messenger.eventTable.TryGetValue(eventName, out listeners) && listeners != null
-                && listeners.GetInvocationList().Any(l => l.Target == menu);
+                && listeners.GetInvocationList().Any(l => ReferenceEquals(l.Target, menu));
         }
     }
 }

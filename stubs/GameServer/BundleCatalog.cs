@@ -169,7 +169,7 @@ namespace GameServer
                 Add("ui/item", itemID);
             }
             // ui/profile: boost icons "<type>", "<type>Double", "<type>Triple" (BoostBox) for every boost item type.
-            foreach (BsonDocument item in Documents("ItemData.json", "ItemData"))
+            foreach (BsonDocument item in staticData.Rows("ItemData.json", "ItemData"))
             {
                 if (Wire.GetString(item, "ItemEffectType") == "boost" && Wire.GetString(item, "ItemEffectName") != null)
                 {
@@ -178,13 +178,13 @@ namespace GameServer
                 }
             }
             // ui/resources: store goods icons (StoreGoodsBox, BuyResourcePopupPanel).
-            foreach (BsonDocument goods in Documents("ResourceStoreData.json", "ResourceStoreData"))
+            foreach (BsonDocument goods in staticData.Rows("ResourceStoreData.json", "ResourceStoreData"))
             {
                 Add("ui/resources", Wire.GetString(goods, "GoodsID"));
             }
             // Rewards shown by type: "Resources" → ui/resources <ID>Icon, "Item" → ui/item, "Avatar" → ui/avatar.
-            List<BsonDocument> rewards = new List<BsonDocument>(Documents(Path.Combine("DailyLogin", "Default.json"), "DailyLoginData"));
-            rewards.AddRange(Documents("ConquestRewardData.json", "ConquestRewardData"));
+            List<BsonDocument> rewards = new List<BsonDocument>(staticData.Rows(Path.Combine("DailyLogin", "Default.json"), "DailyLoginData"));
+            rewards.AddRange(staticData.Rows("ConquestRewardData.json", "ConquestRewardData"));
             foreach (BsonDocument reward in rewards)
             {
                 string type = Wire.GetString(reward, "RewardType");
@@ -194,7 +194,7 @@ namespace GameServer
                 else if (type == "Avatar") Add("ui/avatar", id);
             }
             // ui/trophy: TrophyIcon asks "<TrophyType>Trophy" and the trophy ID.
-            foreach (BsonDocument trophy in Documents("TrophyData.json", "TrophyData"))
+            foreach (BsonDocument trophy in staticData.Rows("TrophyData.json", "TrophyData"))
             {
                 Add("ui/trophy", Wire.GetString(trophy, "TrophyID"));
                 if (Wire.GetString(trophy, "TrophyType") != null)
@@ -204,7 +204,7 @@ namespace GameServer
             }
             // ui/avatar: avatar IDs (profile, costume store, accessories), avatar set IDs with the
             // female artwork at number + 5000 (AvatarSetGoodsBox).
-            foreach (BsonDocument avatar in Documents("AvatarData.json", "AvatarData"))
+            foreach (BsonDocument avatar in staticData.Rows("AvatarData.json", "AvatarData"))
             {
                 string avatarID = Wire.GetString(avatar, "AvatarID");
                 Add("ui/avatar", avatarID);
@@ -217,7 +217,7 @@ namespace GameServer
                     Add("ui/avatar", "SKI" + (number).ToString("0000"), "SKI" + (number + 5000).ToString("0000"));
                 }
             }
-            foreach (BsonDocument set in Documents("AvatarData.json", "AvatarSetData"))
+            foreach (BsonDocument set in staticData.Rows("AvatarData.json", "AvatarSetData"))
             {
                 string setID = Wire.GetString(set, "AvatarSetID");
                 int number;
@@ -232,7 +232,7 @@ namespace GameServer
             for (int t = 0; t < ComponentTables.GetLength(0); t++)
             {
                 string table = ComponentTables[t, 0];
-                foreach (BsonDocument entry in Documents(Path.Combine("AvatarComponent", table + ".json"), table))
+                foreach (BsonDocument entry in staticData.Rows(Path.Combine("AvatarComponent", table + ".json"), table))
                 {
                     Add(ComponentTables[t, 1], Wire.GetString(entry, "AvatarName"));
                     int? index = Wire.GetInt(entry, "AvatarIndex");
@@ -246,22 +246,6 @@ namespace GameServer
             }
         }
 
-        private List<BsonDocument> Documents(string file, string key)
-        {
-            List<BsonDocument> result = new List<BsonDocument>();
-            BsonDocument document = staticData.Load(file);
-            if (document != null && document.Contains(key) && document[key].IsBsonArray)
-            {
-                foreach (BsonValue value in document[key].AsBsonArray)
-                {
-                    if (value.IsBsonDocument)
-                    {
-                        result.Add(value.AsBsonDocument);
-                    }
-                }
-            }
-            return result;
-        }
 
         /// <summary>
         /// Writes every bundle to bundleFolder/&lt;name&gt;.bundle, and the default language's

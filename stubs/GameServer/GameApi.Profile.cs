@@ -71,7 +71,7 @@ namespace GameServer
         public BsonDocument ClaimTrophy(Player player, BsonDocument request, DateTime utcNow)
         {
             string trophyID = Wire.GetString(request, "TrophyID") ?? string.Empty;
-            BsonDocument trophy = ProfileTable("TrophyData.json", "TrophyData").Find(t => Wire.GetString(t, "TrophyID") == trophyID);
+            BsonDocument trophy = Table("TrophyData.json", "TrophyData").Find(t => Wire.GetString(t, "TrophyID") == trophyID);
             if (trophy == null || trophyID.Length < 8)
             {
                 return Wire.Failure("Unknown trophy " + trophyID);
@@ -181,7 +181,7 @@ namespace GameServer
         public BsonDocument UseItem(Player player, BsonDocument request, DateTime utcNow)
         {
             string itemID = Wire.GetString(request, "ItemID") ?? string.Empty;
-            BsonDocument item = ProfileTable("ItemData.json", "ItemData").Find(i => Wire.GetString(i, "ItemID") == itemID);
+            BsonDocument item = Table("ItemData.json", "ItemData").Find(i => Wire.GetString(i, "ItemID") == itemID);
             ItemStack stack = player.Items.Find(i => i.ItemID == itemID);
             if (item == null)
             {
@@ -358,7 +358,7 @@ namespace GameServer
                 {
                     return Wire.Failure("Not enough books");
                 }
-                BsonDocument book = ProfileTable("ItemData.json", "ItemData").Find(b => Wire.GetString(b, "ItemID") == bookID);
+                BsonDocument book = Table("ItemData.json", "ItemData").Find(b => Wire.GetString(b, "ItemID") == bookID);
                 experience += quantities[i] * (book == null ? 0 : Wire.GetInt(book, "ItemEffectValue") ?? 0);
             }
             for (int i = 0; i < quantities.Length; i++)
@@ -381,7 +381,7 @@ namespace GameServer
         /// <summary>{} → the gym goes up a level for the next level's GymData Cost; a Room gain adds a room.</summary>
         public BsonDocument UpgradeGym(Player player)
         {
-            List<BsonDocument> levels = ProfileTable("GymData.json", "GymData");
+            List<BsonDocument> levels = Table("GymData.json", "GymData");
             // GymData row i is level i + 2, so the last row is the highest level.
             if (player.GymLevel >= levels.Count + 1)
             {
@@ -579,7 +579,7 @@ namespace GameServer
 
         private BsonDocument ProfileEquipment(int equipmentID)
         {
-            return ProfileTable("GymData.json", "EquipmentData").Find(e => Wire.GetInt(e, "ID") == equipmentID);
+            return Table("GymData.json", "EquipmentData").Find(e => Wire.GetInt(e, "ID") == equipmentID);
         }
 
         /// <summary>GymData.GetAllEquipmentStatus: the highest EquipmentStatus the gym level has reached; null = locked.</summary>
@@ -596,22 +596,6 @@ namespace GameServer
             return reached;
         }
 
-        private List<BsonDocument> ProfileTable(string file, string key)
-        {
-            List<BsonDocument> rows = new List<BsonDocument>();
-            BsonDocument table = staticData.Load(file);
-            if (table != null && table.Contains(key) && table[key].IsBsonArray)
-            {
-                foreach (BsonValue row in table[key].AsBsonArray)
-                {
-                    if (row.IsBsonDocument)
-                    {
-                        rows.Add(row.AsBsonDocument);
-                    }
-                }
-            }
-            return rows;
-        }
 
         /// <summary>PlayerData.AddResources(Money): an active Money boost adds its value times the amount.</summary>
         private static void ProfileAddMoney(Player player, int amount, DateTime utcNow)

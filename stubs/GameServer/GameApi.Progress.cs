@@ -74,19 +74,7 @@ namespace GameServer
 
         private List<BsonDocument> Table(string file, string key)
         {
-            List<BsonDocument> result = new List<BsonDocument>();
-            BsonDocument document = staticData.Load(file);
-            if (document != null && document.Contains(key) && document[key].IsBsonArray)
-            {
-                foreach (BsonValue value in document[key].AsBsonArray)
-                {
-                    if (value.IsBsonDocument)
-                    {
-                        result.Add(value.AsBsonDocument);
-                    }
-                }
-            }
-            return result;
+            return staticData.Rows(file, key);
         }
 
         private static BsonDocument Find(List<BsonDocument> table, string key, BsonValue value)

@@ -48,6 +48,12 @@ namespace GameServer
             }
         }
 
+        /// <summary>The documents of a static data file's table, in file order; none when the file or table is missing.</summary>
+        public List<BsonDocument> Rows(string relativePath, string key)
+        {
+            return Documents(Load(relativePath), key);
+        }
+
         private static List<BsonDocument> Documents(BsonDocument document, string key)
         {
             List<BsonDocument> result = new List<BsonDocument>();
