@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using JalnoVik.Competition.Trampoline;
 using JalnoVik.Game;
 using JalnoVik.Training.Archery;
 using UnityEngine;
@@ -16,6 +17,9 @@ namespace JalnoVik.Host
     {
         /// <summary>The harness logs in, then starts the game it holds (a training game here).</summary>
         private static readonly Type[] ApplicationControllerScene = { typeof(ApplicationController), typeof(GameManager), typeof(ArcheryTraining) };
+
+        /// <summary>The same harness with isOffline set: it logs in as testplayer#0001 without the account service.</summary>
+        private const string OfflineApplicationController = "ApplicationControllerOffline";
 
         /// <summary>The rowing prototype's boat settings, as its scene file sets them.</summary>
         private static readonly Dictionary<string, object> BoatSettings = new Dictionary<string, object>
@@ -32,6 +36,7 @@ namespace JalnoVik.Host
         public static void Register()
         {
             Engine.RegisterScene("ApplicationController", ApplicationControllerScene);
+            Engine.RegisterScene(OfflineApplicationController, ApplicationControllerScene);
             Engine.RegisterScene("NetworkTest", typeof(NetworkTest));
             Engine.RegisterScene("TestNetworkScript", typeof(TestNetworkScript));
             Engine.RegisterScene("TestHTTP", typeof(TestHTTP));
@@ -40,15 +45,19 @@ namespace JalnoVik.Host
                 typeof(TestMail), typeof(TestRecharge), typeof(TestResult), typeof(TestUnit));
             Engine.RegisterScene("ReporterGUI", typeof(ReporterGUI), typeof(NetworkTest));
             Engine.RegisterScene("BoatPrototype", typeof(BoatController), typeof(CameraFollow));
+            // The line drawer under the main camera, handing its strokes to the trampoline
+            // competition it was made for, which waits (testing mode) and so ignores them.
+            Engine.RegisterScene("ProtoLineDrawer", typeof(ProtoLineDrawer), typeof(SceneCamera), typeof(TrampolineTournamentManager));
             Engine.RegisterScene("FPSController", typeof(FPSController));
             Engine.RegisterScene("Rotate", typeof(Rotate));
             Engine.RegisterScene("ScrollUV", typeof(ScrollUV));
             Engine.RegisterScene("SelfDestruct", typeof(SelfDestruct));
 
-            // ReporterGUI draws the Reporter on its own object (beside NetworkTest, which logs on Space).
+            // ReporterGUI draws the Reporter on its own object (beside NetworkTest, which logs on
+            // Space); the line drawer draws with the LineRenderer on its own object.
             Func<Type, IEnumerable<Type>> companions = Engine.SceneCompanions;
-            Engine.SceneCompanions = type => type == typeof(ReporterGUI)
-                ? new[] { typeof(Reporter) }
+            Engine.SceneCompanions = type => type == typeof(ReporterGUI) ? new[] { typeof(Reporter) }
+                : type == typeof(ProtoLineDrawer) ? new[] { typeof(LineRenderer) }
                 : companions != null ? companions(type) : Type.EmptyTypes;
 
             Engine.SceneFieldValue = SceneFieldValue;
@@ -56,7 +65,7 @@ namespace JalnoVik.Host
 
         private static object SceneFieldValue(string scene, FieldInfo field)
         {
-            if (scene == "ApplicationController")
+            if (scene == "ApplicationController" || scene == OfflineApplicationController)
             {
                 // The harness tests its menu and game references for null: the scene sets only the
                 // ones it holds, and its game waits for the harness (testing mode).
@@ -64,7 +73,11 @@ namespace JalnoVik.Host
                     return ApplicationControllerScene.Contains(field.FieldType) ? Engine.SceneFills : null;
                 if (field.DeclaringType == typeof(BaseGameController) && field.Name == "isTesting")
                     return true;
+                if (field.DeclaringType == typeof(ApplicationController) && field.Name == "isOffline")
+                    return scene == OfflineApplicationController;
             }
+            if (scene == "ProtoLineDrawer" && field.DeclaringType == typeof(BaseGameController) && field.Name == "isTesting")
+                return true;
             if (scene == "BoatPrototype")
             {
                 object value;

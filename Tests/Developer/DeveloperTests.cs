@@ -67,6 +67,27 @@ namespace JalnoVik.Tests.Developer
         }
 
         [Fact]
+        public void OfflineApplicationControllerLogsInAsTheTestPlayerWithoutASession()
+        {
+            NewPlayerInMainMenu("testplayer", "test@mail.io", "Test Team");
+            string menuToken = PlayerToken("Test Team");
+            int sessions;
+            lock (server.State.Sync)
+                sessions = server.State.Sessions.Count;
+
+            Play("open ApplicationControllerOffline");
+
+            // A new token from the login, and no account-service session behind it.
+            string token = (string)typeof(HttpNetwork).GetField("token", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Assert.NotEqual(menuToken, token);
+            Assert.Equal(PlayerToken("Test Team"), token);
+            Assert.Equal("testplayer#0001", PlayerData.DalvevanID);
+            lock (server.State.Sync)
+                Assert.Equal(sessions, server.State.Sessions.Count);
+            Assert.Equal(Sport.Archery, JalnoVik.Game.GameManager.SportType);
+        }
+
+        [Fact]
         public void ReporterShowsTheLogOfItsScene()
         {
             TextWriter console = Console.Out;

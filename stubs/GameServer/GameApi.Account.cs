@@ -2,7 +2,9 @@
 // This file is the account area of the game API: POST /api/account/login and
 // /api/account/register. Both check the SessionID against what the account service issued (for
 // LoginMethod "Facebook" any non-empty token), then answer {Result, Token, PlayerData}; a login
-// whose player does not exist yet answers ErrorCode 1000 so the client opens RegisterScene.
+// whose player does not exist yet answers ErrorCode 1000 so the client opens RegisterScene. A login
+// by Dalvevan ID with an empty SessionID (the developer harness's offline login) skips the account
+// service: it is the account of that Dalvevan ID, refused when there is none.
 
 using System;
 using System.Threading.Tasks;
@@ -23,7 +25,11 @@ namespace GameServer
             routes.MapPost("/api/account/register", async (HttpContext context) => await Wire.WriteJson(context, Register(await Wire.ReadClientDocument(context), DateTime.UtcNow)));
         }
 
-        /// <summary>{LoginID, LoginMethod, SessionID} → {Result:true, Token, PlayerData} or a failure.</summary>
+        /// <summary>
+        /// {LoginID, LoginMethod, SessionID} → {Result:true, Token, PlayerData} or a failure. An
+        /// empty SessionID with LoginMethod "DalvevanID" logs in without an account-service session
+        /// (ApplicationController's offline login): LoginID must be an account's Dalvevan ID.
+        /// </summary>
         public BsonDocument Login(BsonDocument request, DateTime utcNow)
         {
             if (request == null)
@@ -35,7 +41,7 @@ namespace GameServer
                 string method;
                 string loginID;
                 Account account;
-                string error = ResolveLogin(request, out method, out loginID, out account);
+                string error = ResolveLogin(request, out method, out loginID, out account, true);
                 if (error != null)
                 {
                     return Wire.Failure(error);
@@ -100,10 +106,11 @@ namespace GameServer
         /// Checks LoginMethod, LoginID and SessionID. For "DalvevanID" the session must be one the
         /// account service issued, and LoginID that account's Dalvevan ID or its e-mail (the
         /// register scene sends the e-mail); the player is keyed by the Dalvevan ID. For
-        /// "Facebook" LoginID is the Facebook user id and any non-empty SessionID passes.
+        /// "Facebook" LoginID is the Facebook user id and any non-empty SessionID passes. With
+        /// sessionless, an empty SessionID takes the account whose Dalvevan ID is LoginID.
         /// Returns null when the login is good, otherwise the error message.
         /// </summary>
-        private string ResolveLogin(BsonDocument request, out string method, out string loginID, out Account account)
+        private string ResolveLogin(BsonDocument request, out string method, out string loginID, out Account account, bool sessionless = false)
         {
             method = Wire.GetString(request, "LoginMethod") ?? string.Empty;
             loginID = Wire.GetString(request, "LoginID") ?? string.Empty;
@@ -112,7 +119,7 @@ namespace GameServer
 
             if (method == ServerState.MethodDalvevan)
             {
-                account = state.AccountForSession(sessionID);
+                account = sessionless && sessionID.Length == 0 ? state.FindAccountByDalvevanID(loginID) : state.AccountForSession(sessionID);
                 if (account == null)
                 {
                     return "Invalid session, please log in again";
