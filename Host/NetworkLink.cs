@@ -9,29 +9,26 @@ namespace JalnoVik.Host
     /// <summary>
     /// What the device waits for on the network manager's TCP link, as it waits for web requests:
     /// a connect under way, requests without their reply, and received messages not yet handled.
-    /// Read from the manager's own state; a frame waits up to 20 ms of wall time for the connect or
-    /// a reply to arrive.
+    /// The manager's state is read through its public members (Initialized, IsError, isConnected);
+    /// what it has sent and received is held only in its private lists, which nothing public
+    /// tells, so those two are read by reflection. A frame waits up to 20 ms of wall time for the
+    /// connect or a reply to arrive.
     /// </summary>
     public static class NetworkLink
     {
         private const int WaitMilliseconds = 20;
-        private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.FlattenHierarchy;
-        private static readonly FieldInfo Instance = typeof(Manager<QualetraNetworkManager>).GetField("instance", Fields);
-        private static readonly FieldInfo InitializedField = typeof(Manager<QualetraNetworkManager>).GetField("initialized", Fields);
-        private static readonly FieldInfo ErrorField = typeof(Manager<QualetraNetworkManager>).GetField("isError", Fields);
-        private static readonly FieldInfo Link = typeof(QualetraNetworkManager).GetField("tcpConnection", Fields);
-        private static readonly FieldInfo Sent = typeof(QualetraNetworkManager).GetField("networkMessageList", Fields);
-        private static readonly FieldInfo Received = typeof(QualetraNetworkManager).GetField("networkDataList", Fields);
+        private static readonly FieldInfo Sent = typeof(QualetraNetworkManager).GetField("networkMessageList", BindingFlags.Instance | BindingFlags.NonPublic);
+        private static readonly FieldInfo Received = typeof(QualetraNetworkManager).GetField("networkDataList", BindingFlags.Instance | BindingFlags.NonPublic);
 
         public static bool Awaiting()
         {
-            QualetraNetworkManager manager = (QualetraNetworkManager)Instance.GetValue(null);
-            if (manager == null || Link.GetValue(manager) == null || (bool)ErrorField.GetValue(manager))
+            QualetraNetworkManager manager = Made.Current;
+            if (manager == null || QualetraNetworkManager.IsError)
                 return false;
-            if (!(bool)InitializedField.GetValue(manager))
+            if (!QualetraNetworkManager.Initialized)
             {
                 // A frame waits a little for the connect in wall time, as a real one would last.
-                SpinWait.SpinUntil(() => manager.isConnected || (bool)ErrorField.GetValue(manager), WaitMilliseconds);
+                SpinWait.SpinUntil(() => manager.isConnected || QualetraNetworkManager.IsError, WaitMilliseconds);
                 return true;
             }
             ICollection sent = (ICollection)Sent.GetValue(manager);
@@ -39,6 +36,18 @@ namespace JalnoVik.Host
             if (manager.isConnected && sent.Count > 0 && received.Count == 0)
                 SpinWait.SpinUntil(() => received.Count > 0, WaitMilliseconds);
             return manager.isConnected && (sent.Count > 0 || received.Count > 0);
+        }
+
+        /// <summary>
+        /// The manager the framework has made, as the managers' base class keeps it for its
+        /// subclasses (QualetraNetworkManager.Instance would make one).
+        /// </summary>
+        private abstract class Made : Manager<QualetraNetworkManager>
+        {
+            public static QualetraNetworkManager Current
+            {
+                get { return instance; }
+            }
         }
     }
 }
