@@ -32,20 +32,8 @@ namespace GameServer
         /// </summary>
         public BsonDocument Login(BsonDocument request, DateTime utcNow)
         {
-            if (request == null)
+            return WithLogin(request, true, (method, loginID, account) =>
             {
-                return Wire.Failure("Invalid request body");
-            }
-            lock (state.Sync)
-            {
-                string method;
-                string loginID;
-                Account account;
-                string error = ResolveLogin(request, out method, out loginID, out account, true);
-                if (error != null)
-                {
-                    return Wire.Failure(error);
-                }
                 Player player = state.FindPlayerByLogin(method, loginID);
                 if (player == null)
                 {
@@ -54,7 +42,7 @@ namespace GameServer
                     return reply;
                 }
                 return Success(player, utcNow);
-            }
+            });
         }
 
         /// <summary>
@@ -62,6 +50,29 @@ namespace GameServer
         /// SessionID} → creates the player and answers {Result:true, Token, PlayerData}.
         /// </summary>
         public BsonDocument Register(BsonDocument request, DateTime utcNow)
+        {
+            return WithLogin(request, false, (method, loginID, account) =>
+            {
+                if (state.FindPlayerByLogin(method, loginID) != null)
+                {
+                    return Wire.Failure("This account already has a player");
+                }
+                string error;
+                Player player = playerFactory.Create(state, request, method, loginID, account, utcNow, out error);
+                if (player == null)
+                {
+                    return Wire.Failure(error);
+                }
+                state.AddPlayer(player);
+                return Success(player, utcNow);
+            });
+        }
+
+        /// <summary>
+        /// Answers a login or register request whose login checks out (see ResolveLogin), under
+        /// the state's lock; a failure otherwise.
+        /// </summary>
+        private BsonDocument WithLogin(BsonDocument request, bool sessionless, Func<string, string, Account, BsonDocument> answer)
         {
             if (request == null)
             {
@@ -72,22 +83,8 @@ namespace GameServer
                 string method;
                 string loginID;
                 Account account;
-                string error = ResolveLogin(request, out method, out loginID, out account);
-                if (error != null)
-                {
-                    return Wire.Failure(error);
-                }
-                if (state.FindPlayerByLogin(method, loginID) != null)
-                {
-                    return Wire.Failure("This account already has a player");
-                }
-                Player player = playerFactory.Create(state, request, method, loginID, account, utcNow, out error);
-                if (player == null)
-                {
-                    return Wire.Failure(error);
-                }
-                state.AddPlayer(player);
-                return Success(player, utcNow);
+                string error = ResolveLogin(request, out method, out loginID, out account, sessionless);
+                return error != null ? Wire.Failure(error) : answer(method, loginID, account);
             }
         }
 
