@@ -5,6 +5,7 @@ using JalnoVik.Training.Rowing;
 using JalnoVik.Training.Soccer;
 using JalnoVik.Training.Trampoline;
 using UnityEngine;
+using RowingCompetition = JalnoVik.Competition.Rowing.RowingCompetition;
 
 namespace JalnoVik.Host
 {
@@ -39,6 +40,8 @@ namespace JalnoVik.Host
         private static readonly Dictionary<string, object> Settings = new Dictionary<string, object>
         {
             { "RowingTrainingManager.rangeThreshold", 1.5f },
+            // Ten pieces of river (590 units) every 20 s, more than the boat rows in that time.
+            { "RowingArena.spawnDelay", 20f },
             { "TrampolineTrainingManager.sensitivity", 0.02f },
             { "TrampolineTrainingManager.speedThreshold", 400f },
             { "TrampolineTrainingManager.maxJumpPower", 700f },
@@ -117,6 +120,17 @@ namespace JalnoVik.Host
             return note;
         }
 
+        /// <summary>The rowing competition's boat: the competition's own object (it moves itself and
+        /// holds the paddler), placed at the course's start facing down the river (yaw 180), where
+        /// the distance score is measured from.</summary>
+        private static Transform RowingBoat()
+        {
+            Transform boat = UnityEngine.Object.FindObjectOfType<RowingCompetition>().transform;
+            boat.position = new Vector3(-86.67f, -0.2f, 1996f);
+            boat.eulerAngles = new Vector3(0f, 180f, 0f);
+            return boat;
+        }
+
         /// <summary>The football training's thrown balls or hazards: the object with its trail as
         /// the first child.</summary>
         private static GameObject[] ThrownObjects(string name, int count)
@@ -183,6 +197,11 @@ namespace JalnoVik.Host
                     return setting;
                 if (name == "RowingTrainingManager.nodeType")
                     return RowingNotes();
+                if (name == "RowingScoreManager.target" || name == "RowingCamera.target")
+                    return RowingBoat();
+                // The course's obstacles lie in the scene, not on the boat that moves past them.
+                if (name == "RowingLevelManager.levelContainer")
+                    return new GameObject("levelContainer");
                 if (name == "FootballTraining.thrownBall")
                     return ThrownObjects("ball", 3);
                 if (name == "FootballTraining.thrownHazard")

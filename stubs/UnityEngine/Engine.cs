@@ -296,6 +296,7 @@ namespace UnityEngine
             foreach (GameObject go in gameObjects) go.isDestroyed = true;
             gameObjects.Clear();
             behaviours.Clear();
+            colliders.Clear();
             pendingDestroys.Clear();
             Scheduler.Clear();
             Animation.ForgetAll();

@@ -20,6 +20,8 @@ namespace UnityEngine
 
         internal static readonly List<GameObject> gameObjects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+        // The colliders of live GameObjects, so ray tests need not walk every object.
+        internal static readonly List<Collider> colliders = new List<Collider>();
         private static readonly List<PendingDestroy> pendingDestroys = new List<PendingDestroy>();
 
         // While above zero (a scene or a copy is being assembled) new components get no messages;
@@ -161,6 +163,7 @@ namespace UnityEngine
                 mb.messages = MessageTable.Get(type);
                 if (!go.isAsset) behaviours.Add(mb);
             }
+            if (c is Collider && !go.isAsset) colliders.Add((Collider)c);
             return c;
         }
 
@@ -404,6 +407,7 @@ namespace UnityEngine
             foreach (MonoBehaviour b in monos) Scheduler.RemoveAll(b);
             gameObjects.RemoveAll(g => g.isDestroyed);
             behaviours.RemoveAll(b => b.isDestroyed);
+            colliders.RemoveAll(x => x.isDestroyed);
         }
 
         private static void DestroyComponent(Component c)
@@ -423,6 +427,7 @@ namespace UnityEngine
             c.isDestroyed = true;
             if (c.owner != null) c.owner.components.Remove(c);
             if (mb != null) behaviours.Remove(mb);
+            if (c is Collider) colliders.Remove((Collider)c);
         }
 
         // ---------------------------------------------------------------- find

@@ -128,24 +128,21 @@ namespace UnityEngine
             Vector3 origin = ray.origin;
             Vector3 direction = ray.direction;
             if (direction == Vector3.zero) return hits.ToArray();
-            foreach (GameObject go in Engine.AllGameObjects())
+            foreach (Collider collider in Engine.colliders.ToArray())
             {
-                if (!go.activeInHierarchy || (layerMask & (1 << go.layer)) == 0) continue;
-                foreach (Component c in go.components)
+                if (collider.isDestroyed || !collider.enabled) continue;
+                GameObject go = collider.gameObject;
+                if (go.isDestroyed || !go.activeInHierarchy || (layerMask & (1 << go.layer)) == 0) continue;
+                float distance;
+                Vector3 normal;
+                if (IntersectBox(origin, direction, collider.bounds, out distance, out normal) && distance <= maxDistance)
                 {
-                    Collider collider = c as Collider;
-                    if (collider == null || collider.isDestroyed || !collider.enabled) continue;
-                    float distance;
-                    Vector3 normal;
-                    if (IntersectBox(origin, direction, collider.bounds, out distance, out normal) && distance <= maxDistance)
-                    {
-                        RaycastHit hit = new RaycastHit();
-                        hit.m_Collider = collider;
-                        hit.m_Distance = distance;
-                        hit.m_Point = origin + direction * distance;
-                        hit.m_Normal = normal;
-                        hits.Add(hit);
-                    }
+                    RaycastHit hit = new RaycastHit();
+                    hit.m_Collider = collider;
+                    hit.m_Distance = distance;
+                    hit.m_Point = origin + direction * distance;
+                    hit.m_Normal = normal;
+                    hits.Add(hit);
                 }
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
