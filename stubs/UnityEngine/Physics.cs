@@ -51,18 +51,31 @@ namespace UnityEngine
         internal virtual Vector3 LocalCenter { get { return Vector3.zero; } }
         internal virtual Vector3 LocalSize { get { return Vector3.one; } }
 
+        /// <summary>The box around the eight corners, found from the world centre and the three
+        /// world half axes (the transform is affine), so the parents are walked four times, not
+        /// eight.</summary>
         private Bounds WorldBox(Vector3 center, Vector3 size)
         {
             Transform t = transform;
             Vector3 half = size * 0.5f;
-            Vector3 first = t.TransformPoint(center - half);
-            Bounds box = new Bounds(first, Vector3.zero);
-            for (int i = 1; i < 8; i++)
+            Vector3 x = WorldVector(t, new Vector3(half.x, 0f, 0f));
+            Vector3 y = WorldVector(t, new Vector3(0f, half.y, 0f));
+            Vector3 z = WorldVector(t, new Vector3(0f, 0f, half.z));
+            Vector3 extents = new Vector3(Math.Abs(x.x) + Math.Abs(y.x) + Math.Abs(z.x),
+                Math.Abs(x.y) + Math.Abs(y.y) + Math.Abs(z.y),
+                Math.Abs(x.z) + Math.Abs(y.z) + Math.Abs(z.z));
+            return new Bounds(t.TransformPoint(center), extents * 2f);
+        }
+
+        /// <summary>A local vector in world space: scaled and turned by the transform and each
+        /// parent, without their positions.</summary>
+        private static Vector3 WorldVector(Transform t, Vector3 v)
+        {
+            for (; t != null; t = t.parentTransform)
             {
-                Vector3 corner = new Vector3((i & 1) != 0 ? half.x : -half.x, (i & 2) != 0 ? half.y : -half.y, (i & 4) != 0 ? half.z : -half.z);
-                box.Encapsulate(t.TransformPoint(center + corner));
+                v = t.m_LocalRotation * Vector3.Scale(t.m_LocalScale, v);
             }
-            return box;
+            return v;
         }
     }
 
