@@ -12,6 +12,7 @@
 // ends because a collider was disabled, deactivated or destroyed gets no Exit.
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -33,11 +34,41 @@ namespace UnityEngine
             public Bounds boxB;
         }
 
+        // A pair of colliders, in either order, so a pair touching before is found at once.
+        private struct PairKey : IEquatable<PairKey>
+        {
+            private readonly Collider a;
+            private readonly Collider b;
+
+            public PairKey(Collider a, Collider b)
+            {
+                this.a = a;
+                this.b = b;
+            }
+
+            public bool Equals(PairKey other)
+            {
+                return (ReferenceEquals(a, other.a) && ReferenceEquals(b, other.b)) || (ReferenceEquals(a, other.b) && ReferenceEquals(b, other.a));
+            }
+
+            public override bool Equals(object obj)
+            {
+                return obj is PairKey && Equals((PairKey)obj);
+            }
+
+            public override int GetHashCode()
+            {
+                return RuntimeHelpers.GetHashCode(a) ^ RuntimeHelpers.GetHashCode(b);
+            }
+        }
+
         private static List<Pair> touching = new List<Pair>();
+        private static Dictionary<PairKey, Pair> touchingIndex = new Dictionary<PairKey, Pair>();
 
         internal static void Clear()
         {
             touching.Clear();
+            touchingIndex.Clear();
         }
 
         internal static void Step()
@@ -64,6 +95,7 @@ namespace UnityEngine
             }
 
             List<Pair> now = new List<Pair>();
+            Dictionary<PairKey, Pair> nowIndex = new Dictionary<PairKey, Pair>();
             for (int i = 0; i < n; i++)
             {
                 for (int j = i + 1; j < n; j++)
@@ -77,21 +109,24 @@ namespace UnityEngine
                     p.boxA = boxes[i];
                     p.boxB = boxes[j];
                     now.Add(p);
+                    nowIndex[new PairKey(p.a, p.b)] = p;
                 }
             }
 
             List<Pair> before = touching;
+            Dictionary<PairKey, Pair> beforeIndex = touchingIndex;
             touching = now;
+            touchingIndex = nowIndex;
             foreach (Pair p in now)
             {
-                Pair old = Find(before, p.a, p.b);
+                Pair old = Find(beforeIndex, p.a, p.b);
                 bool stay = old != null && old.kind == p.kind;
                 if (old != null && !stay) SendPair(old, false, true);
                 SendPair(p, stay, false);
             }
             foreach (Pair old in before)
             {
-                if (Find(now, old.a, old.b) != null) continue;
+                if (Find(nowIndex, old.a, old.b) != null) continue;
                 if (!Usable(old.a) || !Usable(old.b)) continue;
                 SendPair(old, false, true);
             }
@@ -115,13 +150,10 @@ namespace UnityEngine
                 && aMin.z <= bMax.z && bMin.z <= aMax.z;
         }
 
-        private static Pair Find(List<Pair> list, Collider a, Collider b)
+        private static Pair Find(Dictionary<PairKey, Pair> index, Collider a, Collider b)
         {
-            foreach (Pair p in list)
-            {
-                if ((ReferenceEquals(p.a, a) && ReferenceEquals(p.b, b)) || (ReferenceEquals(p.a, b) && ReferenceEquals(p.b, a))) return p;
-            }
-            return null;
+            Pair p;
+            return index.TryGetValue(new PairKey(a, b), out p) ? p : null;
         }
 
         private static bool Usable(Collider c)
@@ -130,27 +162,25 @@ namespace UnityEngine
         }
 
         // Tells both sides; stay: the pair was already touching; exit: it has stopped touching.
+        // A side with no script that takes contact messages is skipped (no collision record made).
         private static void SendPair(Pair p, bool stay, bool exit)
         {
-            if (p.kind == Kind.Trigger)
+            bool toA = Listens(p.a), toB = Listens(p.b);
+            if (!toA && !toB) return;
+            Collision collisionA = null, collisionB = null;
+            if (p.kind == Kind.Collision)
             {
-                Deliver(p.a, p.b, p.kind, stay, exit, null);
-                Deliver(p.b, p.a, p.kind, stay, exit, null);
+                if (toA) collisionA = MakeCollision(p.a, p.boxA, p.b, p.boxB);
+                if (toB) collisionB = MakeCollision(p.b, p.boxB, p.a, p.boxA);
             }
-            else
-            {
-                Deliver(p.a, p.b, p.kind, stay, exit, MakeCollision(p.a, p.boxA, p.b, p.boxB));
-                Deliver(p.b, p.a, p.kind, stay, exit, MakeCollision(p.b, p.boxB, p.a, p.boxA));
-            }
+            if (toA) Deliver(p.a, p.b, p.kind, stay, exit, collisionA);
+            if (toB) Deliver(p.b, p.a, p.kind, stay, exit, collisionB);
         }
 
         private static void Deliver(Collider self, Collider other, Kind kind, bool stay, bool exit, Collision collision)
         {
             if (self.isDestroyed || self.gameObject == null) return;
-            List<GameObject> receivers = new List<GameObject> { self.gameObject };
-            Rigidbody body = self.attachedRigidbody;
-            if (body != null && body.gameObject != self.gameObject) receivers.Add(body.gameObject);
-            foreach (GameObject go in receivers)
+            foreach (GameObject go in Receivers(self))
             {
                 foreach (Component c in go.components.ToArray())
                 {
@@ -168,6 +198,28 @@ namespace UnityEngine
                     }
                 }
             }
+        }
+
+        // The collider's own object and, when its Rigidbody sits on another one, that one.
+        private static GameObject[] Receivers(Collider self)
+        {
+            Rigidbody body = self.attachedRigidbody;
+            if (body != null && body.gameObject != self.gameObject) return new[] { self.gameObject, body.gameObject };
+            return new[] { self.gameObject };
+        }
+
+        private static bool Listens(Collider self)
+        {
+            if (self.isDestroyed || self.gameObject == null) return false;
+            foreach (GameObject go in Receivers(self))
+            {
+                foreach (Component c in go.components)
+                {
+                    MonoBehaviour mb = c as MonoBehaviour;
+                    if (mb != null && !mb.isDestroyed && mb.messages != null && mb.messages.HasContactMessages) return true;
+                }
+            }
+            return false;
         }
 
         // The collision as seen from self: the other side, and one contact in the middle of the
