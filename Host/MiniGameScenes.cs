@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using CyroNix.UI;
+using CyroNix.UI.Canvas;
+using JalnoVik.Competition.Soccer;
 using JalnoVik.Training.Rowing;
 using JalnoVik.Training.Soccer;
 using JalnoVik.Training.Trampoline;
@@ -42,6 +45,9 @@ namespace JalnoVik.Host
             { "RowingTrainingManager.rangeThreshold", 1.5f },
             // Ten pieces of river (590 units) every 20 s, more than the boat rows in that time.
             { "RowingArena.spawnDelay", 20f },
+            { "FootballTraining.spawnDelay", 1.5f },
+            { "FootballTraining.playerRotationLimit", 15f },
+            { "FootballCompetition.maxStage", 11 },
             { "TrampolineTrainingManager.sensitivity", 0.02f },
             { "TrampolineTrainingManager.speedThreshold", 400f },
             { "TrampolineTrainingManager.maxJumpPower", 700f },
@@ -146,6 +152,55 @@ namespace JalnoVik.Host
             return thrown;
         }
 
+        /// <summary>The football competition's layer of its UI camera and swipe pad.</summary>
+        private const int FootballUiLayer = 5;
+
+        /// <summary>The football competition's pitch: the dribbler ("MINIGAME MANAGER") on the
+        /// kick-off spot with the spots its ball rolls to when tackled and comes back from, the goal
+        /// spot, and the ball ("SoccerBall/Ball") on the object that follows the dribbler.</summary>
+        private static FootballBallScript FootballPitch()
+        {
+            FootballCompetition dribbler = UnityEngine.Object.FindObjectOfType<FootballCompetition>();
+            dribbler.gameObject.name = "MINIGAME MANAGER";
+            dribbler.transform.position = new Vector3(22.5f, 0f, -148f);
+            Part(dribbler.gameObject, "Moving Spot Dummy").transform.localPosition = new Vector3(3f, 0f, 4f);
+            Part(dribbler.gameObject, "Return Spot Dummy").transform.localPosition = new Vector3(0f, 0f, 0.8f);
+            Part(new GameObject("Game Component"), "Goal Spot Dummy").transform.position = new Vector3(22.5f, 0.6f, 34f);
+
+            GameObject follower = UnityEngine.Object.FindObjectOfType<FootballBallFollow>().gameObject;
+            follower.name = "SoccerBall";
+            follower.transform.position = new Vector3(22.5f, 0.25f, -148.3f);
+            GameObject ball = Part(follower, "Ball");
+            ball.transform.localPosition = new Vector3(0f, 0f, 0.8f);
+            ball.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 0.4f);
+            return ball.AddComponent<FootballBallScript>();
+        }
+
+        /// <summary>The football competition's swipe pad: a button over the whole screen of the
+        /// scene's UI camera, telling its press and release.</summary>
+        private static GameObject FootballSwipePad()
+        {
+            GameObject camera = UnityEngine.Object.FindObjectOfType<CanvasTouchHandler>().gameObject;
+            camera.layer = FootballUiLayer;
+            GameObject pad = Part(camera, "swipeController");
+            pad.layer = FootballUiLayer;
+            pad.transform.localPosition = new Vector3(0f, 0f, 10f);
+            pad.AddComponent<BoxCollider>().size = new Vector3(12f, 12f, 1f);
+            ButtonHandler button = pad.AddComponent<ButtonHandler>();
+            foreach (KeyValuePair<string, object> setting in new Dictionary<string, object> { { "eventName", "SwipeControlEvent" }, { "broadcastDownEvent", true }, { "broadcastUpEvent", true }, { "isChangeSize", false } })
+                typeof(ButtonHandler).GetField(setting.Key, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(button, setting.Value);
+            return pad;
+        }
+
+        /// <summary>The football competition's goal score: three digits.</summary>
+        private static GameObject FootballScore()
+        {
+            GameObject score = Prefab("score");
+            foreach (string digit in new[] { "hundreds", "tens", "ones" })
+                Part(score, digit).AddComponent<SpriteRenderer>();
+            return score;
+        }
+
         /// <summary>The trampoline training's trampolines: a wide bed (collider) that scores the
         /// landing on it.</summary>
         private static GameObject[] Trampolines()
@@ -208,6 +263,14 @@ namespace JalnoVik.Host
                     return ThrownObjects("hazard", 3);
                 if (name == "FootballTraining.laneColor")
                     return new[] { Color.red, Color.yellow, Color.green, new Color(0f, 1f, 1f), Color.blue };
+                if (scene == "FootballCompetition" && name == "FootballCompetition.soccerBall")
+                    return FootballPitch();
+                if (scene == "FootballCompetition" && name == "FootballCompetition.swipeController")
+                    return FootballSwipePad();
+                if (scene == "FootballCompetition" && name == "FootballCompetition.scorePrefab")
+                    return FootballScore();
+                if (scene == "FootballCompetition" && name == "CanvasTouchHandler.layerMask")
+                    return (LayerMask)(1 << FootballUiLayer);
                 if (name == "TrampolineTrainingManager.trampolinePrefab")
                     return Trampolines();
                 if (name == "TrampolineTrainingManager.playerObject")

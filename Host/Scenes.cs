@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using CyroNix.UI;
+using CyroNix.UI.Canvas;
 using JalnoVik.Competition.Archery;
 using JalnoVik.Competition.Badminton;
 using JalnoVik.Competition.HighJump;
@@ -89,7 +90,7 @@ namespace JalnoVik.Host
             Engine.RegisterScene("ArcheryTraining", typeof(ArcheryTraining));
             Engine.RegisterScene("BadmintonCompetition", typeof(BadmintonCompetitionGame));
             Engine.RegisterScene("BadmintonTraining", typeof(BadmintonTraining));
-            Engine.RegisterScene("FootballCompetition", typeof(FootballCompetition));
+            Engine.RegisterScene("FootballCompetition", typeof(FootballCompetition), typeof(FootballBallFollow), typeof(FootballLevelManager), typeof(CanvasTouchHandler));
             Engine.RegisterScene("FootballTraining", typeof(FootballTraining));
             Engine.RegisterScene("PencakSilatCompetition", typeof(PencakSilatTournament));
             Engine.RegisterScene("PencakSilatTraining", typeof(PencakSilatTrainingManager));
