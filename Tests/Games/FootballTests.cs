@@ -56,6 +56,7 @@ namespace JalnoVik.Tests.Games
             Play("tap OKButton ResultOKButtonEvent");
 
             Assert.False(IsLoaded("FootballCompetition"));
+            Assert.Empty(UnityEngine.Engine.Exceptions);
             // A goal is worth 10 and 35 more.
             Assert.True(score >= 45, "score " + score);
             lock (server.State.Sync)
