@@ -105,6 +105,11 @@ namespace JalnoVik.Host
             return part;
         }
 
+        private static void Set(object target, string field, object value)
+        {
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+        }
+
         /// <summary>The rowing training's notes: normal, combination, hold and free-tap.</summary>
         private static GameObject[] RowingNotes()
         {
@@ -187,8 +192,10 @@ namespace JalnoVik.Host
             pad.transform.localPosition = new Vector3(0f, 0f, 10f);
             pad.AddComponent<BoxCollider>().size = new Vector3(12f, 12f, 1f);
             ButtonHandler button = pad.AddComponent<ButtonHandler>();
-            foreach (KeyValuePair<string, object> setting in new Dictionary<string, object> { { "eventName", "SwipeControlEvent" }, { "broadcastDownEvent", true }, { "broadcastUpEvent", true }, { "isChangeSize", false } })
-                typeof(ButtonHandler).GetField(setting.Key, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(button, setting.Value);
+            Set(button, "eventName", "SwipeControlEvent");
+            Set(button, "broadcastDownEvent", true);
+            Set(button, "broadcastUpEvent", true);
+            Set(button, "isChangeSize", false);
             return pad;
         }
 

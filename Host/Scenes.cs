@@ -90,6 +90,8 @@ namespace JalnoVik.Host
             Engine.RegisterScene("ArcheryTraining", typeof(ArcheryTraining));
             Engine.RegisterScene("BadmintonCompetition", typeof(BadmintonCompetitionGame));
             Engine.RegisterScene("BadmintonTraining", typeof(BadmintonTraining));
+            // The football competition's ball, defenders' manager and UI camera are objects of
+            // their own, not parts of the dribbler that would move with it.
             Engine.RegisterScene("FootballCompetition", typeof(FootballCompetition), typeof(FootballBallFollow), typeof(FootballLevelManager), typeof(CanvasTouchHandler));
             Engine.RegisterScene("FootballTraining", typeof(FootballTraining));
             Engine.RegisterScene("PencakSilatCompetition", typeof(PencakSilatTournament));
