@@ -51,6 +51,8 @@ namespace JalnoVik.Host
             { "TrampolineTrainingManager.sensitivity", 0.02f },
             { "TrampolineTrainingManager.speedThreshold", 400f },
             { "TrampolineTrainingManager.maxJumpPower", 700f },
+            // Lines, then More Than, Less Than and Check, then N, Z and D.
+            { "TrampolineTournamentManager.initialGestureScore", new[] { 30, 30, 30, 50, 50, 50, 80, 80, 80 } },
         };
 
         private static Sprite BlankSprite(string name)
@@ -240,6 +242,16 @@ namespace JalnoVik.Host
             return container.transform;
         }
 
+        /// <summary>The trampoline competition's list of the nine gestures, each with its hidden
+        /// bonus marker as the first child.</summary>
+        private static GameObject TrampolineGestureList()
+        {
+            GameObject list = new GameObject("gestureListParent");
+            for (int i = 0; i < 9; i++)
+                Part(Part(list, "gesture" + i), "bonus").SetActive(false);
+            return list;
+        }
+
         public static void Register()
         {
             Func<string, int> listLength = Engine.SceneListLength;
@@ -284,6 +296,8 @@ namespace JalnoVik.Host
                     return TrampolinePlayer();
                 if (name == "TrampolineTrainingManager.trampolineContainer")
                     return TrampolineContainer();
+                if (name == "TrampolineTournamentManager.gestureListParent")
+                    return TrampolineGestureList();
                 string area = field.DeclaringType.Namespace ?? string.Empty;
                 if (field.FieldType == typeof(Sprite[]) && (area == "JalnoVik.Game" || area.StartsWith("JalnoVik.Training") || area.StartsWith("JalnoVik.Competition")))
                 {

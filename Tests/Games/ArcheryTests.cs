@@ -1,11 +1,15 @@
+using System.Collections.Generic;
 using System.Linq;
+using GameServer;
+using JalnoVik.Data;
 using Xunit;
 
 namespace JalnoVik.Tests.Games
 {
     /// <summary>
     /// G23-G24 Archery: each game plays to its end, shows its result, sends its score and goes
-    /// back to the menu.
+    /// back to the menu. The competition is played as a conquest mission, whose medals the
+    /// mission tracker awards (G40).
     /// </summary>
     public class ArcheryTests : MiniGameTest
     {
@@ -23,6 +27,47 @@ namespace JalnoVik.Tests.Games
             {
                 Assert.Equal(0, ServerPlayer.Progress.TrainingSportInPlay);
                 Assert.Contains(ServerPlayer.Items, i => i.ItemID == "ITE1010" && i.Quantity == TrainingBooks(score, 900));
+            }
+        }
+
+        /// <summary>
+        /// Mission 1 of the Maldives: more than 6 on the first arrow, 6 arrows within 60 seconds,
+        /// at least 7 on every arrow (decided once three arrows have landed).
+        /// </summary>
+        [Fact]
+        public void CompetitionAsConquestMissionShootsTenArrowsAndEarnsItsMedals()
+        {
+            Play("tap CloseButton DailyLoginButtonEvent",
+                "tap ConquestButton HomeMenuButtonEvent",
+                "tap Maldives@TheMaldives ConquestNationButtonEvent ConquestNationButtonHandler",
+                "tap Mission1@Mission1 ConquestMissionButtonEvent ConquestMissionButtonHandler",
+                "tap ChallengeButton ConquestChallengeButtonEvent",
+                "tap StartButton TutorialButtonEvent",
+                "wait 5");
+            List<int> shots = new List<int>();
+            int score = 0;
+            for (int arrow = 0; arrow < 10; arrow++)
+            {
+                Play("tap ShootController ShootControllerEvent ButtonHandler broadcastDownEvent=true broadcastUpEvent=true broadcastMoveEvent=true", "wait 1");
+                shots.Add(ShownNumber("scoreText") - score);
+                score += shots[arrow];
+            }
+            Play("wait 5");
+
+            Assert.Contains("gainedMoneyText: " + ResourceSourceData.GetConquestMoneyGain(0), Shown);
+            Assert.Contains("currentLevel: 2", Shown);
+            Play("tap OKButton ResultOKButtonEvent", "tap BackButton BackButtonEvent", "tap BackButton BackButtonEvent");
+
+            bool[] medals = { shots[0] > 6, true, shots.Take(3).All(shot => shot >= 7) };
+            Assert.False(IsLoaded("ArcheryCompetition"));
+            Assert.Contains("medalText: " + medals.Count(medal => medal) + "/9", Shown);
+            Assert.Equal(medals, PlayerData.GetConquestResultData(0, 1001).missionCompleteList);
+            lock (server.State.Sync)
+            {
+                Assert.Equal(medals, ServerPlayer.Progress().Medals(1001));
+                Assert.Equal(score, ServerPlayer.Progress().BestScores[1001]);
+                Assert.Equal(1000 + ResourceSourceData.GetConquestMoneyGain(0), ServerPlayer.Money);
+                Assert.Equal(PlayerData.Experience, ServerPlayer.Exp);
             }
         }
     }

@@ -1,13 +1,23 @@
+using GameServer;
+using JalnoVik.Data;
 using Xunit;
 
 namespace JalnoVik.Tests.Games
 {
     /// <summary>
-    /// G37-G38 Trampoline: the training game plays to its end, shows its result, sends its
-    /// score and goes back to the menu.
+    /// G37-G38 Trampoline: each game plays to its end, shows its result, sends its score and goes
+    /// back to the menu; the competition's tricks are strokes drawn with the mouse.
     /// </summary>
     public class TrampolineTests : MiniGameTest
     {
+        /// <summary>Strokes on the 1080 x 1920 screen: a level line, an N and a D.</summary>
+        private static readonly string[] Tricks =
+        {
+            "draw 300,900 500,900 700,900",
+            "draw 400,700 400,900 400,1100 550,900 700,700 700,900 700,1100",
+            "draw 400,700 400,1100 600,1000 700,900 600,800 410,710",
+        };
+
         [Fact]
         public void TrainingPlaysToItsEndAndSendsTheScore()
         {
@@ -23,6 +33,40 @@ namespace JalnoVik.Tests.Games
             {
                 Assert.Equal(0, ServerPlayer.Progress.TrainingSportInPlay);
                 Assert.Contains(ServerPlayer.Items, i => i.ItemID == "ITE1710" && i.Quantity == TrainingBooks(score, 5000));
+            }
+        }
+
+        [Fact]
+        public void CompetitionScoresDrawnTricksAndSendsTheScoreToTheTournament()
+        {
+            lock (server.State.Sync)
+            {
+                ServerPlayer.Level = 10;
+            }
+            Restart(dataPath);
+            Play("tap InstructionBox LoadingButtonEvent",
+                "tap TournamentButton HomeMenuButtonEvent",
+                "tap Tour301@tournamentID=TUR301 TournamentPanelButtonEvent TournamentPanelButtonHandler",
+                "tap JoinButton TournamentButtonEvent",
+                "tap cancelButton",
+                "tap Trampoline@sportID=80 TournamentSportButtonEvent Challenge.SportButtonHandler",
+                "tap PlayButton TournamentButtonEvent",
+                "tap StartButton TutorialButtonEvent",
+                "wait 8");
+            for (int jump = 0; jump < 4; jump++)
+                Play(Tricks);
+            Play("wait 60", "until OK 10");
+
+            int score = ShownNumber("scoreText");
+            Play("tap OKButton ResultOKButtonEvent");
+
+            Assert.False(IsLoaded("TrampolineCompetition"));
+            Assert.True(score > 0);
+            Assert.Equal(score, PlayerData.GetCurrentTournamentSportScore(80));
+            lock (server.State.Sync)
+            {
+                TournamentRoom room = server.State.Tournaments().FindRoom(ServerPlayer.CurrentTournament.TournamentRoomID);
+                Assert.Equal(score, room.Scores[ServerPlayer.UserID][80]);
             }
         }
     }
