@@ -4,6 +4,7 @@ using System.Reflection;
 using CyroNix.UI;
 using CyroNix.UI.Canvas;
 using JalnoVik.Competition.Soccer;
+using JalnoVik.Game;
 using JalnoVik.Training.Rowing;
 using JalnoVik.Training.Soccer;
 using JalnoVik.Training.Trampoline;
@@ -261,6 +262,11 @@ namespace JalnoVik.Host
                 if (ListLengths.TryGetValue(path, out length)) return length;
                 return listLength != null ? listLength(path) : 0;
             };
+
+            // The experience and money display is a part of the result panel (and of the auto
+            // mission's popup), shown and hidden with it.
+            Func<Type, bool> share = Engine.ShareInScene;
+            Engine.ShareInScene = type => type != typeof(PlayerResultPanel) && (share == null || share(type));
 
             Func<string, FieldInfo, object> fieldValue = Engine.SceneFieldValue;
             Engine.SceneFieldValue = (scene, field) =>

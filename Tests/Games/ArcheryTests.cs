@@ -60,6 +60,7 @@ namespace JalnoVik.Tests.Games
 
             bool[] medals = { shots[0] > 6, true, shots.Take(3).All(shot => shot >= 7) };
             Assert.False(IsLoaded("ArcheryCompetition"));
+            Assert.DoesNotContain("gainedMoneyText", Shown);
             Assert.Contains("medalText: " + medals.Count(medal => medal) + "/9", Shown);
             Assert.Equal(medals, PlayerData.GetConquestResultData(0, 1001).missionCompleteList);
             lock (server.State.Sync)
