@@ -55,7 +55,7 @@ namespace JalnoVik.Tests.Games
                 "wait 8");
             for (int jump = 0; jump < 4; jump++)
                 Play(Tricks);
-            Play("wait 60", "until OK 10");
+            Play("until 00:00 60", "wait 1");
 
             int score = ShownNumber("scoreText");
             Play("tap OKButton ResultOKButtonEvent");
