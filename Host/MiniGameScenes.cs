@@ -49,6 +49,8 @@ namespace JalnoVik.Host
             { "FootballTraining.spawnDelay", 1.5f },
             { "FootballTraining.playerRotationLimit", 15f },
             { "FootballCompetition.maxStage", 11 },
+            // A batch of arena every 20 s, more than the jumper crosses in that time.
+            { "TrampolineArena.spawnDelay", 20f },
             { "TrampolineTrainingManager.sensitivity", 0.02f },
             { "TrampolineTrainingManager.speedThreshold", 400f },
             { "TrampolineTrainingManager.maxJumpPower", 700f },

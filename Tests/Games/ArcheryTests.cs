@@ -17,7 +17,7 @@ namespace JalnoVik.Tests.Games
         public void TrainingRunsItsMinuteAndSendsTheScore()
         {
             StartTraining("Archery");
-            Play("wait 5", "tap ShootController ShootControllerEvent", "wait 1", "tap ShootController ShootControllerEvent", "wait 60", "until OK 10");
+            Play("wait 5", "tap ShootController ShootControllerEvent", "wait 1", "tap ShootController ShootControllerEvent", "until itemCount 70");
 
             int score = ShownNumber("scoreText");
             Play("tap OKButton ResultOKButtonEvent");

@@ -23,7 +23,7 @@ namespace JalnoVik.Tests.Games
         {
             StartTraining("Trampoline");
             Play("wait 5", "key UpArrow 2", "key UpArrow 3", "key RightArrow 0.3", "key UpArrow 4");
-            Play("wait 52", "until OK 10");
+            Play("wait 52", "until itemCount 10");
 
             int score = ShownNumber("scoreText");
             Play("tap OKButton ResultOKButtonEvent");
