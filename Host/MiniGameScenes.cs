@@ -7,6 +7,7 @@ using JalnoVik.Competition.Soccer;
 using JalnoVik.Game;
 using JalnoVik.Training.Rowing;
 using JalnoVik.Training.Soccer;
+using JalnoVik.Training.SynchronizeSwimming;
 using JalnoVik.Training.Trampoline;
 using UnityEngine;
 using RowingCompetition = JalnoVik.Competition.Rowing.RowingCompetition;
@@ -298,6 +299,8 @@ namespace JalnoVik.Host
                     return FootballScore();
                 if (scene == "FootballCompetition" && name == "CanvasTouchHandler.layerMask")
                     return (LayerMask)(1 << FootballUiLayer);
+                if (name == "SyncSwimmingTraining.swimmerPrefab")
+                    return Prefab("Swimmer", typeof(BoxCollider), typeof(SwimmerScript));
                 if (name == "TrampolineTrainingManager.trampolinePrefab")
                     return Trampolines();
                 if (name == "TrampolineTrainingManager.playerObject")

@@ -97,11 +97,11 @@ namespace JalnoVik.Host
             Engine.RegisterScene("PencakSilatCompetition", typeof(PencakSilatTournament));
             Engine.RegisterScene("PencakSilatTraining", typeof(PencakSilatTrainingManager));
             Engine.RegisterScene("PoleVaultCompetition", typeof(PoleVaultTournament), typeof(SceneCamera));
-            Engine.RegisterScene("PoleVaultTraining", typeof(PoleVaultTrainingGame));
+            Engine.RegisterScene("PoleVaultTraining", typeof(PoleVaultTrainingGame), typeof(PoleVaultTrainingInput));
             Engine.RegisterScene("RowingCompetition", typeof(RowingCompetition));
             Engine.RegisterScene("RowingTraining", typeof(RowingTrainingManager));
             Engine.RegisterScene("SynchronizeSwimmingCompetition", typeof(SyncSwimmingCompetition));
-            Engine.RegisterScene("SynchronizeSwimmingTraining", typeof(SyncSwimmingTraining));
+            Engine.RegisterScene("SynchronizeSwimmingTraining", typeof(SyncSwimmingTraining), typeof(PoolCamera));
             Engine.RegisterScene("TrampolineCompetition", typeof(TrampolineTournamentManager), typeof(ProtoLineDrawer));
             Engine.RegisterScene("TrampolineTraining", typeof(TrampolineTrainingManager));
             Engine.RegisterScene("HighJumpCompetition", typeof(HighJumpCompetition));

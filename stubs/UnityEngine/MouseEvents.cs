@@ -96,10 +96,11 @@ namespace UnityEngine
                 ordered.Insert(at, camera);
             }
             Vector3 mouse = Input.mousePosition;
+            List<KeyValuePair<Collider, Bounds>> colliders = Physics.LiveColliders();
             foreach (Camera camera in ordered)
             {
                 Ray ray = camera.ScreenPointToRay(mouse);
-                RaycastHit[] hits = Physics.RaycastAll(ray, camera.farClipPlane, camera.cullingMask & Physics.DefaultRaycastLayers);
+                RaycastHit[] hits = Physics.RaycastAll(ray, camera.farClipPlane, camera.cullingMask & Physics.DefaultRaycastLayers, colliders);
                 if (hits.Length == 0) continue;
                 Collider collider = hits[0].collider;
                 Rigidbody body = collider.attachedRigidbody;

@@ -137,18 +137,38 @@ namespace UnityEngine
 
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
+            return RaycastAll(ray, maxDistance, layerMask, LiveColliders());
+        }
+
+        /// <summary>The colliders a ray can hit now (on active objects, enabled) with their
+        /// world boxes, so that many rays in one frame (one per camera) share one pass over the
+        /// objects.</summary>
+        internal static List<KeyValuePair<Collider, Bounds>> LiveColliders()
+        {
+            List<KeyValuePair<Collider, Bounds>> live = new List<KeyValuePair<Collider, Bounds>>();
+            foreach (Collider collider in Engine.colliders)
+            {
+                if (collider.isDestroyed || !collider.enabled) continue;
+                GameObject go = collider.gameObject;
+                if (go.isDestroyed || !go.activeInHierarchy) continue;
+                live.Add(new KeyValuePair<Collider, Bounds>(collider, collider.bounds));
+            }
+            return live;
+        }
+
+        internal static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask, List<KeyValuePair<Collider, Bounds>> colliders)
+        {
             List<RaycastHit> hits = new List<RaycastHit>();
             Vector3 origin = ray.origin;
             Vector3 direction = ray.direction;
             if (direction == Vector3.zero) return hits.ToArray();
-            foreach (Collider collider in Engine.colliders.ToArray())
+            foreach (KeyValuePair<Collider, Bounds> live in colliders)
             {
-                if (collider.isDestroyed || !collider.enabled) continue;
-                GameObject go = collider.gameObject;
-                if (go.isDestroyed || !go.activeInHierarchy || (layerMask & (1 << go.layer)) == 0) continue;
+                Collider collider = live.Key;
+                if ((layerMask & (1 << collider.gameObject.layer)) == 0) continue;
                 float distance;
                 Vector3 normal;
-                if (IntersectBox(origin, direction, collider.bounds, out distance, out normal) && distance <= maxDistance)
+                if (IntersectBox(origin, direction, live.Value, out distance, out normal) && distance <= maxDistance)
                 {
                     RaycastHit hit = new RaycastHit();
                     hit.m_Collider = collider;
