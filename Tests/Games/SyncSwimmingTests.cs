@@ -1,60 +1,150 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
+using GameServer;
 using JalnoVik.Training.SynchronizeSwimming;
+using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace JalnoVik.Tests.Games
 {
+    /// <summary>
+    /// G35-G36 Synchronized Swimming: each game plays to its end, shows its result, sends its
+    /// score and goes back to the menu.
+    /// </summary>
     public class SyncSwimmingTests : MiniGameTest
     {
-        private readonly ITestOutputHelper log;
-        public SyncSwimmingTests(ITestOutputHelper log) { this.log = log; }
+        private static readonly string[] Buttons = { "ButtonStyleOne", "ButtonStyleTwo", "ButtonStyleThree", "ButtonStyleFour", "ButtonStyleFive" };
 
         [Fact]
-        public void Explore()
+        public void TrainingMatchesTheFirstLevelsPairsAndSendsTheScore()
         {
-            var sw = System.Diagnostics.Stopwatch.StartNew();
-            UnityEngine.Engine.RunFrames(30);
-            log.WriteLine("menu 30 frames " + sw.ElapsedMilliseconds);
-            Play("tap TrainingButton HomeMenuButtonEvent");
-            var t1 = sw.ElapsedMilliseconds; UnityEngine.Engine.RunFrames(30);
-            log.WriteLine("training menu 30 frames " + (sw.ElapsedMilliseconds - t1));
-            Play("tap SynchronizeSwimming@SynchronizeSwimmingIcon TrainingSportButtonEvent TrainingSportButtonHandler");
-            t1 = sw.ElapsedMilliseconds; UnityEngine.Engine.RunFrames(30);
-            log.WriteLine("popup 30 frames " + (sw.ElapsedMilliseconds - t1));
-            Play("tap ManualButton TrainingManualButtonEvent");
-            t1 = sw.ElapsedMilliseconds; UnityEngine.Engine.RunFrames(30);
-            log.WriteLine("tutorial 30 frames " + (sw.ElapsedMilliseconds - t1));
-            UnityEngine.Engine.RunFrames(30);
-            t1 = sw.ElapsedMilliseconds; UnityEngine.Engine.RunFrames(30);
-            log.WriteLine("tutorial 30 frames " + (sw.ElapsedMilliseconds - t1));
             StartTraining("SynchronizeSwimming");
-            log.WriteLine("start " + sw.ElapsedMilliseconds);
-            log.WriteLine("cameras " + UnityEngine.Object.FindObjectsOfType<UnityEngine.Camera>().Length + " behaviours " + UnityEngine.Object.FindObjectsOfType<UnityEngine.MonoBehaviour>().Length + " swimmers " + UnityEngine.Object.FindObjectsOfType<SwimmerScript>().Length);
-            log.WriteLine("objects " + UnityEngine.Object.FindObjectsOfType<UnityEngine.Transform>().Length + " colliders " + UnityEngine.Object.FindObjectsOfType<UnityEngine.Collider>().Length);
-            var t0 = sw.ElapsedMilliseconds; for (int i = 0; i < 30; i++) UnityEngine.Physics.RaycastAll(new UnityEngine.Ray(UnityEngine.Vector3.zero, UnityEngine.Vector3.forward));
-            log.WriteLine("30 raycasts " + (sw.ElapsedMilliseconds - t0));
-            t0 = sw.ElapsedMilliseconds; for (int i = 0; i < 30; i++) { var c = UnityEngine.Camera.main; }
-            log.WriteLine("30 camera.main " + (sw.ElapsedMilliseconds - t0));
-            t0 = sw.ElapsedMilliseconds; UnityEngine.Engine.RunFrames(30);
-            log.WriteLine("30 frames " + (sw.ElapsedMilliseconds - t0));
-            Play("wait 5");
-            log.WriteLine("w5 " + sw.ElapsedMilliseconds);
-            Play("wait 5");
-            log.WriteLine("w10 " + sw.ElapsedMilliseconds);
-            Play("wait 5");
-            log.WriteLine("w15 " + sw.ElapsedMilliseconds);
-            var cam = UnityEngine.Camera.main;
-            log.WriteLine("cam " + cam.gameObject.name + " " + cam.transform.position + " " + cam.transform.eulerAngles + " scene " + cam.gameObject.scene.name + " ortho " + cam.orthographicSize);
-            foreach (var s in UnityEngine.Object.FindObjectsOfType<SwimmerScript>())
-                log.WriteLine(s.name + " " + s.transform.position + " style " + s.style + " screen " + cam.WorldToScreenPoint(s.transform.position) + " col " + s.GetComponent<UnityEngine.Collider>().enabled);
-            var order = UnityEngine.Object.FindObjectsOfType<SwimmerScript>().OrderByDescending(x => System.Math.Round(cam.WorldToScreenPoint(x.transform.position).y)).ThenBy(x => cam.WorldToScreenPoint(x.transform.position).x).ToList();
-            int a = 0; int b = order.FindIndex(1, x => x.style == order[0].style);
-            log.WriteLine("pair " + (a+1) + " " + (b+1));
-            Play("click Swimmer(Clone)#" + (a + 1), "click Swimmer(Clone)#" + (b + 1), "wait 1");
-            log.WriteLine(output.ToString().Split('\n').Where(l => l.StartsWith("no ") ).Count() + "");
-            log.WriteLine(string.Join("\n", UnityEngine.Engine.Exceptions));
-            log.WriteLine(Shown.Split((char)10).Where(l => l.Contains("score") || l.Contains("timer")).Aggregate("", (x, y) => x + " | " + y));
+            // The swimmers come in and show their moves before they can be picked.
+            Play("wait 15");
+            for (int pair = 0; pair < 3; pair++)
+            {
+                SwimmerScript first = InPlay().First();
+                ClickSwimmer(first);
+                ClickSwimmer(InPlay().First(s => s != first && s.style == first.style));
+            }
+            Play("wait 80", "until itemCount 10");
+
+            // Each match in a row is worth 20% more: 120 + 144 + 168.
+            int score = ShownNumber("scoreText");
+            Assert.Equal(432, score);
+            Play("tap OKButton ResultOKButtonEvent");
+
+            Assert.False(IsLoaded("SynchronizeSwimmingTraining"));
+            lock (server.State.Sync)
+            {
+                Assert.Equal(0, ServerPlayer.Progress.TrainingSportInPlay);
+                Assert.Contains(ServerPlayer.Items, i => i.ItemID == "ITE1610" && i.Quantity == TrainingBooks(score, 2200));
+            }
+        }
+
+        [Fact]
+        public void TournamentRepeatsTheShownMovesAndRecordsTheScore()
+        {
+            lock (server.State.Sync)
+            {
+                ServerPlayer.Level = 5;
+            }
+            Restart(dataPath);
+            Play("tap InstructionBox LoadingButtonEvent",
+                "tap TournamentButton HomeMenuButtonEvent",
+                "tap Tour201@tournamentID=TUR201 TournamentPanelButtonEvent TournamentPanelButtonHandler",
+                "tap JoinButton TournamentButtonEvent",
+                "tap cancelButton",
+                "tap SyncSwimming@sportID=70 TournamentSportButtonEvent Challenge.SportButtonHandler",
+                "tap PlayButton TournamentButtonEvent",
+                "tap StartButton TutorialButtonEvent");
+            Assert.True(IsLoaded("SynchronizeSwimmingCompetition"));
+
+            int rounds = RepeatTheMovesUntilTheEnd();
+
+            int score = ShownNumber("scoreText");
+            Play("tap OKButton ResultOKButtonEvent");
+
+            // Every move right: 2 points each and 3 more each when a round of 3, 4, 5... is
+            // complete; four rounds at least fit in the minute.
+            Assert.True(rounds >= 4);
+            Assert.True(score >= 15 + 20 + 25 + 30);
+            Assert.False(IsLoaded("SynchronizeSwimmingCompetition"));
+            lock (server.State.Sync)
+            {
+                Assert.Equal(score, server.State.Tournaments().FindRoom(ServerPlayer.CurrentTournament.TournamentRoomID).Scores[ServerPlayer.UserID][70]);
+            }
+        }
+
+        /// <summary>
+        /// The swimmers still in play (the ones that can be picked), as the screen shows them.
+        /// </summary>
+        private static IEnumerable<SwimmerScript> InPlay()
+        {
+            return UnityEngine.Object.FindObjectsOfType<SwimmerScript>().Where(s => s.GetComponent<Collider>().enabled);
+        }
+
+        /// <summary>
+        /// Clicks a swimmer by its place among the swimmers on the screen (rows from the top, each
+        /// from the left).
+        /// </summary>
+        private void ClickSwimmer(SwimmerScript swimmer)
+        {
+            Camera camera = Camera.main;
+            List<SwimmerScript> onScreen = UnityEngine.Object.FindObjectsOfType<SwimmerScript>()
+                .OrderByDescending(s => Math.Round(camera.WorldToScreenPoint(s.transform.position).y))
+                .ThenBy(s => camera.WorldToScreenPoint(s.transform.position).x)
+                .ToList();
+            Play("click " + swimmer.name + "#" + (onScreen.IndexOf(swimmer) + 1));
+        }
+
+        /// <summary>
+        /// Watches the symbols a round shows (a frame at a time), and once they are hidden taps
+        /// their buttons in the same order, until the result shows (at most 70 seconds). Returns
+        /// the number of rounds answered.
+        /// </summary>
+        private int RepeatTheMovesUntilTheEnd()
+        {
+            int rounds = 0;
+            SortedDictionary<int, int> shown = new SortedDictionary<int, int>();
+            bool answered = false;
+            for (int frame = 0; frame < 70 * 30 && !Shown.Contains("timerText: 00:00"); frame++)
+            {
+                Play("wait 0.03");
+                Dictionary<int, int> symbols = Symbols();
+                if (answered)
+                {
+                    // The answered round stays on the screen for a second.
+                    answered = symbols.Count > 0;
+                }
+                else if (symbols.Count > 0)
+                {
+                    foreach (KeyValuePair<int, int> symbol in symbols)
+                        shown[symbol.Key] = symbol.Value;
+                }
+                else if (shown.Count > 0)
+                {
+                    foreach (int symbol in shown.Values)
+                        Play("tap " + Buttons[symbol] + " SyncSwimmingSymbolEvent");
+                    shown.Clear();
+                    answered = true;
+                    rounds++;
+                }
+            }
+            return rounds;
+        }
+
+        /// <summary>
+        /// The symbols on the screen: slot to symbol (0 to 4, by the symbol's picture).
+        /// </summary>
+        private static Dictionary<int, int> Symbols()
+        {
+            const string slot = "swimmingStyleRenderers";
+            const string picture = "symbolSprite";
+            return UnityEngine.Object.FindObjectsOfType<SpriteRenderer>()
+                .Where(r => r.name.StartsWith(slot) && r.sprite != null && r.sprite.name.StartsWith(picture) && char.IsDigit(r.sprite.name[picture.Length]))
+                .ToDictionary(r => int.Parse(r.name.Substring(slot.Length)), r => int.Parse(r.sprite.name.Substring(picture.Length)));
         }
     }
 }

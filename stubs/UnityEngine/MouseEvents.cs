@@ -6,7 +6,8 @@
 // GameObject (or on its Rigidbody's). OnMouseDown goes to the object under the mouse when the left
 // button goes down; OnMouseDrag to it each frame while the button is held; OnMouseUp to it when the
 // button comes up, plus OnMouseUpAsButton if the mouse is still over it. As in Unity, disabled
-// scripts get them too. Nothing is raycast while no live script has an OnMouse message.
+// scripts get them too. Nothing is raycast while no live script has an OnMouse message, and while
+// none has OnMouseEnter, OnMouseOver or OnMouseExit only when the button goes down or up.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -24,13 +25,14 @@ namespace UnityEngine
 
         internal static void Step()
         {
-            if (!AnyListener())
+            bool hoverListener;
+            if (!AnyListener(out hoverListener))
             {
                 hovered = null;
                 pressed = null;
                 return;
             }
-            GameObject current = ObjectUnderMouse();
+            GameObject current = hoverListener || Input.GetMouseButtonDown(0) || Input.GetMouseButtonUp(0) ? ObjectUnderMouse() : null;
 
             if (!ReferenceEquals(current, hovered))
             {
@@ -66,13 +68,21 @@ namespace UnityEngine
             return !ReferenceEquals(go, null) && !go.isDestroyed && go.activeInHierarchy;
         }
 
-        private static bool AnyListener()
+        private static bool AnyListener(out bool hoverListener)
         {
+            bool any = false;
+            hoverListener = false;
             foreach (MonoBehaviour b in Engine.behaviours)
             {
-                if (!b.isDestroyed && b.messages != null && b.messages.HasMouseMessages) return true;
+                if (b.isDestroyed || b.messages == null || !b.messages.HasMouseMessages) continue;
+                any = true;
+                if (b.messages.OnMouseEnter != null || b.messages.OnMouseOver != null || b.messages.OnMouseExit != null)
+                {
+                    hoverListener = true;
+                    return true;
+                }
             }
-            return false;
+            return any;
         }
 
         private static GameObject ObjectUnderMouse()
