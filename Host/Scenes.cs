@@ -94,7 +94,7 @@ namespace JalnoVik.Host
             // their own, not parts of the dribbler that would move with it.
             Engine.RegisterScene("FootballCompetition", typeof(FootballCompetition), typeof(FootballBallFollow), typeof(FootballLevelManager), typeof(CanvasTouchHandler));
             Engine.RegisterScene("FootballTraining", typeof(FootballTraining));
-            Engine.RegisterScene("PencakSilatCompetition", typeof(PencakSilatTournament));
+            Engine.RegisterScene("PencakSilatCompetition", typeof(PencakSilatTournament), typeof(SceneCamera));
             Engine.RegisterScene("PencakSilatTraining", typeof(PencakSilatTrainingManager));
             Engine.RegisterScene("PoleVaultCompetition", typeof(PoleVaultTournament), typeof(SceneCamera));
             Engine.RegisterScene("PoleVaultTraining", typeof(PoleVaultTrainingGame), typeof(PoleVaultTrainingInput));

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using CyroNix.UI;
+using JalnoVik.Competition.Badminton;
 using JalnoVik.Competition.HighJump;
 using JalnoVik.Competition.PencakSilat;
 using JalnoVik.Training.Archery;
@@ -13,8 +15,9 @@ namespace JalnoVik.Host
     /// <summary>
     /// What the scene files of the Archery, Badminton, Pencak Silat and Pole Vault games set where
     /// it differs from the usual filling: their lists of parts and prefabs, the archery target's
-    /// stand, the badminton training's patterns and the high jump's run-up. Prefabs wait under an
-    /// inactive holder, as assets that the code copies (their own scripts run only in the copies).
+    /// stand, the badminton training's patterns, the badminton competition's court, the pencak silat
+    /// input patterns and fighters, and the high jump's run-up. Prefabs wait under an inactive
+    /// holder, as assets that the code copies (their own scripts run only in the copies).
     /// </summary>
     public static class SportScenes
     {
@@ -45,6 +48,17 @@ namespace JalnoVik.Host
                 new BadmintonPattern { spawnNumber = 8, intervalTime = 1.3f, patternTime = 12f, ballSpeed = 1.4f },
             };
         }
+
+        /// <summary>Numbers the Pencak Silat scene files set ("ComponentType.field").</summary>
+        private static readonly Dictionary<string, object> PencakSilatSettings = new Dictionary<string, object>
+        {
+            // Training: an enemy every 2.5 to 3.75 s at first; every 15 s a stronger kind joins
+            // and enemies come a fifth sooner.
+            { "PencakSilatTrainingManager.enemySpawnDelay", 2.5f },
+            { "PencakSilatTrainingManager.enemySpawnMultiplier", 0.8f },
+            { "PencakSilatTrainingManager.difficultyDelay", 15f },
+            { "PencakSilatTrainingManager.difficultyMultiplier", 1f },
+        };
 
         /// <summary>The high jump track: the run-up along +x to the curve at x 10, the take-off
         /// mark a quarter circle further, and the landing on the mat beyond the bar.</summary>
@@ -78,9 +92,58 @@ namespace JalnoVik.Host
             return part.AddComponent<T>();
         }
 
+        private static GameObject Child(Transform owner, string name)
+        {
+            GameObject child = new GameObject(name);
+            child.transform.parent = owner;
+            return child;
+        }
+
         private static void Set(object target, string field, object value)
         {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+            for (Type type = target.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (info != null)
+                {
+                    info.SetValue(target, value);
+                    return;
+                }
+            }
+        }
+
+        /// <summary>A button of an input pattern that tells its event of the finger going down
+        /// (and of its moves).</summary>
+        private static ButtonHandler PatternButton(GameObject owner, string name, string eventName, bool moves)
+        {
+            ButtonHandler button = Part<ButtonHandler>(owner, name);
+            Set(button, "eventName", eventName);
+            Set(button, "broadcastDownEvent", true);
+            Set(button, "broadcastMoveEvent", moves);
+            return button;
+        }
+
+        private static BoxCollider Box(GameObject owner, Vector3 center, Vector3 size, bool trigger)
+        {
+            BoxCollider box = owner.AddComponent<BoxCollider>();
+            box.center = center;
+            box.size = size;
+            box.isTrigger = trigger;
+            return box;
+        }
+
+        /// <summary>A camera looking from that place and angle, tagged MainCamera so clicks and
+        /// touches go through it.</summary>
+        private static Camera MainCamera(Transform owner, Vector3 position, Vector3 angles, float size)
+        {
+            GameObject view = Child(owner, "Main Camera");
+            view.tag = "MainCamera";
+            view.transform.localPosition = position;
+            view.transform.localEulerAngles = angles;
+            Camera camera = view.AddComponent<Camera>();
+            camera.orthographic = true;
+            camera.orthographicSize = size;
+            return camera;
         }
 
         /// <summary>The archery training target: the face (collider) with its stand as the first
@@ -114,7 +177,8 @@ namespace JalnoVik.Host
         }
 
         /// <summary>The pencak silat training fighters, weakest first: hit points, attack delay
-        /// and cooldown, score, and the costume they wear.</summary>
+        /// and cooldown, score, and the costume they wear. Each holds its body and, wider, its
+        /// kicking reach as colliders of its own, which the player's lunge and its kick meet.</summary>
         private static GameObject[] PencakSilatEnemies()
         {
             GameObject[] enemies = new GameObject[3];
@@ -122,8 +186,8 @@ namespace JalnoVik.Host
             {
                 GameObject enemy = Prefab("enemyPrefab" + i);
                 EnemyScript script = enemy.AddComponent<EnemyScript>();
-                Set(script, "collider1", Part<BoxCollider>(enemy, "body"));
-                Set(script, "collider2", Part<BoxCollider>(enemy, "reach"));
+                Set(script, "collider1", Box(enemy, new Vector3(0f, 1f, 0f), new Vector3(1f, 2f, 1f), true));
+                Set(script, "collider2", Box(enemy, new Vector3(0f, 1f, 0.75f), new Vector3(1f, 2f, 2.5f), true));
                 Set(script, "hp", i + 1);
                 Set(script, "attackDelay", 0.5f);
                 Set(script, "attackCooldown", 1.5f - 0.25f * i);
@@ -134,6 +198,189 @@ namespace JalnoVik.Host
                 enemies[i] = enemy;
             }
             return enemies;
+        }
+
+        /// <summary>The pencak silat training player: a body (collider, with a kinematic body)
+        /// as deep as the lanes the enemies run in, that lunges at enemies up to 6 units away
+        /// along the line, its hit effect and its miss text.</summary>
+        private static PencakSilatPlayerController PencakSilatTrainee()
+        {
+            PencakSilatTrainingManager manager = UnityEngine.Object.FindObjectOfType<PencakSilatTrainingManager>();
+            GameObject player = Child(manager.transform, "playerScript");
+            Box(player, new Vector3(0f, 1f, 0f), new Vector3(1f, 2f, 5f), true);
+            player.AddComponent<Rigidbody>().isKinematic = true;
+            PencakSilatPlayerController script = player.AddComponent<PencakSilatPlayerController>();
+            Set(script, "gameManager", manager);
+            script.particleEffectContainer = Child(player.transform, "particleEffectContainer");
+            Set(script, "hitEffect", Prefab("hitEffect"));
+            Set(script, "missText", Prefab("missText"));
+            Set(script, "attackRange", 6f);
+            Set(script, "skillDuration", 5f);
+            return script;
+        }
+
+        /// <summary>The pencak silat training's own parts (texts, icon, tutorial, countdown, combo)
+        /// hang under the player rather than under the manager, as the scene lays its screen out
+        /// apart from the fight: the manager's children are its enemies and the player.</summary>
+        private static void PencakSilatTrainingLayout()
+        {
+            PencakSilatTrainingManager manager = UnityEngine.Object.FindObjectOfType<PencakSilatTrainingManager>();
+            Transform player = manager.playerScript.transform;
+            foreach (Transform part in manager.transform)
+            {
+                if (part != player)
+                    part.SetParent(player, false);
+            }
+        }
+
+        /// <summary>The pencak silat competition's input patterns, by inputObject's slots (right
+        /// trick, kick, punch, left trick, call, parry): ten alternate taps on the left and right
+        /// buttons, three swipes along arrows, fourteen taps on a shrinking sphere, taps on 4 to
+        /// 9 of 15 dots, the call (no pattern), and a parry node clicked when its ring reaches full
+        /// size (it grows from a fifth of it). Their buttons tell their events of the finger going
+        /// down.</summary>
+        private static GameObject[] PencakSilatPatterns()
+        {
+            GameObject alternate = Prefab("AlternateTapInput");
+            AlternateTapInput alternateScript = alternate.AddComponent<AlternateTapInput>();
+            Set(alternateScript, "leftSprite", new[] { Part<SpriteRenderer>(alternate, "leftSprite0"), Part<SpriteRenderer>(alternate, "leftSprite1") });
+            Set(alternateScript, "rightSprite", new[] { Part<SpriteRenderer>(alternate, "rightSprite0"), Part<SpriteRenderer>(alternate, "rightSprite1") });
+            PatternButton(alternate, "Left Button Collider", "AlternateTapEvent", false);
+            PatternButton(alternate, "Right Button Collider", "AlternateTapEvent", false);
+
+            GameObject swipe = Prefab("SwipeInput");
+            SwipeInput swipeScript = swipe.AddComponent<SwipeInput>();
+            GameObject[] arrows = new GameObject[3];
+            for (int i = 0; i < arrows.Length; i++)
+            {
+                arrows[i] = Part<SpriteRenderer>(swipe, "arrowParent" + i).gameObject;
+                Part<SpriteRenderer>(arrows[i], "glow").gameObject.SetActive(i == 0);
+            }
+            Set(swipeScript, "arrowParent", arrows);
+            Set(swipeScript, "tapEffect", Prefab("swipeEffect"));
+            PatternButton(swipe, "SwipeArea", "SwipeInputEvent", true);
+
+            GameObject repeated = Prefab("RepeatedTapInput");
+            RepeatedTapInput repeatedScript = repeated.AddComponent<RepeatedTapInput>();
+            Set(repeatedScript, "scalingSphere", Part<SpriteRenderer>(repeated, "scalingSphere").gameObject);
+            PatternButton(repeated, "Sphere", "RepeatedTapInputEvent", false);
+
+            GameObject single = Prefab("SingleTapInput");
+            SingleTapInput singleScript = single.AddComponent<SingleTapInput>();
+            for (int i = 0; i < 15; i++)
+            {
+                GameObject dot = Part<SpriteRenderer>(single, "dot" + i).gameObject;
+                PatternButton(dot, "Dot", "SingleTapEvent", false);
+                dot.SetActive(false);
+            }
+            Set(singleScript, "tapEffect", Prefab("tapEffect"));
+
+            GameObject parry = Prefab("WaitingInput");
+            Box(parry, Vector3.zero, new Vector3(1.5f, 1.5f, 1f), false);
+            WaitingInput parryScript = parry.AddComponent<WaitingInput>();
+            Set(parryScript, "initialSphere", Part<SpriteRenderer>(parry, "initialSphere").gameObject);
+            GameObject ring = Part<SpriteRenderer>(parry, "indicatorSphere").gameObject;
+            ring.transform.localScale = new Vector3(0.2f, 0.2f, 0.2f);
+            Set(parryScript, "indicatorSphere", ring);
+            GameObject glow = Part<SpriteRenderer>(parry, "glowEffect").gameObject;
+            glow.SetActive(false);
+            Set(parryScript, "glowEffect", glow);
+            Set(parryScript, "tapEffect", Prefab("parryEffect"));
+
+            return new[] { alternate, swipe, repeated, single, Prefab("CallInput"), parry };
+        }
+
+        /// <summary>The pencak silat competition's finishing blow: three markers sliding across
+        /// a bar, stopped by a click on the bar (a collider behind the parry nodes).</summary>
+        private static FinishingBlow PencakSilatFinishingBlow()
+        {
+            PencakSilatTournament game = UnityEngine.Object.FindObjectOfType<PencakSilatTournament>();
+            GameObject blow = Child(game.transform, "FinishingBlow");
+            blow.transform.localPosition = new Vector3(0f, 0f, 1f);
+            Box(blow, Vector3.zero, new Vector3(16f, 3f, 0.2f), false);
+            FinishingBlow script = blow.AddComponent<FinishingBlow>();
+            GameObject bar = Part<SpriteRenderer>(blow, "parentObject").gameObject;
+            bar.SetActive(false);
+            Set(script, "gameManager", game);
+            Set(script, "parentObject", bar);
+            Transform[] markers = new Transform[3];
+            for (int i = 0; i < markers.Length; i++)
+                markers[i] = Part<SpriteRenderer>(bar, "slidingMarker" + i).transform;
+            Set(script, "slidingMarker", markers);
+            return script;
+        }
+
+        /// <summary>The pencak silat competition's screen: the scene's camera stands 10 in front
+        /// of the fight, and the fight's own parts (bars, texts, fighters, tutorial, countdown,
+        /// finishing blow) hang under it rather than under the game, whose children are the
+        /// input patterns it clears after each.</summary>
+        private static void PencakSilatScreen()
+        {
+            PencakSilatTournament game = UnityEngine.Object.FindObjectOfType<PencakSilatTournament>();
+            Transform screen = UnityEngine.Object.FindObjectOfType<SceneCamera>().transform;
+            screen.position = new Vector3(0f, 0f, -10f);
+            foreach (Transform part in game.transform)
+                part.SetParent(screen, true);
+        }
+
+        private static BadmintonBall badmintonBall;
+        private static BadmintonPlayer badmintonPlayer;
+        private static BadmintonEnemy badmintonEnemy;
+
+        /// <summary>The badminton competition's court, under the game (its court space): the
+        /// shuttle "BBall" (a small trigger with a kinematic body), the lines it is judged by (13.4
+        /// by 6.1), the player (actor 0) on the -x half and the rival (actor 1) on the +x half,
+        /// each reaching 1.5 around and 3.4 up (the shuttle waits above the net until the first
+        /// serve) (a shuttle 2.5 above them can be smashed); the
+        /// tap area over the court and its camera looking down (screen up is +x, towards the
+        /// rival), and the player's joystick, on PlayerMoveEvent.</summary>
+        private static void BadmintonCourt()
+        {
+            if (badmintonBall)
+                return;
+            Transform court = UnityEngine.Object.FindObjectOfType<BadmintonCompetitionGame>().transform;
+
+            GameObject ball = Child(court, "BBall");
+            ball.transform.localPosition = new Vector3(0f, 10f, 0f);
+            Box(ball, Vector3.zero, new Vector3(0.3f, 0.3f, 0.3f), true);
+            ball.AddComponent<Rigidbody>().isKinematic = true;
+            badmintonBall = ball.AddComponent<BadmintonBall>();
+            badmintonBall.targetPointer = Part<SpriteRenderer>(court.gameObject, "targetPointer").gameObject;
+            string[] lines = { "leftBoundary", "rightBoundary", "botBoundary", "topBoundary" };
+            Vector3[] places = { new Vector3(-6.7f, 0f, 0f), new Vector3(6.7f, 0f, 0f), new Vector3(0f, 0f, -3.05f), new Vector3(0f, 0f, 3.05f) };
+            for (int i = 0; i < lines.Length; i++)
+            {
+                Transform line = Child(court, lines[i]).transform;
+                line.localPosition = places[i];
+                Set(badmintonBall, lines[i], line);
+            }
+            badmintonBall.hitEffect = Prefab("hitEffect").AddComponent<ParticleSystem>();
+            badmintonBall.hitEffectParent = Child(court, "hitEffects");
+
+            GameObject player = Child(court, "player");
+            player.transform.localPosition = new Vector3(-3.4f, 0f, 0f);
+            Box(player, new Vector3(0f, 1.7f, 0f), new Vector3(3f, 3.4f, 3f), true);
+            badmintonPlayer = player.AddComponent<BadmintonPlayer>();
+            badmintonPlayer.actorId = 0;
+            Set(badmintonPlayer, "badmintonBall", badmintonBall);
+            Set(badmintonPlayer, "playerTarget", Part<SpriteRenderer>(player, "playerTarget"));
+
+            GameObject enemy = Child(court, "enemy");
+            enemy.transform.localPosition = new Vector3(3.4f, 0f, 0f);
+            Box(enemy, new Vector3(0f, 1.7f, 0f), new Vector3(3f, 3.4f, 3f), true);
+            badmintonEnemy = enemy.AddComponent<BadmintonEnemy>();
+            badmintonEnemy.actorId = 1;
+            Set(badmintonEnemy, "badmintonBall", badmintonBall);
+
+            GameObject area = Child(court, "HitArea");
+            Box(area, Vector3.zero, new Vector3(16f, 0.02f, 9f), false);
+            BadmintonHitDetector detector = area.AddComponent<BadmintonHitDetector>();
+            Set(detector, "cam", MainCamera(court, new Vector3(0f, 20f, 0f), new Vector3(90f, 90f, 0f), 8f));
+            Set(detector, "layerMask", (LayerMask)(1 << area.layer));
+            BadmintonPlayerJoystick joystick = Child(court, "Joystick").AddComponent<BadmintonPlayerJoystick>();
+            Set(joystick, "eventName", "PlayerMoveEvent");
+            joystick.simulateObject = Child(joystick.transform, "knob").transform;
+            Set(detector, "playerJoystick", joystick);
         }
 
         public static void Register()
@@ -160,13 +407,22 @@ namespace JalnoVik.Host
                     return ShuttlePrefab();
                 if (field.DeclaringType == typeof(PencakSilatTrainingManager) && field.Name == "enemyPrefab")
                     return PencakSilatEnemies();
+                if (field.DeclaringType == typeof(PencakSilatTrainingManager) && field.Name == "playerScript")
+                    return PencakSilatTrainee();
+                if (field.DeclaringType == typeof(PencakSilatTrainingManager) && field.Name == "gameTimer")
+                    PencakSilatTrainingLayout();
                 if (field.DeclaringType == typeof(PencakSilatTournament) && field.Name == "inputObject")
+                    return PencakSilatPatterns();
+                if (field.DeclaringType == typeof(PencakSilatTournament) && field.Name == "finishingScript")
+                    return PencakSilatFinishingBlow();
+                if (field.DeclaringType == typeof(PencakSilatTournament) && field.Name == "gameTimer")
+                    PencakSilatScreen();
+                if (PencakSilatSettings.TryGetValue(field.DeclaringType.Name + "." + field.Name, out value))
+                    return value;
+                if (field.DeclaringType == typeof(BadmintonCompetitionGame) && (field.Name == "player" || field.Name == "enemy" || field.Name == "badmintonBall"))
                 {
-                    // Right, kick, punch, left, call and parry patterns.
-                    GameObject[] inputs = new GameObject[6];
-                    for (int i = 0; i < inputs.Length; i++)
-                        inputs[i] = Prefab("inputObject" + i);
-                    return inputs;
+                    BadmintonCourt();
+                    return field.Name == "player" ? badmintonPlayer : field.Name == "enemy" ? (object)badmintonEnemy : badmintonBall;
                 }
                 return fieldValue != null ? fieldValue(scene, field) : Engine.SceneFills;
             };
