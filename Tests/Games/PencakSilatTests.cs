@@ -1,0 +1,87 @@
+using System.Linq;
+using GameServer;
+using Xunit;
+
+namespace JalnoVik.Tests.Games
+{
+    /// <summary>
+    /// G27-G28 Pencak Silat: the training's fight and a tournament match each play to their end,
+    /// show their result, send their score and go back to the menu.
+    /// </summary>
+    public class PencakSilatTests : MiniGameTest
+    {
+        [Fact]
+        public void TrainingFightsToItsEndAndSendsTheScore()
+        {
+            StartTraining("PencakSilat");
+            Play("wait 4");
+            for (int punch = 0; punch < 70 && !Shown.Contains("itemCount"); punch++)
+                Play("tap " + (punch % 2 == 0 ? "LeftButton" : "RightButton") + " PencakSilatAttackEvent ButtonHandler broadcastDownEvent=true");
+            Play("wait 3");
+            int score = ResultScore();
+            Play("tap OKButton ResultOKButtonEvent");
+
+            Assert.False(IsLoaded("PencakSilatTraining"));
+            lock (server.State.Sync)
+            {
+                Assert.Equal(0, ServerPlayer.Progress.TrainingSportInPlay);
+                Assert.Contains(ServerPlayer.Items, i => i.ItemID == "ITE1310" && i.Quantity == TrainingBooks(score, 1700));
+            }
+        }
+
+        /// <summary>A finger on the swipe area wiggling up, right, left and down three times:
+        /// every sequence of three arrows is met on the way.</summary>
+        private const string Swipes = "drag SwipeArea 0 5 0.07 5 0 0.07 -5 0 0.07 0 -5 0.07 0 5 0.07 5 0 0.07 -5 0 0.07 0 -5 0.07 0 5 0.07 5 0 0.07 -5 0 0.07 0 -5 0.07";
+
+        [Fact]
+        public void TournamentMatchAnswersThePatternsAndSendsTheScore()
+        {
+            lock (server.State.Sync)
+            {
+                ServerPlayer.Level = 5;
+            }
+            Restart(dataPath);
+            Play("tap InstructionBox LoadingButtonEvent",
+                "tap CloseButton DailyLoginButtonEvent",
+                "tap TournamentButton HomeMenuButtonEvent",
+                "tap Tour201@tournamentID=TUR201 TournamentPanelButtonEvent TournamentPanelButtonHandler",
+                "tap JoinButton TournamentButtonEvent",
+                "tap cancelButton",
+                "tap PencakSilat@sportID=40 TournamentSportButtonEvent Challenge.SportButtonHandler",
+                "tap PlayButton TournamentButtonEvent",
+                "tap StartButton TutorialButtonEvent",
+                "wait 5.5");
+            // Each pattern answered by its own input; a widget of a pattern not on the screen is not
+            // there to touch.
+            for (int round = 0; round < 100 && Room() < 0; round++)
+            {
+                Play("taps 10 LeftButtonCollider,RightButtonCollider", "taps 14 Sphere", "taps 9 Dot", Swipes, "wait 1");
+            }
+            Play("wait 3");
+
+            int score = ResultScore();
+            Play("tap OKButton ResultOKButtonEvent");
+
+            Assert.True(score > 0);
+            Assert.False(IsLoaded("PencakSilatCompetition"));
+            Assert.Equal(score, Room());
+        }
+
+        /// <summary>The score the result panel shows (the menu's panel comes before the game's
+        /// own score text, which the match may raise after sending).</summary>
+        private int ResultScore()
+        {
+            return int.Parse(Shown.Split('\n').First(l => l.StartsWith("scoreText: ")).Substring("scoreText: ".Length));
+        }
+
+        /// <summary>The server's record of the player's pencak silat score in their tournament
+        /// room (-1 until sent).</summary>
+        private int Room()
+        {
+            lock (server.State.Sync)
+            {
+                return server.State.Tournaments().FindRoom(ServerPlayer.CurrentTournament.TournamentRoomID).Scores[ServerPlayer.UserID][40];
+            }
+        }
+    }
+}
