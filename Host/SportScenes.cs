@@ -24,10 +24,6 @@ namespace JalnoVik.Host
         /// <summary>Part and prefab lists the code reaches by index ("ComponentType.field").</summary>
         private static readonly Dictionary<string, int> ListLengths = new Dictionary<string, int>
         {
-            { "AlternateTapInput.leftSprite", 10 },
-            { "AlternateTapInput.rightSprite", 10 },
-            { "FinishingBlow.slidingMarker", 3 },
-            { "SwipeInput.arrowParent", 3 },
             { "Blinking.blinkParticle", 2 },
             { "PoleVaultBoxManager.listOfBox", 4 },
             { "PoleVaultTrainingGame.environments", 2 },
@@ -330,10 +326,10 @@ namespace JalnoVik.Host
         /// <summary>The badminton competition's court, under the game (its court space): the
         /// shuttle "BBall" (a small trigger with a kinematic body), the lines it is judged by (13.4
         /// by 6.1), the player (actor 0) on the -x half and the rival (actor 1) on the +x half,
-        /// each reaching 1.5 around and 3.4 up (the shuttle waits above the net until the first
-        /// serve) (a shuttle 2.5 above them can be smashed); the
-        /// tap area over the court and its camera looking down (screen up is +x, towards the
-        /// rival), and the player's joystick, on PlayerMoveEvent.</summary>
+        /// each reaching 1.5 around and 3.4 up (a shuttle 2.5 above them can be smashed); the
+        /// shuttle waits above the net until the first serve. Then the tap area over the court
+        /// with its camera looking down (screen up is +x, towards the rival), and the player's
+        /// joystick, on PlayerMoveEvent.</summary>
         private static void BadmintonCourt()
         {
             if (badmintonBall)
