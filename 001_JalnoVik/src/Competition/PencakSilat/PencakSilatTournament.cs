@@ -261,11 +261,17 @@ namespace JalnoVik.Competition.PencakSilat
                     score = score + amount;
                 }
 
-                // At 0 HP Damage has already ended the game.
                 if(playerHP > 0)
                 {
                     AudioManager.PlaySFX("PencakSilatPunchMiss");
                     character.PlayAnimation("PencakSilatAttackMiss");
+                }
+                
+                else
+                {
+                    character.PlayAnimation("PencakSilatPlayerDefeat", 0);
+                    enemy.PlayAnimation("PencakSilatEnemyIdle", 0);
+                    DoGameOver();
                 }
             }
 
@@ -393,12 +399,8 @@ namespace JalnoVik.Competition.PencakSilat
                     gameMissionTracker.UpdateMissionValue(MissionType.RemainingHealth, playerHP);
                 }
 
-                if(playerHP <= 0)
-                {
-                    character.PlayAnimation("PencakSilatPlayerDefeat", 0);
-                    enemy.PlayAnimation("PencakSilatEnemyIdle", 0);
-                    DoGameOver();
-                }
+                // The player's defeat at 0 HP is handled by IncreaseScore, after the miss's
+                // partial score is added.
             }
 
             else if(side == "Enemy")
