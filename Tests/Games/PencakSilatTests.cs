@@ -67,8 +67,8 @@ namespace JalnoVik.Tests.Games
             Assert.Equal(score, Room());
         }
 
-        /// <summary>The score the result panel shows (the menu's panel comes before the game's
-        /// own score text, which the match may raise after sending).</summary>
+        /// <summary>The score the result panel shows (it comes before the game's own score
+        /// text).</summary>
         private int ResultScore()
         {
             return int.Parse(Shown.Split('\n').First(l => l.StartsWith("scoreText: ")).Substring("scoreText: ".Length));
