@@ -132,7 +132,6 @@ namespace JalnoVik.Host
                 && !(type.Namespace ?? string.Empty).StartsWith("CyroNix.UI");
 
             DeveloperScenes.Register();
-            MiniGameScenes.Register();
             SportScenes.Register();
         }
     }
