@@ -19,15 +19,7 @@ namespace JalnoVik.Tests.Games
             StartTraining("Archery");
             Play("wait 5", "tap ShootController ShootControllerEvent", "wait 1", "tap ShootController ShootControllerEvent", "until itemCount 70");
 
-            int score = ShownNumber("scoreText");
-            Play("tap OKButton ResultOKButtonEvent");
-
-            Assert.False(IsLoaded("ArcheryTraining"));
-            lock (server.State.Sync)
-            {
-                Assert.Equal(0, ServerPlayer.Progress.TrainingSportInPlay);
-                Assert.Contains(ServerPlayer.Items, i => i.ItemID == "ITE1010" && i.Quantity == TrainingBooks(score, 900));
-            }
+            EndTraining("ArcheryTraining", "ITE1010", 900);
         }
 
         /// <summary>

@@ -19,15 +19,7 @@ namespace JalnoVik.Tests.Games
                 Play("key Space", "wait 1");
             Play("wait 30", "until OK 10");
 
-            int score = ShownNumber("scoreText");
-            Play("tap OKButton ResultOKButtonEvent");
-
-            Assert.False(IsLoaded("BadmintonTraining"));
-            lock (server.State.Sync)
-            {
-                Assert.Equal(0, ServerPlayer.Progress.TrainingSportInPlay);
-                Assert.Contains(ServerPlayer.Items, i => i.ItemID == "ITE1110" && i.Quantity == TrainingBooks(score, 825));
-            }
+            EndTraining("BadmintonTraining", "ITE1110", 825);
         }
 
         [Fact]

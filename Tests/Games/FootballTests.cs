@@ -20,29 +20,14 @@ namespace JalnoVik.Tests.Games
                 "drag SoccerController 150 0",
                 "wait 55", "until itemCount 10");
 
-            int score = ShownNumber("scoreText");
-            Play("tap OKButton ResultOKButtonEvent");
-
-            Assert.False(IsLoaded("FootballTraining"));
-            lock (server.State.Sync)
-            {
-                Assert.Equal(0, ServerPlayer.Progress.TrainingSportInPlay);
-                Assert.Contains(ServerPlayer.Items, i => i.ItemID == "ITE1210" && i.Quantity == TrainingBooks(score, 700));
-            }
+            EndTraining("FootballTraining", "ITE1210", 700);
         }
 
         [Fact]
         public void CompetitionScoresAGoalFromSwipesAndSendsItToTheTournament()
         {
-            Play("tap CloseButton DailyLoginButtonEvent",
-                "tap TournamentButton HomeMenuButtonEvent",
-                "tap Tour101@tournamentID=TUR101 TournamentPanelButtonEvent TournamentPanelButtonHandler",
-                "tap JoinButton TournamentButtonEvent",
-                "tap cancelButton",
-                "tap Football@sportID=30 TournamentSportButtonEvent Challenge.SportButtonHandler",
-                "tap PlayButton TournamentButtonEvent",
-                "tap StartButton TutorialButtonEvent",
-                "wait 6");
+            StartTournamentGame("TUR101", 1, "Football", 30);
+            Play("wait 6");
             Assert.True(IsLoaded("FootballCompetition"));
 
             // Two swipes bending to the side, past the defenders, then straight ones to the goal.

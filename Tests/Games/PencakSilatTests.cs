@@ -18,15 +18,7 @@ namespace JalnoVik.Tests.Games
             for (int punch = 0; punch < 70 && !Shown.Contains("itemCount"); punch++)
                 Play("tap " + (punch % 2 == 0 ? "LeftButton" : "RightButton") + " PencakSilatAttackEvent ButtonHandler broadcastDownEvent=true");
             Play("wait 3");
-            int score = ResultScore();
-            Play("tap OKButton ResultOKButtonEvent");
-
-            Assert.False(IsLoaded("PencakSilatTraining"));
-            lock (server.State.Sync)
-            {
-                Assert.Equal(0, ServerPlayer.Progress.TrainingSportInPlay);
-                Assert.Contains(ServerPlayer.Items, i => i.ItemID == "ITE1310" && i.Quantity == TrainingBooks(score, 1700));
-            }
+            EndTraining("PencakSilatTraining", "ITE1310", 1700, ResultScore());
         }
 
         /// <summary>A finger on the swipe area wiggling up, right, left and down three times:
@@ -36,21 +28,8 @@ namespace JalnoVik.Tests.Games
         [Fact]
         public void TournamentMatchAnswersThePatternsAndSendsTheScore()
         {
-            lock (server.State.Sync)
-            {
-                ServerPlayer.Level = 5;
-            }
-            Restart(dataPath);
-            Play("tap InstructionBox LoadingButtonEvent",
-                "tap CloseButton DailyLoginButtonEvent",
-                "tap TournamentButton HomeMenuButtonEvent",
-                "tap Tour201@tournamentID=TUR201 TournamentPanelButtonEvent TournamentPanelButtonHandler",
-                "tap JoinButton TournamentButtonEvent",
-                "tap cancelButton",
-                "tap PencakSilat@sportID=40 TournamentSportButtonEvent Challenge.SportButtonHandler",
-                "tap PlayButton TournamentButtonEvent",
-                "tap StartButton TutorialButtonEvent",
-                "wait 5.5");
+            StartTournamentGame("TUR201", 5, "PencakSilat", 40);
+            Play("wait 5.5");
             // Each pattern answered by its own input; a widget of a pattern not on the screen is not
             // there to touch.
             for (int round = 0; round < 100 && Room() < 0; round++)

@@ -22,16 +22,7 @@ namespace JalnoVik.Tests.Games
             Play("wait 45", "until itemCount 10");
 
             // The second clear in a row is worth 10% more: 11 + 12.
-            int score = ShownNumber("scoreText");
-            Assert.Equal(23, score);
-            Play("tap OKButton ResultOKButtonEvent");
-
-            Assert.False(IsLoaded("PoleVaultTraining"));
-            lock (server.State.Sync)
-            {
-                Assert.Equal(0, ServerPlayer.Progress.TrainingSportInPlay);
-                Assert.Contains(ServerPlayer.Items, i => i.ItemID == "ITE1410" && i.Quantity == TrainingBooks(score, 180));
-            }
+            Assert.Equal(23, EndTraining("PoleVaultTraining", "ITE1410", 180));
         }
 
         [Fact]

@@ -17,29 +17,15 @@ namespace JalnoVik.Tests.Games
             Play("until timerText 10", "wait 2.7", "key RightArrow", "wait 1.8", "key RightArrow", "wait 1.1", "key RightArrow");
             Play("wait 55", "until itemCount 10");
 
-            int score = ShownNumber("scoreText");
-            Play("tap OKButton ResultOKButtonEvent");
+            int score = EndTraining("RowingTraining", "ITE1510", 2800);
 
             Assert.True(score > 0, Shown);
-            Assert.False(IsLoaded("RowingTraining"));
-            lock (server.State.Sync)
-            {
-                Assert.Equal(0, ServerPlayer.Progress.TrainingSportInPlay);
-                Assert.Contains(ServerPlayer.Items, i => i.ItemID == "ITE1510" && i.Quantity == TrainingBooks(score, 2800));
-            }
         }
 
         [Fact]
         public void CompetitionInATournamentSendsTheDistanceScore()
         {
-            Play("tap CloseButton DailyLoginButtonEvent",
-                "tap TournamentButton HomeMenuButtonEvent",
-                "tap Tour101@tournamentID=TUR101 TournamentPanelButtonEvent TournamentPanelButtonHandler",
-                "tap JoinButton TournamentButtonEvent",
-                "tap cancelButton",
-                "tap Rowing@sportID=60 TournamentSportButtonEvent Challenge.SportButtonHandler",
-                "tap PlayButton TournamentButtonEvent",
-                "tap StartButton TutorialButtonEvent");
+            StartTournamentGame("TUR101", 1, "Rowing", 60);
             Play("wait 5", "key Space", "key Z 10", "until scoreText 60");
 
             int score = ShownNumber("scoreText");

@@ -31,34 +31,13 @@ namespace JalnoVik.Tests.Games
             Play("wait 80", "until itemCount 10");
 
             // Each match in a row is worth 20% more: 120 + 144 + 168.
-            int score = ShownNumber("scoreText");
-            Assert.Equal(432, score);
-            Play("tap OKButton ResultOKButtonEvent");
-
-            Assert.False(IsLoaded("SynchronizeSwimmingTraining"));
-            lock (server.State.Sync)
-            {
-                Assert.Equal(0, ServerPlayer.Progress.TrainingSportInPlay);
-                Assert.Contains(ServerPlayer.Items, i => i.ItemID == "ITE1610" && i.Quantity == TrainingBooks(score, 2200));
-            }
+            Assert.Equal(432, EndTraining("SynchronizeSwimmingTraining", "ITE1610", 2200));
         }
 
         [Fact]
         public void TournamentRepeatsTheShownMovesAndRecordsTheScore()
         {
-            lock (server.State.Sync)
-            {
-                ServerPlayer.Level = 5;
-            }
-            Restart(dataPath);
-            Play("tap InstructionBox LoadingButtonEvent",
-                "tap TournamentButton HomeMenuButtonEvent",
-                "tap Tour201@tournamentID=TUR201 TournamentPanelButtonEvent TournamentPanelButtonHandler",
-                "tap JoinButton TournamentButtonEvent",
-                "tap cancelButton",
-                "tap SyncSwimming@sportID=70 TournamentSportButtonEvent Challenge.SportButtonHandler",
-                "tap PlayButton TournamentButtonEvent",
-                "tap StartButton TutorialButtonEvent");
+            StartTournamentGame("TUR201", 5, "SyncSwimming", 70);
             Assert.True(IsLoaded("SynchronizeSwimmingCompetition"));
 
             int rounds = RepeatTheMovesUntilTheEnd();

@@ -25,34 +25,14 @@ namespace JalnoVik.Tests.Games
             Play("wait 5", "key UpArrow 2", "key UpArrow 3", "key RightArrow 0.3", "key UpArrow 4");
             Play("wait 52", "until itemCount 10");
 
-            int score = ShownNumber("scoreText");
-            Play("tap OKButton ResultOKButtonEvent");
-
-            Assert.False(IsLoaded("TrampolineTraining"));
-            lock (server.State.Sync)
-            {
-                Assert.Equal(0, ServerPlayer.Progress.TrainingSportInPlay);
-                Assert.Contains(ServerPlayer.Items, i => i.ItemID == "ITE1710" && i.Quantity == TrainingBooks(score, 5000));
-            }
+            EndTraining("TrampolineTraining", "ITE1710", 5000);
         }
 
         [Fact]
         public void CompetitionScoresDrawnTricksAndSendsTheScoreToTheTournament()
         {
-            lock (server.State.Sync)
-            {
-                ServerPlayer.Level = 10;
-            }
-            Restart(dataPath);
-            Play("tap InstructionBox LoadingButtonEvent",
-                "tap TournamentButton HomeMenuButtonEvent",
-                "tap Tour301@tournamentID=TUR301 TournamentPanelButtonEvent TournamentPanelButtonHandler",
-                "tap JoinButton TournamentButtonEvent",
-                "tap cancelButton",
-                "tap Trampoline@sportID=80 TournamentSportButtonEvent Challenge.SportButtonHandler",
-                "tap PlayButton TournamentButtonEvent",
-                "tap StartButton TutorialButtonEvent",
-                "wait 8");
+            StartTournamentGame("TUR301", 10, "Trampoline", 80);
+            Play("wait 8");
             for (int jump = 0; jump < 4; jump++)
                 Play(Tricks);
             Play("until 00:00 60", "wait 1");
