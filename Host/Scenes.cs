@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using CyroNix.UI;
 using CyroNix.UI.Canvas;
 using JalnoVik.Competition.Archery;
@@ -16,6 +17,7 @@ using JalnoVik.Game;
 using JalnoVik.UI.Loading;
 using JalnoVik.UI.Login;
 using JalnoVik.UI.MainMenu;
+using JalnoVik.UI.MainMenu.Challenge;
 using JalnoVik.UI.Register;
 using JalnoVik.Training.Archery;
 using JalnoVik.Training.Badminton;
@@ -73,7 +75,6 @@ namespace JalnoVik.Host
             { "TeamMenuUIController.attributeLabelText", 3 },
             { "TeamMenuUIController.attributeValueText", 3 },
             { "TeamMenuUIController.promoteProgressIcon", 2 },
-            { "friendTabGroup.tabList", 3 },
         };
 
         public static void Register()
@@ -132,6 +133,38 @@ namespace JalnoVik.Host
                 && !(type.Namespace ?? string.Empty).StartsWith("CyroNix.UI");
 
             DeveloperScenes.Register();
+
+            // The challenge menu's three tabs (friends, requests, add friend) each hold their
+            // list's rows in the tab's object, so a tab hides its rows with it (set after the
+            // developer scenes, whose field values come first).
+            GameObject[] friendTabs = null;
+            string[] friendTabLists = { "friendGroupParent", "friendRequestGroupParent", "addFriendGroupParent" };
+            Func<string, FieldInfo, object> fieldValue = Engine.SceneFieldValue;
+            Engine.SceneFieldValue = (scene, field) =>
+            {
+                if (field.DeclaringType != typeof(ChallengeMenuUIController))
+                    return fieldValue(scene, field);
+                if (field.Name == "friendTabGroup")
+                {
+                    TabGroup group = new GameObject("friendTabGroup").AddComponent<TabGroup>();
+                    List<TabComponent> tabs = new List<TabComponent>();
+                    friendTabs = new GameObject[friendTabLists.Length];
+                    for (int i = 0; i < friendTabs.Length; i++)
+                    {
+                        tabs.Add(new GameObject("tabList" + i).AddComponent<TabComponent>());
+                        tabs[i].SetTabObject(friendTabs[i] = new GameObject("tabObject" + i));
+                    }
+                    group.SetTabList(tabs);
+                    return group;
+                }
+                int tab = Array.IndexOf(friendTabLists, field.Name);
+                if (tab < 0)
+                    return fieldValue(scene, field);
+                GameObject list = new GameObject(field.Name);
+                list.transform.SetParent(friendTabs[tab].transform);
+                return list;
+            };
+
             SportScenes.Register();
         }
     }

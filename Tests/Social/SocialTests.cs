@@ -60,7 +60,11 @@ namespace JalnoVik.Tests.Social
 
             Play("type AddFriendTextField AddFriendTextFieldEvent Bobcats",
                 "tap AddFriendSearchButton AddFriendSearchButtonEvent",
-                "tap AddFriend@Bobcats AddFriendButtonEvent FriendButtonHandler");
+                "tap AddFriend@Bobcats AddFriendButtonEvent FriendButtonHandler",
+                "tap successButton", "tap FriendButton FriendButtonEvent");
+            // A request still waiting is no friend: the friends tab lists nobody.
+            Assert.DoesNotContain("nameText: Bobcats", Shown);
+
             Restart(Path.Combine(dataPath, "bob-again"));
             LogIn("bob@mail.io");
             Play("tap ChallengeButton HomeMenuButtonEvent",
