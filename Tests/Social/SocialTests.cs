@@ -117,6 +117,7 @@ namespace JalnoVik.Tests.Social
             Friends();
             Play("tap ChallengeButton HomeMenuButtonEvent", "wait 6",
                 "tap Select@Bobcats FriendSelectEvent FriendButtonHandler",
+                "tap Sport@Trampoline ChallengeSportButtonEvent Challenge.SportButtonHandler",
                 "tap Sport@Archery ChallengeSportButtonEvent Challenge.SportButtonHandler",
                 "tap SendChallenge ChallengeButtonEvent");
             Assert.Contains("popupTextMessage: Wait for Bobcats to accept", Shown);
