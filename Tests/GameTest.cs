@@ -16,6 +16,10 @@ namespace JalnoVik.Tests
     /// </summary>
     public abstract class GameTest : EngineTest
     {
+        /// <summary>The next port to try: below the system's range of client ports, so the TCP
+        /// endpoint on the port after it is not taken by a client connection.</summary>
+        private static int nextPort = 20000 + Environment.ProcessId % 1000 * 10;
+
         protected readonly RunningServer server;
         protected readonly StringWriter output = new StringWriter();
         protected Device device;
@@ -24,9 +28,36 @@ namespace JalnoVik.Tests
         {
             RestartProcessStatics();
             string root = JalnoVik.Host.Program.FindRepositoryRoot();
-            ServerSettings settings = ServerSettings.FromArgsAndEnvironment(serverSettings.Concat(new[] { "--port", "0", "--data", Path.Combine(root, "001_JalnoVik") }).ToArray());
+            ServerSettings settings = ServerSettings.FromArgsAndEnvironment(serverSettings.Concat(new[] { "--port", FreePortPair().ToString(), "--data", Path.Combine(root, "001_JalnoVik") }).ToArray());
             server = GameServer.Program.Start(settings);
             device = JalnoVik.Host.Program.Start(root, server.Port, dataPath, output);
+        }
+
+        /// <summary>A port that is free with the one after it (the server's TCP endpoint).</summary>
+        private static int FreePortPair()
+        {
+            while (!CanListen(nextPort) || !CanListen(nextPort + 1))
+                nextPort += 2;
+            nextPort += 2;
+            return nextPort - 2;
+        }
+
+        private static bool CanListen(int port)
+        {
+            System.Net.Sockets.TcpListener listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, port);
+            try
+            {
+                listener.Start();
+                return true;
+            }
+            catch (System.Net.Sockets.SocketException)
+            {
+                return false;
+            }
+            finally
+            {
+                listener.Stop();
+            }
         }
 
         /// <summary>
