@@ -6,7 +6,7 @@
 // pass, before LateUpdate, as in Unity) by Time.deltaTime * speed while the component is enabled
 // and its GameObject active: a Once/Default state stops and rewinds at its end, Loop wraps,
 // PingPong bounces, ClampForever stays at the end and keeps playing. CrossFade fades weights over
-// the fade length (faded-out states stop); PlayQueued/CrossFadeQueued make "<name> - Queued Clone"
+// the fade length (faded-out states stop); CrossFadeQueued makes "<name> - Queued Clone"
 // states that start (at full weight) in the frame the other states of the layer have finished
 // (QueueMode.CompleteOthers) or at once (PlayNow), and go away when they end.
 using System;
@@ -42,8 +42,6 @@ namespace UnityEngine
         [SerializeField]
         private float m_Length;
         [SerializeField]
-        private float m_FrameRate = 60f;
-        [SerializeField]
         private WrapMode m_WrapMode = WrapMode.Default;
         [SerializeField]
         private bool m_Legacy = true;
@@ -63,12 +61,6 @@ namespace UnityEngine
 
         /// <summary>Length in seconds (the placeholder length; no curves here).</summary>
         public float length { get { return m_Length; } }
-
-        public float frameRate
-        {
-            get { return m_FrameRate; }
-            set { m_FrameRate = value; }
-        }
 
         public WrapMode wrapMode
         {
@@ -132,22 +124,10 @@ namespace UnityEngine
             set { m_Time = value; }
         }
 
-        public float normalizedTime
-        {
-            get { return length > 0f ? m_Time / length : 0f; }
-            set { m_Time = value * length; }
-        }
-
         public float speed
         {
             get { return m_Speed; }
             set { m_Speed = value; }
-        }
-
-        public float normalizedSpeed
-        {
-            get { return length > 0f ? m_Speed / length : 0f; }
-            set { m_Speed = value * length; }
         }
 
         public float weight
@@ -264,7 +244,7 @@ namespace UnityEngine
         }
     }
 
-    public class Animation : Behaviour, IEnumerable
+    public class Animation : Behaviour
     {
         private static readonly List<Animation> live = new List<Animation>();
 
@@ -274,8 +254,6 @@ namespace UnityEngine
         private AnimationClip[] m_Animations = new AnimationClip[0];
         [SerializeField]
         private WrapMode m_WrapMode = WrapMode.Default;
-        [SerializeField]
-        private bool m_PlayAutomatically = true;
 
         private readonly List<AnimationState> states = new List<AnimationState>();
         private bool statesBuilt;
@@ -294,12 +272,6 @@ namespace UnityEngine
                 m_Animation = value;
                 if (value != null) AddClipIfMissing(value, value.name);
             }
-        }
-
-        public bool playAutomatically
-        {
-            get { return m_PlayAutomatically; }
-            set { m_PlayAutomatically = value; }
         }
 
         /// <summary>Sets the wrap mode of every state (and of those made later).</summary>
@@ -404,40 +376,6 @@ namespace UnityEngine
             state.FadeTo(1f, fadeLength);
         }
 
-        public void Blend(string animation)
-        {
-            Blend(animation, 1f, 0.3f);
-        }
-
-        public void Blend(string animation, float targetWeight)
-        {
-            Blend(animation, targetWeight, 0.3f);
-        }
-
-        /// <summary>Fades the state's weight towards targetWeight without touching the others.</summary>
-        public void Blend(string animation, float targetWeight, float fadeLength)
-        {
-            AnimationState state = GetState(animation, true);
-            if (state == null) return;
-            if (!state.enabled) state.Begin(0f);
-            state.FadeTo(targetWeight, fadeLength);
-        }
-
-        public AnimationState PlayQueued(string animation)
-        {
-            return PlayQueued(animation, QueueMode.CompleteOthers, PlayMode.StopSameLayer);
-        }
-
-        public AnimationState PlayQueued(string animation, QueueMode queue)
-        {
-            return PlayQueued(animation, queue, PlayMode.StopSameLayer);
-        }
-
-        public AnimationState PlayQueued(string animation, QueueMode queue, PlayMode mode)
-        {
-            return Queue(animation, 0f, queue, mode);
-        }
-
         public AnimationState CrossFadeQueued(string animation)
         {
             return Queue(animation, 0.3f, QueueMode.CompleteOthers, PlayMode.StopSameLayer);
@@ -477,22 +415,6 @@ namespace UnityEngine
             }
         }
 
-        public void Rewind()
-        {
-            foreach (AnimationState s in States()) s.time = 0f;
-        }
-
-        public void Rewind(string name)
-        {
-            AnimationState s = GetState(name, false);
-            if (s != null) s.time = 0f;
-        }
-
-        /// <summary>Nothing is posed, so sampling does nothing.</summary>
-        public void Sample()
-        {
-        }
-
         public void AddClip(AnimationClip clip, string newName)
         {
             if (clip == null) throw new NullReferenceException("clip");
@@ -501,46 +423,11 @@ namespace UnityEngine
             AddClipIfMissing(clip, newName);
         }
 
-        public void RemoveClip(string clipName)
-        {
-            AnimationState s = GetState(clipName, false);
-            if (s != null) states.Remove(s);
-            List<AnimationClip> clips = new List<AnimationClip>(m_Animations ?? new AnimationClip[0]);
-            clips.RemoveAll(c => c != null && c.name == clipName);
-            m_Animations = clips.ToArray();
-        }
-
-        public void RemoveClip(AnimationClip clip)
-        {
-            foreach (AnimationState s in States().ToArray())
-            {
-                if (s.clip == clip) states.Remove(s);
-            }
-            List<AnimationClip> clips = new List<AnimationClip>(m_Animations ?? new AnimationClip[0]);
-            clips.RemoveAll(c => c == clip);
-            m_Animations = clips.ToArray();
-        }
-
-        public int GetClipCount()
-        {
-            int n = 0;
-            foreach (AnimationState s in States())
-            {
-                if (!s.isQueuedClone) n++;
-            }
-            return n;
-        }
-
         /// <summary>The named clip (a placeholder clip is added if it is missing).</summary>
         public AnimationClip GetClip(string name)
         {
             AnimationState s = GetState(name, true);
             return s != null ? s.clip : null;
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return States().ToArray().GetEnumerator();
         }
 
         // ---------------------------------------------------------------- internals

@@ -20,8 +20,6 @@ namespace UnityEngine
 
         public static string version { get { return Engine.Version; } }
 
-        public static bool isEditor { get { return false; } }
-
         public static void Quit()
         {
             Console.WriteLine("[device] Application.Quit()");

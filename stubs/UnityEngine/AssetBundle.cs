@@ -88,13 +88,6 @@ namespace UnityEngine
             return !unloaded && FindEntry(name) != null;
         }
 
-        public string[] GetAllAssetNames()
-        {
-            List<string> names = new List<string>();
-            foreach (string entry in assetNames) names.Add(entry.ToLowerInvariant());
-            return names.ToArray();
-        }
-
         public Object LoadAsset(string name)
         {
             return LoadAsset(name, typeof(Object));

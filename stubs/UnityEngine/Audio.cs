@@ -30,7 +30,6 @@ namespace UnityEngine
 
         /// <summary>Length in seconds.</summary>
         public float length { get { return m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0f; } }
-        public int samples { get { return m_Samples; } }
         public int channels { get { return m_Channels; } }
         public int frequency { get { return m_Frequency; } }
     }

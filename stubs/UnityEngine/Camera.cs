@@ -63,12 +63,6 @@ namespace UnityEngine
             set { m_FieldOfView = value; }
         }
 
-        public float nearClipPlane
-        {
-            get { return m_NearClipPlane; }
-            set { m_NearClipPlane = value; }
-        }
-
         public float farClipPlane
         {
             get { return m_FarClipPlane; }
@@ -118,11 +112,6 @@ namespace UnityEngine
             float y = Vector3.Dot(d, t.up);
             float z = Vector3.Dot(d, t.forward);
             return new Vector3((x / halfWidth + 1f) * 0.5f * pixelWidth, (y / halfHeight + 1f) * 0.5f * pixelHeight, z);
-        }
-
-        public Vector3 ViewportToWorldPoint(Vector3 position)
-        {
-            return ScreenToWorldPoint(new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z));
         }
 
         /// <summary>A ray from the screen point on the near plane along the camera's forward

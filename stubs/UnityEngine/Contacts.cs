@@ -229,10 +229,6 @@ namespace UnityEngine
             Collision collision = new Collision();
             collision.m_Collider = other;
             collision.m_Rigidbody = other.attachedRigidbody;
-            Rigidbody selfBody = self.attachedRigidbody;
-            Vector3 selfVelocity = selfBody != null ? selfBody.velocity : Vector3.zero;
-            Vector3 otherVelocity = collision.m_Rigidbody != null ? collision.m_Rigidbody.velocity : Vector3.zero;
-            collision.m_RelativeVelocity = selfVelocity - otherVelocity;
 
             Vector3 lo = Vector3.Max(selfBox.min, otherBox.min);
             Vector3 hi = Vector3.Min(selfBox.max, otherBox.max);
@@ -252,9 +248,6 @@ namespace UnityEngine
             ContactPoint contact = new ContactPoint();
             contact.m_Point = (lo + hi) * 0.5f;
             contact.m_Normal = normal;
-            contact.m_ThisCollider = self;
-            contact.m_OtherCollider = other;
-            contact.m_Separation = -Math.Max(0f, least);
             collision.m_Contacts = new[] { contact };
             return collision;
         }

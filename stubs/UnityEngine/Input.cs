@@ -29,7 +29,6 @@ namespace UnityEngine
         public int fingerId { get { return m_FingerId; } set { m_FingerId = value; } }
         public Vector2 position { get { return m_Position; } set { m_Position = value; } }
         public Vector2 deltaPosition { get { return m_PositionDelta; } set { m_PositionDelta = value; } }
-        public int tapCount { get { return m_TapCount; } set { m_TapCount = value; } }
         public TouchPhase phase { get { return m_Phase; } set { m_Phase = value; } }
     }
 
@@ -89,7 +88,6 @@ namespace UnityEngine
 
     public static class Input
     {
-        public static bool multiTouchEnabled { get; set; } = true;
 
         public static int touchCount { get { return InputState.touches.Count; } }
 
@@ -146,16 +144,6 @@ namespace UnityEngine
         public static bool GetKeyUp(string name)
         {
             return GetKeyUp(KeyFromName(name));
-        }
-
-        public static bool anyKey
-        {
-            get { return InputState.keysHeld.Count > 0 || InputState.mouseHeld[0] || InputState.mouseHeld[1] || InputState.mouseHeld[2]; }
-        }
-
-        public static bool anyKeyDown
-        {
-            get { return InputState.keysDown.Count > 0 || InputState.mouseDown[0] || InputState.mouseDown[1] || InputState.mouseDown[2]; }
         }
 
         /// <summary>Unity's default axes from the keys held: "Horizontal" (left arrow or A: -1,
@@ -466,8 +454,6 @@ namespace UnityEngine
             m_Text = text ?? string.Empty;
             m_Active = true;
         }
-
-        public static bool isSupported { get { return true; } }
 
         public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType = TouchScreenKeyboardType.Default, bool autocorrection = true, bool multiline = false, bool secure = false, bool alert = false, string textPlaceholder = "", int characterLimit = 0)
         {

@@ -74,11 +74,6 @@ namespace UnityEngine
             Scheduler.Invoke(this, methodName, time, -1f);
         }
 
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Scheduler.Invoke(this, methodName, time, repeatRate);
-        }
-
         public void CancelInvoke()
         {
             Scheduler.CancelInvoke(this, null);

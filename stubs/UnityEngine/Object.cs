@@ -36,11 +36,6 @@ namespace UnityEngine
             objectName = value ?? string.Empty;
         }
 
-        public int GetInstanceID()
-        {
-            return instanceId;
-        }
-
         public override int GetHashCode()
         {
             return instanceId;
@@ -98,12 +93,6 @@ namespace UnityEngine
         {
             if (ReferenceEquals(obj, null)) return;
             Engine.ScheduleDestroy(obj, t);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            if (ReferenceEquals(obj, null)) return;
-            Engine.DestroyNow(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: the rendering classes as data holders only (nothing is drawn):
 // Renderer, SpriteRenderer, MeshRenderer, Sprite, Texture, Texture2D, Material (named colours,
-// floats, textures and texture offsets/scales), SortingLayer, plus the TextAsset asset type. Bounds
+// floats, textures and texture offsets), SortingLayer, plus the TextAsset asset type. Bounds
 // come from the transform's position and scale.
 using System;
 using System.Collections.Generic;
@@ -41,27 +41,6 @@ namespace UnityEngine
         {
             get { return SortingLayers.NameOf(m_SortingLayerID); }
             set { m_SortingLayerID = SortingLayers.IdOf(value); }
-        }
-
-        public Material sharedMaterial
-        {
-            get { return m_Materials != null && m_Materials.Length > 0 ? m_Materials[0] : null; }
-            set
-            {
-                if (m_Materials == null || m_Materials.Length == 0) m_Materials = new Material[1];
-                m_Materials[0] = value;
-                materialInstanced = false;
-            }
-        }
-
-        public Material[] sharedMaterials
-        {
-            get { return (Material[])(m_Materials ?? new Material[0]).Clone(); }
-            set
-            {
-                m_Materials = value != null ? (Material[])value.Clone() : new Material[0];
-                materialInstanced = false;
-            }
         }
 
         /// <summary>This renderer's own copy of its first material (made on first access, as in
@@ -133,10 +112,6 @@ namespace UnityEngine
         [SerializeField]
         private Color m_Color = Color.white;
         [SerializeField]
-        private bool m_FlipX;
-        [SerializeField]
-        private bool m_FlipY;
-        [SerializeField]
         private Vector2 m_Size = Vector2.one;
 
         public Sprite sprite
@@ -153,18 +128,6 @@ namespace UnityEngine
         {
             get { return m_Color; }
             set { m_Color = value; }
-        }
-
-        public bool flipX
-        {
-            get { return m_FlipX; }
-            set { m_FlipX = value; }
-        }
-
-        public bool flipY
-        {
-            get { return m_FlipY; }
-            set { m_FlipY = value; }
         }
 
         public Vector2 size
@@ -291,37 +254,15 @@ namespace UnityEngine
             set { SetColor("_Color", value); }
         }
 
-        public Texture mainTexture
-        {
-            get
-            {
-                object value;
-                return properties.TryGetValue("_MainTex", out value) ? value as Texture : null;
-            }
-            set { properties["_MainTex"] = value; }
-        }
-
         public Vector2 mainTextureOffset
         {
             get { return GetTextureOffset("_MainTex"); }
             set { SetTextureOffset("_MainTex", value); }
         }
 
-        public Vector2 mainTextureScale
-        {
-            get { return GetTextureScale("_MainTex"); }
-            set { SetTextureScale("_MainTex", value); }
-        }
-
         public void SetTexture(string name, Texture value)
         {
             properties[name] = value;
-        }
-
-        public Texture GetTexture(string name)
-        {
-            object value;
-            return properties.TryGetValue(name, out value) ? value as Texture : null;
         }
 
         public void SetTextureOffset(string name, Vector2 value)
@@ -335,26 +276,9 @@ namespace UnityEngine
             return properties.TryGetValue(name + "_Offset", out value) && value is Vector2 ? (Vector2)value : Vector2.zero;
         }
 
-        public void SetTextureScale(string name, Vector2 value)
-        {
-            properties[name + "_Scale"] = value;
-        }
-
-        public Vector2 GetTextureScale(string name)
-        {
-            object value;
-            return properties.TryGetValue(name + "_Scale", out value) && value is Vector2 ? (Vector2)value : Vector2.one;
-        }
-
         public void SetFloat(string name, float value)
         {
             properties[name] = value;
-        }
-
-        public float GetFloat(string name)
-        {
-            object value;
-            return properties.TryGetValue(name, out value) && value is float ? (float)value : 0f;
         }
 
         public void SetColor(string name, Color value)
@@ -404,11 +328,6 @@ namespace UnityEngine
         public static int NameToID(string name)
         {
             return SortingLayers.IdOf(name);
-        }
-
-        public static string IDToName(int id)
-        {
-            return SortingLayers.NameOf(id);
         }
     }
 

@@ -160,15 +160,9 @@ namespace UnityEngine
     {
         internal Vector3 m_Point;
         internal Vector3 m_Normal;
-        internal Collider m_ThisCollider;
-        internal Collider m_OtherCollider;
-        internal float m_Separation;
 
         public Vector3 point { get { return m_Point; } }
         public Vector3 normal { get { return m_Normal; } }
-        public Collider thisCollider { get { return m_ThisCollider; } }
-        public Collider otherCollider { get { return m_OtherCollider; } }
-        public float separation { get { return m_Separation; } }
     }
 
     /// <summary>What a collision message tells a script about the other side: its collider, body,
@@ -178,11 +172,9 @@ namespace UnityEngine
     {
         internal Collider m_Collider;
         internal Rigidbody m_Rigidbody;
-        internal Vector3 m_RelativeVelocity;
         internal ContactPoint[] m_Contacts = new ContactPoint[0];
 
         public Collider collider { get { return m_Collider; } }
-        public Rigidbody rigidbody { get { return m_Rigidbody; } }
 
         /// <summary>The other body's GameObject, or the other collider's when it has no body.</summary>
         public GameObject gameObject
@@ -195,13 +187,6 @@ namespace UnityEngine
             get { return m_Rigidbody != null ? m_Rigidbody.transform : (m_Collider != null ? m_Collider.transform : null); }
         }
 
-        public Vector3 relativeVelocity { get { return m_RelativeVelocity; } }
         public ContactPoint[] contacts { get { return (ContactPoint[])m_Contacts.Clone(); } }
-        public int contactCount { get { return m_Contacts.Length; } }
-
-        public ContactPoint GetContact(int index)
-        {
-            return m_Contacts[index];
-        }
     }
 }

@@ -55,22 +55,9 @@ namespace UnityEngine.SceneManagement
             }
         }
 
-        public int rootCount { get { return GetRootGameObjects().Length; } }
-
         public bool IsValid()
         {
             return Record != null;
-        }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            List<GameObject> roots = new List<GameObject>();
-            if (!isLoaded) return roots.ToArray();
-            foreach (GameObject go in Engine.AllGameObjects())
-            {
-                if (go.sceneHandle == m_Handle && go.transform.parent == null) roots.Add(go);
-            }
-            return roots.ToArray();
         }
 
         public static bool operator ==(Scene lhs, Scene rhs) { return lhs.m_Handle == rhs.m_Handle; }
@@ -111,11 +98,6 @@ namespace UnityEngine.SceneManagement
 
         /// <summary>Loaded scenes, not counting the DontDestroyOnLoad scene.</summary>
         public static int sceneCount { get { return loaded.Count; } }
-
-        public static Scene GetActiveScene()
-        {
-            return new Scene(activeHandle);
-        }
 
         public static bool SetActiveScene(Scene scene)
         {

@@ -304,11 +304,6 @@ namespace UnityEngine
             }
         }
 
-        internal static int RunningCount
-        {
-            get { return coroutines.Count; }
-        }
-
         // ---------------------------------------------------------------- Invoke
 
         internal static void Invoke(MonoBehaviour host, string methodName, float time, float repeatRate)

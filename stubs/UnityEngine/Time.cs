@@ -14,7 +14,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get { return Engine.unscaledDeltaTime; } }
         public static float time { get { return (float)Engine.timeD; } }
         public static float unscaledTime { get { return (float)Engine.unscaledTimeD; } }
-        public static float realtimeSinceStartup { get { return (float)Engine.unscaledTimeD; } }
         public static int frameCount { get { return Engine.frameCount; } }
 
         public static float timeScale

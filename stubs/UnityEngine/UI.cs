@@ -34,8 +34,6 @@ namespace UnityEngine.UI
         private Type m_Type = Type.Simple;
         [SerializeField]
         private float m_FillAmount = 1f;
-        [SerializeField]
-        private bool m_PreserveAspect;
 
         public Sprite sprite
         {
@@ -54,12 +52,6 @@ namespace UnityEngine.UI
         {
             get { return m_FillAmount; }
             set { m_FillAmount = Mathf.Clamp01(value); }
-        }
-
-        public bool preserveAspect
-        {
-            get { return m_PreserveAspect; }
-            set { m_PreserveAspect = value; }
         }
     }
 }
