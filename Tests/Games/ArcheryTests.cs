@@ -57,8 +57,8 @@ namespace JalnoVik.Tests.Games
             Assert.Equal(medals, PlayerData.GetConquestResultData(0, 1001).missionCompleteList);
             lock (server.State.Sync)
             {
-                Assert.Equal(medals, ServerPlayer.Progress().Medals(1001));
-                Assert.Equal(score, ServerPlayer.Progress().BestScores[1001]);
+                Assert.Equal(medals, ServerPlayer.Progress.Medals(1001));
+                Assert.Equal(score, ServerPlayer.Progress.BestScores[1001]);
                 Assert.Equal(1000 + ResourceSourceData.GetConquestMoneyGain(0), ServerPlayer.Money);
                 Assert.Equal(PlayerData.Experience, ServerPlayer.Exp);
             }

@@ -54,7 +54,7 @@ namespace JalnoVik.Tests.Games
             Assert.False(IsLoaded("BadmintonCompetition"));
             lock (server.State.Sync)
             {
-                Assert.Equal(score, ServerPlayer.Progress().BestScores[1002]);
+                Assert.Equal(score, ServerPlayer.Progress.BestScores[1002]);
             }
         }
     }

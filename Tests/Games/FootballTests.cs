@@ -46,7 +46,7 @@ namespace JalnoVik.Tests.Games
             Assert.True(score >= 45, "score " + score);
             lock (server.State.Sync)
             {
-                Assert.Equal(score, server.State.Tournaments().FindRoom(ServerPlayer.CurrentTournament.TournamentRoomID).Scores[ServerPlayer.UserID][30]);
+                Assert.Equal(score, server.State.Tournaments.FindRoom(ServerPlayer.CurrentTournament.TournamentRoomID).Scores[ServerPlayer.UserID][30]);
             }
         }
     }

@@ -59,7 +59,7 @@ namespace JalnoVik.Tests.Games
         {
             lock (server.State.Sync)
             {
-                return server.State.Tournaments().FindRoom(ServerPlayer.CurrentTournament.TournamentRoomID).Scores[ServerPlayer.UserID][40];
+                return server.State.Tournaments.FindRoom(ServerPlayer.CurrentTournament.TournamentRoomID).Scores[ServerPlayer.UserID][40];
             }
         }
     }

@@ -30,8 +30,8 @@ namespace JalnoVik.Tests.Games
         {
             lock (server.State.Sync)
             {
-                ServerPlayer.Progress().ConquestResults[1001] = new[] { true, true, true };
-                ServerPlayer.Progress().ConquestResults[1002] = new[] { true, true, true };
+                ServerPlayer.Progress.ConquestResults[1001] = new[] { true, true, true };
+                ServerPlayer.Progress.ConquestResults[1002] = new[] { true, true, true };
                 ServerPlayer.ConquestMedal = 6;
             }
             Restart(dataPath);
@@ -64,8 +64,8 @@ namespace JalnoVik.Tests.Games
             lock (server.State.Sync)
             {
                 // The first jump scores over 300, no stumble, a run-up faster than 6.
-                Assert.Equal(new[] { true, true, true }, ServerPlayer.Progress().Medals(1102));
-                Assert.Equal(score, ServerPlayer.Progress().BestScores[1102]);
+                Assert.Equal(new[] { true, true, true }, ServerPlayer.Progress.Medals(1102));
+                Assert.Equal(score, ServerPlayer.Progress.BestScores[1102]);
                 Assert.Equal(9, ServerPlayer.ConquestMedal);
             }
         }

@@ -35,7 +35,7 @@ namespace JalnoVik.Tests.Games
             Assert.False(IsLoaded("RowingCompetition"));
             lock (server.State.Sync)
             {
-                TournamentRoom room = server.State.Tournaments().FindRoom(ServerPlayer.CurrentTournament.TournamentRoomID);
+                TournamentRoom room = server.State.Tournaments.FindRoom(ServerPlayer.CurrentTournament.TournamentRoomID);
                 Assert.Equal(score, room.Scores[ServerPlayer.UserID][60]);
             }
         }

@@ -52,7 +52,7 @@ namespace JalnoVik.Tests.Games
             Assert.False(IsLoaded("SynchronizeSwimmingCompetition"));
             lock (server.State.Sync)
             {
-                Assert.Equal(score, server.State.Tournaments().FindRoom(ServerPlayer.CurrentTournament.TournamentRoomID).Scores[ServerPlayer.UserID][70]);
+                Assert.Equal(score, server.State.Tournaments.FindRoom(ServerPlayer.CurrentTournament.TournamentRoomID).Scores[ServerPlayer.UserID][70]);
             }
         }
 

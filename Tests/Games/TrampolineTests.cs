@@ -45,7 +45,7 @@ namespace JalnoVik.Tests.Games
             Assert.Equal(score, PlayerData.GetCurrentTournamentSportScore(80));
             lock (server.State.Sync)
             {
-                TournamentRoom room = server.State.Tournaments().FindRoom(ServerPlayer.CurrentTournament.TournamentRoomID);
+                TournamentRoom room = server.State.Tournaments.FindRoom(ServerPlayer.CurrentTournament.TournamentRoomID);
                 Assert.Equal(score, room.Scores[ServerPlayer.UserID][80]);
             }
         }

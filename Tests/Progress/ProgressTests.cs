@@ -83,8 +83,8 @@ namespace JalnoVik.Tests.Progress
             {
                 Assert.Equal(PlayerData.Energy, ServerPlayer.Energy);
                 Assert.Equal(PlayerData.Experience, ServerPlayer.Exp);
-                Assert.Equal(new[] { true, false, true }, ServerPlayer.Progress().Medals(1001));
-                Assert.Equal(120, ServerPlayer.Progress().BestScores[1001]);
+                Assert.Equal(new[] { true, false, true }, ServerPlayer.Progress.Medals(1001));
+                Assert.Equal(120, ServerPlayer.Progress.BestScores[1001]);
             }
         }
 
@@ -93,7 +93,7 @@ namespace JalnoVik.Tests.Progress
         {
             lock (server.State.Sync)
             {
-                ServerPlayer.Progress().ConquestResults[1001] = new[] { true, true, true };
+                ServerPlayer.Progress.ConquestResults[1001] = new[] { true, true, true };
             }
             Play("tap ConquestButton HomeMenuButtonEvent",
                 "tap Maldives@TheMaldives ConquestNationButtonEvent ConquestNationButtonHandler",
@@ -111,7 +111,7 @@ namespace JalnoVik.Tests.Progress
                 Assert.Equal(PlayerData.Money, ServerPlayer.Money);
                 Assert.Equal(PlayerData.Energy, ServerPlayer.Energy);
                 Assert.Equal(PlayerData.Experience, ServerPlayer.Exp);
-                Assert.Contains("CRW001", ServerPlayer.Progress().ClaimedConquestRewards);
+                Assert.Contains("CRW001", ServerPlayer.Progress.ClaimedConquestRewards);
             }
         }
 
@@ -139,7 +139,7 @@ namespace JalnoVik.Tests.Progress
             lock (server.State.Sync)
             {
                 Assert.Equal(3, ServerPlayer.Energy);
-                Assert.Empty(ServerPlayer.Progress().ClaimedConquestRewards);
+                Assert.Empty(ServerPlayer.Progress.ClaimedConquestRewards);
             }
         }
 
@@ -241,7 +241,7 @@ namespace JalnoVik.Tests.Progress
             lock (server.State.Sync)
             {
                 Assert.Equal("TUR101", ServerPlayer.CurrentTournament.TournamentID);
-                Assert.Equal(300, server.State.Tournaments().FindRoom(ServerPlayer.CurrentTournament.TournamentRoomID).Scores[ServerPlayer.UserID][30]);
+                Assert.Equal(300, server.State.Tournaments.FindRoom(ServerPlayer.CurrentTournament.TournamentRoomID).Scores[ServerPlayer.UserID][30]);
             }
         }
 
@@ -250,7 +250,7 @@ namespace JalnoVik.Tests.Progress
         {
             lock (server.State.Sync)
             {
-                server.State.Tournaments().Find("TUR101").RoundEndUtc = System.DateTime.UtcNow.AddSeconds(60);
+                server.State.Tournaments.Find("TUR101").RoundEndUtc = System.DateTime.UtcNow.AddSeconds(60);
             }
             Play("tap TournamentButton HomeMenuButtonEvent",
                 "tap Tour101@tournamentID=TUR101 TournamentPanelButtonEvent TournamentPanelButtonHandler",
@@ -259,7 +259,7 @@ namespace JalnoVik.Tests.Progress
 
             lock (server.State.Sync)
             {
-                server.State.Tournaments().Find("TUR101").RoundEndUtc = System.DateTime.UtcNow.AddHours(1);
+                server.State.Tournaments.Find("TUR101").RoundEndUtc = System.DateTime.UtcNow.AddHours(1);
             }
             Play("tap cancelButton", "tap BackButton BackButtonEvent", "wait 6",
                 "tap Tour101@tournamentID=TUR101 TournamentPanelButtonEvent TournamentPanelButtonHandler",
@@ -267,7 +267,7 @@ namespace JalnoVik.Tests.Progress
                 "tap cancelButton");
             lock (server.State.Sync)
             {
-                TournamentRoom room = server.State.Tournaments().FindRoom(ServerPlayer.CurrentTournament.TournamentRoomID);
+                TournamentRoom room = server.State.Tournaments.FindRoom(ServerPlayer.CurrentTournament.TournamentRoomID);
                 foreach (int sport in room.Tournament.SportIDs)
                     room.Scores[ServerPlayer.UserID][sport] = sport;
             }

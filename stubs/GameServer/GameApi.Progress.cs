@@ -3,12 +3,11 @@
 // (/api/tournament/...), training (/api/training/...) and the avatar and athlete store
 // (/api/store/avatar-data, buy-avatar, buy-avatar-set, gacha, daily-gacha). Costs, rewards and
 // missions come from the shipped static data tables; energy, money and diamonds are checked and
-// spent here as the client spends them, and what a player plays is kept in Player.Progress().
+// spent here as the client spends them, and what a player plays is kept in Player.Progress.
 
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Routing;
@@ -259,7 +258,7 @@ namespace GameServer
                     foreach (BsonValue mission in nation["ConquestMissionList"].AsBsonArray)
                     {
                         int missionID = mission["ConquestMissionID"].AsInt32;
-                        bool[] medals = player.Progress().Medals(missionID);
+                        bool[] medals = player.Progress.Medals(missionID);
                         results.Add(new BsonDocument
                         {
                             { "ConquestMissionID", missionID },
@@ -273,7 +272,7 @@ namespace GameServer
             {
                 { "Result", true },
                 { "ConquestProgress", progress },
-                { "ClaimedConquestReward", new BsonArray(player.Progress().ClaimedConquestRewards) }
+                { "ClaimedConquestReward", new BsonArray(player.Progress.ClaimedConquestRewards) }
             };
         }
 
@@ -291,7 +290,7 @@ namespace GameServer
             foreach (Player other in state.Players.Values)
             {
                 int score;
-                if (other.Progress().BestScores.TryGetValue(missionID, out score) && (username == "-" || score > best))
+                if (other.Progress.BestScores.TryGetValue(missionID, out score) && (username == "-" || score > best))
                 {
                     username = other.Username;
                     best = score;
@@ -320,11 +319,11 @@ namespace GameServer
             }
             int conquestID = nation["ConquestID"].AsInt32;
             int sportID = mission["SportID"].AsInt32;
-            if (player.Progress().MedalCount() < (Wire.GetInt(nation, "UnlockCondition") ?? 0))
+            if (player.Progress.MedalCount() < (Wire.GetInt(nation, "UnlockCondition") ?? 0))
             {
                 return Wire.Failure("This Nation is Currently Locked");
             }
-            if (auto && (Wire.GetInt(request, "SportID") != sportID || player.Progress().Medals(missionID).Any(done => !done)))
+            if (auto && (Wire.GetInt(request, "SportID") != sportID || player.Progress.Medals(missionID).Any(done => !done)))
             {
                 return Wire.Failure("Complete every mission goal before auto play");
             }
@@ -338,11 +337,11 @@ namespace GameServer
             if (auto)
             {
                 GiveConquestGain(player, conquestID, utcNow);
-                player.Progress().ConquestMissionInPlay = -1;
+                player.Progress.ConquestMissionInPlay = -1;
             }
             else
             {
-                player.Progress().ConquestMissionInPlay = missionID;
+                player.Progress.ConquestMissionInPlay = missionID;
             }
             return new BsonDocument("Result", true);
         }
@@ -363,7 +362,7 @@ namespace GameServer
             int missionID = Wire.GetInt(request, "MissionID") ?? -1;
             int? score = Wire.GetInt(request, "Score");
             BsonDocument nation;
-            if (missionID != player.Progress().ConquestMissionInPlay || ConquestMission(missionID, out nation) == null)
+            if (missionID != player.Progress.ConquestMissionInPlay || ConquestMission(missionID, out nation) == null)
             {
                 return Wire.Failure("This mission is not being played");
             }
@@ -371,20 +370,20 @@ namespace GameServer
             {
                 return Wire.Failure("Invalid mission result");
             }
-            bool[] medals = player.Progress().Medals(missionID);
+            bool[] medals = player.Progress.Medals(missionID);
             BsonArray result = request["MissionResult"].AsBsonArray;
             for (int i = 0; i < result.Count; i++)
             {
                 medals[i] = medals[i] || (result[i].IsBoolean && result[i].AsBoolean);
             }
-            player.Progress().ConquestResults[missionID] = medals;
+            player.Progress.ConquestResults[missionID] = medals;
             int best;
-            if (!player.Progress().BestScores.TryGetValue(missionID, out best) || score.Value > best)
+            if (!player.Progress.BestScores.TryGetValue(missionID, out best) || score.Value > best)
             {
-                player.Progress().BestScores[missionID] = score.Value;
+                player.Progress.BestScores[missionID] = score.Value;
             }
-            player.ConquestMedal = player.Progress().MedalCount();
-            player.Progress().ConquestMissionInPlay = -1;
+            player.ConquestMedal = player.Progress.MedalCount();
+            player.Progress.ConquestMissionInPlay = -1;
             GiveConquestGain(player, nation["ConquestID"].AsInt32, utcNow);
             return new BsonDocument("Result", true);
         }
@@ -398,11 +397,11 @@ namespace GameServer
             {
                 return Wire.Failure("Reward not found");
             }
-            if (player.Progress().ClaimedConquestRewards.Contains(rewardID))
+            if (player.Progress.ClaimedConquestRewards.Contains(rewardID))
             {
                 return Wire.Failure("Reward already claimed");
             }
-            if (player.Progress().MedalCount() < (Wire.GetInt(reward, "RewardRequirement") ?? 0))
+            if (player.Progress.MedalCount() < (Wire.GetInt(reward, "RewardRequirement") ?? 0))
             {
                 return Wire.Failure("Not enough medals to claim this reward");
             }
@@ -425,7 +424,7 @@ namespace GameServer
             {
                 GiveAvatar(player, id);
             }
-            player.Progress().ClaimedConquestRewards.Add(rewardID);
+            player.Progress.ClaimedConquestRewards.Add(rewardID);
             return new BsonDocument("Result", true);
         }
 
@@ -436,7 +435,7 @@ namespace GameServer
         private BsonDocument TournamentList(DateTime utcNow)
         {
             BsonArray list = new BsonArray();
-            foreach (TournamentEvent tournament in state.Tournaments().Events)
+            foreach (TournamentEvent tournament in state.Tournaments.Events)
             {
                 tournament.Advance(utcNow);
                 BsonArray rewards = new BsonArray();
@@ -461,7 +460,7 @@ namespace GameServer
 
         private BsonDocument TournamentRoomData(string roomID, DateTime utcNow)
         {
-            TournamentRoom room = state.Tournaments().FindRoom(roomID);
+            TournamentRoom room = state.Tournaments.FindRoom(roomID);
             if (room == null)
             {
                 return Wire.Failure("Tournament room not found");
@@ -472,7 +471,7 @@ namespace GameServer
         /// <summary>{TournamentID}: puts the player in an open room of the tournament's current round.</summary>
         private BsonDocument JoinTournament(Player player, BsonDocument request, DateTime utcNow)
         {
-            TournamentEvent tournament = state.Tournaments().Find(Wire.GetString(request, "TournamentID"));
+            TournamentEvent tournament = state.Tournaments.Find(Wire.GetString(request, "TournamentID"));
             if (tournament == null)
             {
                 return Wire.Failure("Tournament not found");
@@ -503,7 +502,7 @@ namespace GameServer
                 }
                 ticket.Quantity--;
             }
-            TournamentRoom room = state.Tournaments().OpenRoom(tournament, utcNow);
+            TournamentRoom room = state.Tournaments.OpenRoom(tournament, utcNow);
             room.Scores[player.UserID] = tournament.SportIDs.ToDictionary(sport => sport, sport => -1);
             player.CurrentTournament = new TournamentProgress
             {
@@ -524,7 +523,7 @@ namespace GameServer
         /// <summary>{SportID}: a sport of the joined tournament not played yet, while the room runs.</summary>
         private BsonDocument ParticipateTournament(Player player, BsonDocument request, DateTime utcNow)
         {
-            TournamentRoom room = state.Tournaments().FindRoom(player.CurrentTournament.TournamentRoomID);
+            TournamentRoom room = state.Tournaments.FindRoom(player.CurrentTournament.TournamentRoomID);
             int sportID = Wire.GetInt(request, "SportID") ?? 0;
             if (room == null)
             {
@@ -543,7 +542,7 @@ namespace GameServer
             {
                 return Wire.Failure("Already participate in this sport");
             }
-            player.Progress().TournamentSportInPlay = sportID;
+            player.Progress.TournamentSportInPlay = sportID;
             player.Achievements["ParticipateTournament"] = player.Achievement("ParticipateTournament") + 1;
             return new BsonDocument("Result", true);
         }
@@ -551,10 +550,10 @@ namespace GameServer
         /// <summary>{SportID, Score} for the sport being played → {Result, SportID, Score}.</summary>
         private BsonDocument CompleteTournament(Player player, BsonDocument request)
         {
-            TournamentRoom room = state.Tournaments().FindRoom(player.CurrentTournament.TournamentRoomID);
+            TournamentRoom room = state.Tournaments.FindRoom(player.CurrentTournament.TournamentRoomID);
             int sportID = Wire.GetInt(request, "SportID") ?? 0;
             int? score = Wire.GetInt(request, "Score");
-            if (room == null || sportID != player.Progress().TournamentSportInPlay)
+            if (room == null || sportID != player.Progress.TournamentSportInPlay)
             {
                 return Wire.Failure("This sport is not being played");
             }
@@ -563,7 +562,7 @@ namespace GameServer
                 return Wire.Failure("Invalid score");
             }
             room.Scores[player.UserID][sportID] = score.Value;
-            player.Progress().TournamentSportInPlay = 0;
+            player.Progress.TournamentSportInPlay = 0;
             player.CurrentTournament.ScoreResult = player.CurrentTournament.ScoreResult
                 .Select(entry => entry.Key == sportID ? new KeyValuePair<int, int>(sportID, score.Value) : entry).ToList();
             return new BsonDocument { { "Result", true }, { "SportID", sportID }, { "Score", score.Value } };
@@ -576,7 +575,7 @@ namespace GameServer
         /// </summary>
         private BsonDocument TournamentResult(Player player, DateTime utcNow)
         {
-            TournamentRoom room = state.Tournaments().FindRoom(player.CurrentTournament.TournamentRoomID);
+            TournamentRoom room = state.Tournaments.FindRoom(player.CurrentTournament.TournamentRoomID);
             if (room == null)
             {
                 return Wire.Failure("You have not joined a tournament");
@@ -607,14 +606,14 @@ namespace GameServer
             }
             if (tournament.ID == EventTournamentID)
             {
-                player.Progress().EventPoints += tournament.Stars(place);
+                player.Progress.EventPoints += tournament.Stars(place);
                 ChangeRank(player, place == 0 ? 2 : 1);
             }
             else if (place != TournamentRoomSize - 1 || player.Rank > 3)
             {
                 ChangeRank(player, place == 0 ? 2 : place == TournamentRoomSize - 1 ? -1 : 1);
             }
-            state.Tournaments().SendReward(player, tournament, place);
+            state.Tournaments.SendReward(player, tournament, place);
             player.CurrentTournament = new TournamentProgress();
             return new BsonDocument { { "Result", true }, { "SportList", new BsonArray(tournament.SportIDs) }, { "Ranking", rows } };
         }
@@ -648,7 +647,7 @@ namespace GameServer
         private BsonDocument Leaderboard(Player player, bool tormenex)
         {
             List<Player> order = tormenex
-                ? state.Players.Values.OrderByDescending(p => p.Progress().EventPoints).ThenBy(p => p.UserID, StringComparer.Ordinal).ToList()
+                ? state.Players.Values.OrderByDescending(p => p.Progress.EventPoints).ThenBy(p => p.UserID, StringComparer.Ordinal).ToList()
                 : state.Players.Values.OrderByDescending(p => p.Rank).ThenByDescending(p => p.RankStar).ThenBy(p => p.UserID, StringComparer.Ordinal).ToList();
             BsonArray rows = new BsonArray();
             foreach (Player entry in order.Take(LeaderboardRows).Append(player))
@@ -662,7 +661,7 @@ namespace GameServer
                 };
                 if (tormenex)
                 {
-                    row["TORMENEXPoint"] = entry.Progress().EventPoints;
+                    row["TORMENEXPoint"] = entry.Progress.EventPoints;
                 }
                 else
                 {
@@ -710,7 +709,7 @@ namespace GameServer
             {
                 return Wire.Failure("Your Energy is not enough to Train.");
             }
-            player.Progress().TrainingSportInPlay = sportID;
+            player.Progress.TrainingSportInPlay = sportID;
             return new BsonDocument("Result", true);
         }
 
@@ -750,7 +749,7 @@ namespace GameServer
         {
             int sportID = Wire.GetInt(request, "SportID") ?? 0;
             int? score = Wire.GetInt(request, "Score");
-            if (sportID == 0 || sportID != player.Progress().TrainingSportInPlay)
+            if (sportID == 0 || sportID != player.Progress.TrainingSportInPlay)
             {
                 return Wire.Failure("This sport is not being trained");
             }
@@ -772,7 +771,7 @@ namespace GameServer
             {
                 AddItem(player, ExpBookID(sportID, 2), 1);
             }
-            player.Progress().TrainingSportInPlay = 0;
+            player.Progress.TrainingSportInPlay = 0;
             return new BsonDocument("Result", true);
         }
 
@@ -910,27 +909,7 @@ namespace GameServer
         #endregion
     }
 
-    /// <summary>
-    /// The progress area's part of the state: player.Progress() and state.Tournaments(), kept
-    /// beside the Player and ServerState objects for as long as they live.
-    /// </summary>
-    public static class ProgressState
-    {
-        private static readonly ConditionalWeakTable<Player, ProgressRecord> records = new ConditionalWeakTable<Player, ProgressRecord>();
-        private static readonly ConditionalWeakTable<ServerState, TournamentBoard> boards = new ConditionalWeakTable<ServerState, TournamentBoard>();
-
-        public static ProgressRecord Progress(this Player player)
-        {
-            return records.GetValue(player, p => new ProgressRecord());
-        }
-
-        public static TournamentBoard Tournaments(this ServerState state)
-        {
-            return boards.GetValue(state, s => new TournamentBoard());
-        }
-    }
-
-    /// <summary>What a player has done in conquest, tournaments and training (player.Progress()).</summary>
+    /// <summary>What a player has done in conquest, tournaments and training (player.Progress).</summary>
     public class ProgressRecord
     {
         /// <summary>Conquest mission ID to its three medals.</summary>
@@ -1039,7 +1018,7 @@ namespace GameServer
         }
     }
 
-    /// <summary>The tournaments the server runs and their rooms (state.Tournaments()).</summary>
+    /// <summary>The tournaments the server runs and their rooms (state.Tournaments).</summary>
     public class TournamentBoard
     {
         public const int DefaultRoundSeconds = 3 * 60 * 60;
