@@ -105,7 +105,7 @@ namespace Facebook.Unity
                     userId = Setting("FB_USER_ID", DefaultUserId);
                     userName = Setting("FB_USER_NAME", DefaultUserName);
                     string token = "fbtoken-" + userId;
-                    AccessToken.current = new AccessToken(token, userId);
+                    AccessToken.current = new AccessToken(token);
                     isLoggedIn = true;
                     result.RawResult = Json(new JsonObject
                     {

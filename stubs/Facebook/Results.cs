@@ -58,12 +58,9 @@ namespace Facebook.Unity
 
         public string TokenString { get; private set; }
 
-        public string UserId { get; private set; }
-
-        internal AccessToken(string tokenString, string userId)
+        internal AccessToken(string tokenString)
         {
             TokenString = tokenString;
-            UserId = userId;
         }
     }
 }

@@ -64,8 +64,6 @@ namespace UnityEngine.Purchasing
     {
         private readonly List<Product> all = new List<Product>();
 
-        public Product[] all_products { get { return all.ToArray(); } }
-
         internal void Add(Product product)
         {
             all.Add(product);

@@ -3,9 +3,9 @@
 // gravity or forces. AddForce/AddTorque (and their Relative forms) change velocity/angularVelocity
 // once, by what Unity's next physics step would add for the ForceMode (Force: F/m*dt,
 // Acceleration: F*dt, Impulse: F/m, VelocityChange: F, with dt = Time.fixedDeltaTime; torque uses a
-// unit inertia per unit of mass), and do nothing to a kinematic body. MovePosition/MoveRotation set
-// the transform at once. A Rigidbody matters to the physics step (see Contacts): trigger messages
-// need one on either side, collision messages a non-kinematic one.
+// unit inertia per unit of mass), and do nothing to a kinematic body. A Rigidbody matters to the
+// physics step (see Contacts): trigger messages need one on either side, collision messages a
+// non-kinematic one.
 using System;
 
 namespace UnityEngine
@@ -45,12 +45,6 @@ namespace UnityEngine
             set { m_AngularVelocity = Vector3.ClampMagnitude(value, m_MaxAngularVelocity); }
         }
 
-        public float mass
-        {
-            get { return m_Mass; }
-            set { m_Mass = Math.Max(1E-07f, value); }
-        }
-
         public bool useGravity
         {
             get { return m_UseGravity; }
@@ -67,28 +61,6 @@ namespace UnityEngine
         {
             get { return m_MaxAngularVelocity; }
             set { m_MaxAngularVelocity = Math.Max(0f, value); }
-        }
-
-        public Vector3 position
-        {
-            get { return transform.position; }
-            set { transform.position = value; }
-        }
-
-        public Quaternion rotation
-        {
-            get { return transform.rotation; }
-            set { transform.rotation = value; }
-        }
-
-        public void MovePosition(Vector3 position)
-        {
-            transform.position = position;
-        }
-
-        public void MoveRotation(Quaternion rot)
-        {
-            transform.rotation = rot;
         }
 
         public void AddForce(Vector3 force)

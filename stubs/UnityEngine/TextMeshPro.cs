@@ -19,12 +19,6 @@ namespace TMPro
             set { m_text = value; }
         }
 
-        public float fontSize
-        {
-            get { return m_fontSize; }
-            set { m_fontSize = value; }
-        }
-
         public float alpha
         {
             get { return color.a; }
@@ -38,7 +32,7 @@ namespace TMPro
 
         /// <summary>Local box of the laid-out text, estimated (nothing is laid out): each line is
         /// 1.2 em high and each visible character (rich-text tags left out) 0.5 em wide, an em
-        /// being fontSize * UnitsPerPoint; centred on the origin. Empty text gives an empty box.</summary>
+        /// being the font size * UnitsPerPoint; centred on the origin. Empty text gives an empty box.</summary>
         public Bounds textBounds
         {
             get
