@@ -215,10 +215,10 @@ namespace JalnoVik.Host
             pad.transform.localPosition = new Vector3(0f, 0f, 10f);
             pad.AddComponent<BoxCollider>().size = new Vector3(12f, 12f, 1f);
             ButtonHandler button = pad.AddComponent<ButtonHandler>();
-            Set(button, "eventName", "SwipeControlEvent");
-            Set(button, "broadcastDownEvent", true);
-            Set(button, "broadcastUpEvent", true);
-            Set(button, "isChangeSize", false);
+            Device.SetSerialized(button, "eventName", "SwipeControlEvent");
+            Device.SetSerialized(button, "broadcastDownEvent", true);
+            Device.SetSerialized(button, "broadcastUpEvent", true);
+            Device.SetSerialized(button, "isChangeSize", false);
             return pad;
         }
 
@@ -310,27 +310,14 @@ namespace JalnoVik.Host
             return child;
         }
 
-        private static void Set(object target, string field, object value)
-        {
-            for (Type type = target.GetType(); type != null; type = type.BaseType)
-            {
-                FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (info != null)
-                {
-                    info.SetValue(target, value);
-                    return;
-                }
-            }
-        }
-
         /// <summary>A button of an input pattern that tells its event of the finger going down
         /// (and of its moves).</summary>
         private static ButtonHandler PatternButton(GameObject owner, string name, string eventName, bool moves)
         {
             ButtonHandler button = Part<ButtonHandler>(owner, name);
-            Set(button, "eventName", eventName);
-            Set(button, "broadcastDownEvent", true);
-            Set(button, "broadcastMoveEvent", moves);
+            Device.SetSerialized(button, "eventName", eventName);
+            Device.SetSerialized(button, "broadcastDownEvent", true);
+            Device.SetSerialized(button, "broadcastMoveEvent", moves);
             return button;
         }
 
@@ -365,12 +352,12 @@ namespace JalnoVik.Host
             new GameObject("stand").transform.parent = target.transform;
             target.AddComponent<BoxCollider>();
             ArcheryTarget face = target.AddComponent<ArcheryTarget>();
-            Set(face, "tens", Part<SpriteRenderer>(target, "tens"));
-            Set(face, "ones", Part<SpriteRenderer>(target, "ones"));
+            Device.SetSerialized(face, "tens", Part<SpriteRenderer>(target, "tens"));
+            Device.SetSerialized(face, "ones", Part<SpriteRenderer>(target, "ones"));
             Sprite[] digits = new Sprite[10];
             for (int i = 0; i < digits.Length; i++)
                 digits[i] = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
-            Set(face, "digitSprite", digits);
+            Device.SetSerialized(face, "digitSprite", digits);
             return target;
         }
 
@@ -397,15 +384,15 @@ namespace JalnoVik.Host
             {
                 GameObject enemy = Prefab("enemyPrefab" + i);
                 EnemyScript script = enemy.AddComponent<EnemyScript>();
-                Set(script, "collider1", Box(enemy, new Vector3(0f, 1f, 0f), new Vector3(1f, 2f, 1f), true));
-                Set(script, "collider2", Box(enemy, new Vector3(0f, 1f, 0.75f), new Vector3(1f, 2f, 2.5f), true));
-                Set(script, "hp", i + 1);
-                Set(script, "attackDelay", 0.5f);
-                Set(script, "attackCooldown", 1.5f - 0.25f * i);
-                Set(script, "score", 100f * (i + 1));
-                Set(script, "headCostumeID", "HEA000" + (i + 1));
-                Set(script, "bodyCostumeID", "BOD000" + (i + 1));
-                Set(script, "pantsCostumeID", "PAN000" + (i + 1));
+                Device.SetSerialized(script, "collider1", Box(enemy, new Vector3(0f, 1f, 0f), new Vector3(1f, 2f, 1f), true));
+                Device.SetSerialized(script, "collider2", Box(enemy, new Vector3(0f, 1f, 0.75f), new Vector3(1f, 2f, 2.5f), true));
+                Device.SetSerialized(script, "hp", i + 1);
+                Device.SetSerialized(script, "attackDelay", 0.5f);
+                Device.SetSerialized(script, "attackCooldown", 1.5f - 0.25f * i);
+                Device.SetSerialized(script, "score", 100f * (i + 1));
+                Device.SetSerialized(script, "headCostumeID", "HEA000" + (i + 1));
+                Device.SetSerialized(script, "bodyCostumeID", "BOD000" + (i + 1));
+                Device.SetSerialized(script, "pantsCostumeID", "PAN000" + (i + 1));
                 enemies[i] = enemy;
             }
             return enemies;
@@ -421,12 +408,12 @@ namespace JalnoVik.Host
             Box(player, new Vector3(0f, 1f, 0f), new Vector3(1f, 2f, 5f), true);
             player.AddComponent<Rigidbody>().isKinematic = true;
             PencakSilatPlayerController script = player.AddComponent<PencakSilatPlayerController>();
-            Set(script, "gameManager", manager);
+            Device.SetSerialized(script, "gameManager", manager);
             script.particleEffectContainer = Child(player.transform, "particleEffectContainer");
-            Set(script, "hitEffect", Prefab("hitEffect"));
-            Set(script, "missText", Prefab("missText"));
-            Set(script, "attackRange", 6f);
-            Set(script, "skillDuration", 5f);
+            Device.SetSerialized(script, "hitEffect", Prefab("hitEffect"));
+            Device.SetSerialized(script, "missText", Prefab("missText"));
+            Device.SetSerialized(script, "attackRange", 6f);
+            Device.SetSerialized(script, "skillDuration", 5f);
             return script;
         }
 
@@ -454,8 +441,8 @@ namespace JalnoVik.Host
         {
             GameObject alternate = Prefab("AlternateTapInput");
             AlternateTapInput alternateScript = alternate.AddComponent<AlternateTapInput>();
-            Set(alternateScript, "leftSprite", new[] { Part<SpriteRenderer>(alternate, "leftSprite0"), Part<SpriteRenderer>(alternate, "leftSprite1") });
-            Set(alternateScript, "rightSprite", new[] { Part<SpriteRenderer>(alternate, "rightSprite0"), Part<SpriteRenderer>(alternate, "rightSprite1") });
+            Device.SetSerialized(alternateScript, "leftSprite", new[] { Part<SpriteRenderer>(alternate, "leftSprite0"), Part<SpriteRenderer>(alternate, "leftSprite1") });
+            Device.SetSerialized(alternateScript, "rightSprite", new[] { Part<SpriteRenderer>(alternate, "rightSprite0"), Part<SpriteRenderer>(alternate, "rightSprite1") });
             PatternButton(alternate, "Left Button Collider", "AlternateTapEvent", false);
             PatternButton(alternate, "Right Button Collider", "AlternateTapEvent", false);
 
@@ -467,13 +454,13 @@ namespace JalnoVik.Host
                 arrows[i] = Part<SpriteRenderer>(swipe, "arrowParent" + i).gameObject;
                 Part<SpriteRenderer>(arrows[i], "glow").gameObject.SetActive(i == 0);
             }
-            Set(swipeScript, "arrowParent", arrows);
-            Set(swipeScript, "tapEffect", Prefab("swipeEffect"));
+            Device.SetSerialized(swipeScript, "arrowParent", arrows);
+            Device.SetSerialized(swipeScript, "tapEffect", Prefab("swipeEffect"));
             PatternButton(swipe, "SwipeArea", "SwipeInputEvent", true);
 
             GameObject repeated = Prefab("RepeatedTapInput");
             RepeatedTapInput repeatedScript = repeated.AddComponent<RepeatedTapInput>();
-            Set(repeatedScript, "scalingSphere", Part<SpriteRenderer>(repeated, "scalingSphere").gameObject);
+            Device.SetSerialized(repeatedScript, "scalingSphere", Part<SpriteRenderer>(repeated, "scalingSphere").gameObject);
             PatternButton(repeated, "Sphere", "RepeatedTapInputEvent", false);
 
             GameObject single = Prefab("SingleTapInput");
@@ -484,19 +471,19 @@ namespace JalnoVik.Host
                 PatternButton(dot, "Dot", "SingleTapEvent", false);
                 dot.SetActive(false);
             }
-            Set(singleScript, "tapEffect", Prefab("tapEffect"));
+            Device.SetSerialized(singleScript, "tapEffect", Prefab("tapEffect"));
 
             GameObject parry = Prefab("WaitingInput");
             Box(parry, Vector3.zero, new Vector3(1.5f, 1.5f, 1f), false);
             WaitingInput parryScript = parry.AddComponent<WaitingInput>();
-            Set(parryScript, "initialSphere", Part<SpriteRenderer>(parry, "initialSphere").gameObject);
+            Device.SetSerialized(parryScript, "initialSphere", Part<SpriteRenderer>(parry, "initialSphere").gameObject);
             GameObject ring = Part<SpriteRenderer>(parry, "indicatorSphere").gameObject;
             ring.transform.localScale = new Vector3(0.2f, 0.2f, 0.2f);
-            Set(parryScript, "indicatorSphere", ring);
+            Device.SetSerialized(parryScript, "indicatorSphere", ring);
             GameObject glow = Part<SpriteRenderer>(parry, "glowEffect").gameObject;
             glow.SetActive(false);
-            Set(parryScript, "glowEffect", glow);
-            Set(parryScript, "tapEffect", Prefab("parryEffect"));
+            Device.SetSerialized(parryScript, "glowEffect", glow);
+            Device.SetSerialized(parryScript, "tapEffect", Prefab("parryEffect"));
 
             return new[] { alternate, swipe, repeated, single, Prefab("CallInput"), parry };
         }
@@ -512,12 +499,12 @@ namespace JalnoVik.Host
             FinishingBlow script = blow.AddComponent<FinishingBlow>();
             GameObject bar = Part<SpriteRenderer>(blow, "parentObject").gameObject;
             bar.SetActive(false);
-            Set(script, "gameManager", game);
-            Set(script, "parentObject", bar);
+            Device.SetSerialized(script, "gameManager", game);
+            Device.SetSerialized(script, "parentObject", bar);
             Transform[] markers = new Transform[3];
             for (int i = 0; i < markers.Length; i++)
                 markers[i] = Part<SpriteRenderer>(bar, "slidingMarker" + i).transform;
-            Set(script, "slidingMarker", markers);
+            Device.SetSerialized(script, "slidingMarker", markers);
             return script;
         }
 
@@ -563,7 +550,7 @@ namespace JalnoVik.Host
             {
                 Transform line = Child(court, lines[i]).transform;
                 line.localPosition = places[i];
-                Set(badmintonBall, lines[i], line);
+                Device.SetSerialized(badmintonBall, lines[i], line);
             }
             badmintonBall.hitEffect = Prefab("hitEffect").AddComponent<ParticleSystem>();
             badmintonBall.hitEffectParent = Child(court, "hitEffects");
@@ -573,25 +560,25 @@ namespace JalnoVik.Host
             Box(player, new Vector3(0f, 1.7f, 0f), new Vector3(3f, 3.4f, 3f), true);
             badmintonPlayer = player.AddComponent<BadmintonPlayer>();
             badmintonPlayer.actorId = 0;
-            Set(badmintonPlayer, "badmintonBall", badmintonBall);
-            Set(badmintonPlayer, "playerTarget", Part<SpriteRenderer>(player, "playerTarget"));
+            Device.SetSerialized(badmintonPlayer, "badmintonBall", badmintonBall);
+            Device.SetSerialized(badmintonPlayer, "playerTarget", Part<SpriteRenderer>(player, "playerTarget"));
 
             GameObject enemy = Child(court, "enemy");
             enemy.transform.localPosition = new Vector3(3.4f, 0f, 0f);
             Box(enemy, new Vector3(0f, 1.7f, 0f), new Vector3(3f, 3.4f, 3f), true);
             badmintonEnemy = enemy.AddComponent<BadmintonEnemy>();
             badmintonEnemy.actorId = 1;
-            Set(badmintonEnemy, "badmintonBall", badmintonBall);
+            Device.SetSerialized(badmintonEnemy, "badmintonBall", badmintonBall);
 
             GameObject area = Child(court, "HitArea");
             Box(area, Vector3.zero, new Vector3(16f, 0.02f, 9f), false);
             BadmintonHitDetector detector = area.AddComponent<BadmintonHitDetector>();
-            Set(detector, "cam", MainCamera(court, new Vector3(0f, 20f, 0f), new Vector3(90f, 90f, 0f), 8f));
-            Set(detector, "layerMask", (LayerMask)(1 << area.layer));
+            Device.SetSerialized(detector, "cam", MainCamera(court, new Vector3(0f, 20f, 0f), new Vector3(90f, 90f, 0f), 8f));
+            Device.SetSerialized(detector, "layerMask", (LayerMask)(1 << area.layer));
             BadmintonPlayerJoystick joystick = Child(court, "Joystick").AddComponent<BadmintonPlayerJoystick>();
-            Set(joystick, "eventName", "PlayerMoveEvent");
+            Device.SetSerialized(joystick, "eventName", "PlayerMoveEvent");
             joystick.simulateObject = Child(joystick.transform, "knob").transform;
-            Set(detector, "playerJoystick", joystick);
+            Device.SetSerialized(detector, "playerJoystick", joystick);
         }
     
 

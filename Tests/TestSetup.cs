@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using CyroNix.Utility;
 using UnityEngine;
 
@@ -36,14 +35,7 @@ namespace JalnoVik.Tests
         /// </summary>
         protected static void SetSerialized(object target, string field, object value)
         {
-            Type type = target.GetType();
-            FieldInfo info = null;
-            while (info == null && type != null)
-            {
-                info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                type = type.BaseType;
-            }
-            info.SetValue(target, value);
+            JalnoVik.Host.Device.SetSerialized(target, field, value);
         }
     }
 }
