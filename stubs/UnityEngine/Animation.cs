@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: the legacy Animation component, AnimationState and AnimationClip.
-// Nothing is posed: a clip is a blank placeholder with a length (Engine.PlaceholderClipLength, 1 s
-// by default), and asking an Animation for a clip or state it lacks (Play("Run"), this["Run"],
-// GetClip("Run"), Play() without a default clip) gives it one, as the missing prefab would have
+// Nothing is posed: a clip is a blank placeholder with a length (Engine.PlaceholderClipLength, 1 s),
+// and asking an Animation for a clip or state it lacks (Play("Run"), this["Run"], GetClip("Run"),
+// Play() without a default clip) gives it one, as the missing prefab would have
 // held it. Playing states really advance with the engine clock once per frame (after the coroutine
 // pass, before LateUpdate, as in Unity) by Time.deltaTime * speed while the component is enabled
 // and its GameObject active: a Once/Default state stops and rewinds at its end, Loop wraps,

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: Application. persistentDataPath and version come from the Engine
-// settings; Quit and OpenURL print a line to the console (the device stand-in) and are recorded on
-// Engine (QuitRequested, LastOpenedUrl).
+// settings; Quit and OpenURL print a line to the console (the device stand-in), and Quit is
+// recorded on Engine (QuitRequested).
 using System;
 using System.IO;
 
@@ -29,7 +29,6 @@ namespace UnityEngine
         public static void OpenURL(string url)
         {
             Console.WriteLine("[device] Application.OpenURL(" + url + ")");
-            Engine.LastOpenedUrl = url;
         }
     }
 }

@@ -79,15 +79,11 @@ namespace UnityEngine
         public static string Version { get; set; }
 
         /// <summary>Length in seconds of the blank placeholder clips that stand for missing
-        /// animation clips (legacy Animation) and of a placeholder particle effect's run
-        /// (default 1).</summary>
-        public static float PlaceholderClipLength { get; set; } = 1f;
+        /// animation clips (legacy Animation) and of a placeholder particle effect's run.</summary>
+        internal const float PlaceholderClipLength = 1f;
 
         /// <summary>Set once the app called Application.Quit.</summary>
         public static bool QuitRequested { get; internal set; }
-
-        /// <summary>The last URL the app passed to Application.OpenURL.</summary>
-        public static string LastOpenedUrl { get; internal set; }
 
         /// <summary>Exceptions reported through Debug.LogException (including those thrown by
         /// scripts during the loop, which are caught and logged as Unity does).</summary>
@@ -100,7 +96,7 @@ namespace UnityEngine
         }
 
         /// <summary>Number of UnityWebRequests sent and not yet answered.</summary>
-        public static int InFlightRequests { get { return Volatile.Read(ref inFlightRequests); } }
+        internal static int InFlightRequests { get { return Volatile.Read(ref inFlightRequests); } }
 
         private static readonly List<AsyncOperation> operations = new List<AsyncOperation>();
 
@@ -321,7 +317,6 @@ namespace UnityEngine
             UnityWebRequest.AbortAll();
             Random.InitState(Random.DefaultSeed);
             QuitRequested = false;
-            LastOpenedUrl = null;
             lock (exceptions) exceptions.Clear();
         }
 
