@@ -334,6 +334,7 @@ namespace CyroNix
             localAssetBundleInfoProgress = 0;
             languangePhraseProgress = 0;
             updateAssetBundlesProgress = 0;
+            isErrorInitialize = false;
             
             yield return GetLocalizationAssetBundleInfo().StartQualetraCoroutine();
             if (isErrorInitialize)

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using CyroNix;
 using CyroNix.Networking;
@@ -143,10 +144,13 @@ namespace JalnoVik.Tests.Start
         public void AnnouncementStopsLoading()
         {
             Assert.Equal(ApplicationErrorCode.ServerMaintenance, ApplicationData.ErrorCode);
-            Assert.Contains("popupTextMessage: Server Maintenance", Shown);
+            Assert.Contains("popupTextMessage: Closed for upkeep\nbuttonLabel: EXIT", Shown);
 
             Play("tap InstructionBox LoadingButtonEvent");
             Assert.False(IsLoaded("LoginScene"));
+
+            Play("tap cancelButton");
+            Assert.True(Engine.QuitRequested);
         }
     }
 
@@ -159,7 +163,39 @@ namespace JalnoVik.Tests.Start
         [Fact]
         public void OutOfDateAppStopsLoading()
         {
-            Assert.Contains("popupTextMessage: Application out of date", Shown);
+            Assert.Contains("popupTextMessage: Your application is currently out of date. Please update it through google play store\nbuttonLabel: UPDATE", Shown);
+
+            Play("tap InstructionBox LoadingButtonEvent");
+            Assert.False(IsLoaded("LoginScene"));
+
+            TextWriter console = Console.Out;
+            StringWriter screen = new StringWriter();
+            Console.SetOut(screen);
+            try
+            {
+                Play("tap cancelButton");
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            Assert.Contains("[device] Application.OpenURL(https://play.google.com/store/apps/details?id=YOUR_APP_ID)", screen.ToString());
+        }
+    }
+
+    public class MissingPhraseFileTests : GameTest
+    {
+        public MissingPhraseFileTests() : base("--no-phrase-file", "en-us")
+        {
+        }
+
+        [Fact]
+        public void LanguageWithoutPhraseFileKeepsFailingOnRetry()
+        {
+            Assert.Contains("popupTextMessage: File not found\nbuttonLabel: RETRY", Shown);
+
+            Play("tap cancelButton");
+            Assert.Contains("popupTextMessage: File not found\nbuttonLabel: RETRY", Shown);
 
             Play("tap InstructionBox LoadingButtonEvent");
             Assert.False(IsLoaded("LoginScene"));

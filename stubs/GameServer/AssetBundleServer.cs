@@ -156,7 +156,7 @@ namespace GameServer
                 await Wire.WriteJson(context, BuildLanguageAssetInfo(language));
                 return;
             }
-            if (file == language + "PhraseInfo.json" || file == language + BundleExtension)
+            if ((file == language + "PhraseInfo.json" && language != settings.LanguageWithoutPhraseFile) || file == language + BundleExtension)
             {
                 string path = Path.Combine(LocalizationFolder, language, file);
                 if (File.Exists(path))

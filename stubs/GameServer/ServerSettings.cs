@@ -1,6 +1,7 @@
 // Stand-in for the game's servers (application data server, account service and game API).
 // This file holds the stand-in's settings and reads them from the command line (--port N,
-// --data PATH, --status N, --message TEXT, --app-version X, and --write-bundles, which writes
+// --data PATH, --status N, --message TEXT, --app-version X, --no-phrase-file LANG (the language
+// stays listed but its phrase info answers 404), and --write-bundles, which writes
 // the blank asset bundles into <data>/AssetBundles and exits) or from the environment
 // (GAMESERVER_PORT, GAMESERVER_DATA, GAMESERVER_STATUS, GAMESERVER_MESSAGE,
 // GAMESERVER_APP_VERSION). A command-line argument wins over the environment.
@@ -36,6 +37,9 @@ namespace GameServer
         /// <summary>ApplicationInfo.json Version: the newest client version. A client whose Application.version is lower is out of date.</summary>
         public double ApplicationVersion = 1.0;
 
+        /// <summary>--no-phrase-file: a listed language whose &lt;lang&gt;PhraseInfo.json is not served.</summary>
+        public string LanguageWithoutPhraseFile;
+
         /// <summary>--write-bundles: write the blank bundles (BundleCatalog) instead of serving.</summary>
         public bool WriteBundles;
 
@@ -65,7 +69,8 @@ namespace GameServer
                     case "--status": status = value; i++; break;
                     case "--message": message = value; i++; break;
                     case "--app-version": version = value; i++; break;
-                    default: throw new ArgumentException("Unknown argument: " + name + " (known: --port N, --data PATH, --status N, --message TEXT, --app-version X, --write-bundles)");
+                    case "--no-phrase-file": settings.LanguageWithoutPhraseFile = value; i++; break;
+                    default: throw new ArgumentException("Unknown argument: " + name + " (known: --port N, --data PATH, --status N, --message TEXT, --app-version X, --no-phrase-file LANG, --write-bundles)");
                 }
                 if (value == null)
                 {

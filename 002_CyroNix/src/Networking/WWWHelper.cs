@@ -75,12 +75,12 @@ namespace CyroNix.Networking
 			return false;
 		}
 		/// <summary>
-		/// A transport error maps to NoInternetConnection. Otherwise 404, 500 and other codes above
-		/// 400 are treated as errors.
+		/// A transport error (no response, responseCode 0) maps to NoInternetConnection. Otherwise
+		/// 404, 500 and other codes above 400 are treated as errors.
 		/// </summary>
 		private void CheckError()
 		{
-			if(webRequest.error != null)
+			if(webRequest.error != null && webRequest.responseCode == 0)
 			{
 				isError = true;
 				errorMessage = webRequest.error;

@@ -53,7 +53,7 @@ namespace JalnoVik.UI.Loading
 				loadingSceneUIManager.UpdateLoadingText("Connecting to server");
 				StaticDataLoader.LoadData(StaticDataLoaderCallback);
 			}
-			else
+			else if(errorCode != ApplicationErrorCode.ServerMaintenance && errorCode != ApplicationErrorCode.ApplicationOutOfDate)
 			{
 				PopupDetail popupDetail = new PopupDetail();
 				// On failure the popup's button retries initialisation instead of going ahead.
