@@ -54,27 +54,30 @@ namespace JalnoVik.Tests.Profile
         }
 
         [Fact]
-        public void OutfitPicksHeadAndAccessoryAndSavesOnLeaving()
+        public void OutfitPicksHeadBodyAndPantsAndSavesOnLeaving()
         {
             Player player = SeededPlayer(p =>
             {
                 p.OwnedHead.Add("HEA0002");
-                p.OwnedAccessory.Add("ACC0002");
+                p.OwnedBody.Add("BOD0002");
+                p.OwnedPants.Add("PAN0002");
             });
 
             Play("tap Profile HomeMenuButtonEvent",
                 "tap HeadButton ProfileMenuButtonEvent",
                 "tap HeadBox@HEA0002 AvatarSelectButtonEvent CommonAvatarBoxButtonHandler",
-                "tap AccessoryButton ProfileMenuButtonEvent",
-                "tap AccessoryBox@ACC0002 AvatarSelectButtonEvent CommonAvatarBoxButtonHandler",
+                "tap BodyButton ProfileMenuButtonEvent",
+                "tap BodyBox@BOD0002 AvatarSelectButtonEvent CommonAvatarBoxButtonHandler",
+                "tap PantsButton ProfileMenuButtonEvent",
+                "tap PantsBox@PAN0002 AvatarSelectButtonEvent CommonAvatarBoxButtonHandler",
                 "tap BackButton BackButtonEvent");
 
             Assert.Equal("HEA0002", PlayerData.PlayerAvatar.HeadAvatar);
             lock (server.State.Sync)
             {
                 Assert.Equal("HEA0002", player.Avatar.HeadAvatar);
-                Assert.Equal("ACC0002", player.Avatar.AccessoryAvatar);
-                Assert.Equal("BOD0001", player.Avatar.BodyAvatar);
+                Assert.Equal("BOD0002", player.Avatar.BodyAvatar);
+                Assert.Equal("PAN0002", player.Avatar.PantsAvatar);
             }
         }
 

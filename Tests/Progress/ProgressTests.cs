@@ -154,7 +154,7 @@ namespace JalnoVik.Tests.Progress
             Play("tap InstructionBox LoadingButtonEvent",
                 "tap StoreButton HomeMenuButtonEvent",
                 "tap StoreCostumeButton StoreButtonEvent",
-                "tap HeadButton CostumeButtonEvent",
+                "tap HeadButton CostumeMenuButtonEvent",
                 "tap SpikyLook@HEA0002 AvatarPreviewButtonEvent AvatarPartButtonHandler",
                 "tap Spiky@HEA0002 AvatarBuyButtonEvent AvatarPartButtonHandler",
                 "tap successButton",
@@ -278,12 +278,22 @@ namespace JalnoVik.Tests.Progress
             Assert.Equal(2, PlayerData.RankStar);
             Play("tap cancelButton", "tap TournamentLeaderboardButton LeaderboardButtonEvent");
             Assert.Contains("nameText: Pat Team", Shown);
+            Assert.Empty(UnityEngine.Engine.Exceptions);
             lock (server.State.Sync)
             {
                 Assert.Equal(2, ServerPlayer.RankStar);
                 Assert.Equal(string.Empty, ServerPlayer.CurrentTournament.TournamentID);
                 Assert.Equal(800, ServerPlayer.Mail.Single().Attachments[0].AttachmentValue);
             }
+
+            // A second player sees both in their order, then empty rows down to the seventh bar.
+            Restart(System.IO.Path.Combine(dataPath, "second"));
+            NewPlayerInMainMenu("quinn", "quinn@mail.io", "Quinn Team");
+            Play("tap CloseButton DailyLoginButtonEvent", "tap TournamentButton HomeMenuButtonEvent",
+                "tap TournamentLeaderboardButton LeaderboardButtonEvent");
+            Assert.Equal(new[] { "nameText: Pat Team", "nameText: Quinn Team" }, device.Screen().Where(l => l.StartsWith("nameText:")));
+            Assert.Equal(Enumerable.Range(1, 7).Select(i => "rankText: " + i), device.Screen().Where(l => l.StartsWith("rankText:")));
+            Assert.Empty(UnityEngine.Engine.Exceptions);
         }
     }
 }

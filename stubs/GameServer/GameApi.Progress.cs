@@ -670,6 +670,14 @@ namespace GameServer
                 }
                 rows.Add(row);
             }
+            // The client fills every bar from the first rows: a position no player holds comes as
+            // an empty row (no name, zeros) before the caller's own row.
+            for (int position = order.Count + 1; position <= LeaderboardRows; position++)
+            {
+                BsonDocument empty = new BsonDocument { { "ParticipantPosition", position }, { "Username", string.Empty }, { "Level", 0 }, { "Nationality", 0 } };
+                empty.AddRange(tormenex ? new BsonDocument("TORMENEXPoint", 0) : new BsonDocument { { "Rank", 0 }, { "StarCount", 0 } });
+                rows.Insert(rows.Count - 1, empty);
+            }
             if (tormenex)
             {
                 return new BsonDocument { { "Result", true }, { "CurrentTORMENEXSeasonLeaderboard", rows } };

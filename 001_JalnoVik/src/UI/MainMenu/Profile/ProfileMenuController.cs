@@ -56,8 +56,8 @@ namespace JalnoVik.UI.MainMenu.Profile
                 // silently disconnects it.
                 if (buttonObject.name == "HeadButton")
                 {
-                    // The second argument picks the outfit slot: 0 head, 1 body, 2 pants, 3
-                    // accessory. AvatarButton also opens the head slot.
+                    // The second argument picks the outfit slot: 0 head, 1 body, 2 pants.
+                    // AvatarButton also opens the head slot.
                     profileMenuUIController.SetProfileTab(1, 0);
                 }
                 else if (buttonObject.name == "BodyButton")
@@ -67,10 +67,6 @@ namespace JalnoVik.UI.MainMenu.Profile
                 else if (buttonObject.name == "PantsButton")
                 {
                     profileMenuUIController.SetProfileTab(1, 2);
-                }
-                else if (buttonObject.name == "AccessoryButton")
-                {
-                    profileMenuUIController.SetProfileTab(1, 3);
                 }
                 else if (buttonObject.name == "ProfileButton")
                 {
