@@ -18,6 +18,7 @@ using JalnoVik.UI.Loading;
 using JalnoVik.UI.Login;
 using JalnoVik.UI.MainMenu;
 using JalnoVik.UI.MainMenu.Challenge;
+using JalnoVik.UI.MainMenu.Settings;
 using JalnoVik.UI.Register;
 using JalnoVik.Training.Archery;
 using JalnoVik.Training.Badminton;
@@ -108,7 +109,7 @@ namespace JalnoVik.Host
             Engine.RegisterScene("HighJumpCompetition", typeof(HighJumpCompetition));
 
             // A scene holds one of each controller or panel, shared by every reference to it, but
-            // its own object for each widget, text, sprite and other engine part.
+            // its own object for each popup panel, widget, text, sprite and other engine part.
             // A controller's object holds its UI controller too (ProfileMenuController beside
             // ProfileMenuUIController), as the scene files lay them out.
             Engine.SceneCompanions = type =>
@@ -125,12 +126,20 @@ namespace JalnoVik.Host
                 return ListLengths.TryGetValue(path, out length) ? length : 0;
             };
 
-            // A popup waits hidden in the scene until the code shows it (BasePopupPanel.ShowPopup).
+            // A popup waits hidden in the scene until the code shows it (BasePopupPanel.ShowPopup),
+            // and so do a menu's panel (BaseMenuUIController.ShowMenu) and the loading panel's
+            // (LoadingPanel.ShowLoading), which hold their parts.
             Engine.SceneStartsHidden = type => typeof(BasePopupPanel).IsAssignableFrom(type);
+            Engine.ScenePartHolder = type => typeof(BaseMenuUIController).IsAssignableFrom(type) ? "menuObject"
+                : type == typeof(LoadingPanel) ? "loadingObject" : null;
 
             Engine.ShareInScene = type => type.Assembly != typeof(GameObject).Assembly
                 && !typeof(TouchableObject).IsAssignableFrom(type)
+                && !typeof(BasePopupPanel).IsAssignableFrom(type)
                 && !(type.Namespace ?? string.Empty).StartsWith("CyroNix.UI");
+            // A popup panel's fields of one name are the one panel (the stores show the main
+            // menu's buyResourcePopupPanel, whose buttons the main menu labels).
+            Engine.ShareInSceneByName = type => typeof(BasePopupPanel).IsAssignableFrom(type);
 
             DeveloperScenes.Register();
 
@@ -142,6 +151,17 @@ namespace JalnoVik.Host
             Func<string, FieldInfo, object> fieldValue = Engine.SceneFieldValue;
             Engine.SceneFieldValue = (scene, field) =>
             {
+                // The settings' tutorial checkbox is the widget its handler compares by name.
+                if (field.DeclaringType == typeof(SettingsMenuUIController) && field.Name == "tutorialCheckbox")
+                {
+                    CheckboxButton checkbox = new GameObject("TutorialButton").AddComponent<CheckboxButton>();
+                    checkbox.transform.SetParent(UnityEngine.Object.FindObjectOfType<SettingsMenuUIController>().transform);
+                    Device.SetSerialized(checkbox, "eventName", "SettingsTutorialButtonEvent");
+                    GameObject checkMark = new GameObject("checkMark");
+                    checkMark.transform.SetParent(checkbox.transform);
+                    Device.SetSerialized(checkbox, "checkMark", checkMark.AddComponent<SpriteRenderer>());
+                    return checkbox;
+                }
                 if (field.DeclaringType != typeof(ChallengeMenuUIController))
                     return fieldValue(scene, field);
                 if (field.Name == "friendTabGroup")

@@ -22,7 +22,8 @@ namespace JalnoVik.Tests.Games
 
         protected void StartTraining(string sport)
         {
-            Play("tap TrainingButton HomeMenuButtonEvent",
+            Play("tap CloseButton DailyLoginButtonEvent",
+                "tap TrainingButton HomeMenuButtonEvent",
                 "tap " + sport + "@" + sport + "Icon TrainingSportButtonEvent TrainingSportButtonHandler",
                 "tap ManualButton TrainingManualButtonEvent",
                 "tap StartButton TutorialButtonEvent");

@@ -37,7 +37,8 @@ namespace JalnoVik.Tests.MainMenu
                 "tap MoneyStoreButton HeaderButtonEvent", "tap CloseButton MoneyStoreMenuButtonEvent",
                 "tap DiamondStoreButton HeaderButtonEvent", "tap CloseButton DiamondStoreMenuButtonEvent",
                 "tap SettingButton HeaderButtonEvent", "tap CloseButton SettingsMenuButtonEvent");
-            Assert.DoesNotContain("popupTextMessage:", Shown);
+            // Home shows the header alone: nothing of a closed menu, store, calendar or popup.
+            Assert.All(device.Screen(), line => Assert.Matches("^(usernameText|levelText|badgeText|starText|moneyText|diamondText|energyText): ", line));
 
             List<string> poses = new List<string>();
             UnityEngine.Object.FindObjectsOfType<CharacterController>()

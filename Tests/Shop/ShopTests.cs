@@ -94,6 +94,7 @@ namespace JalnoVik.Tests.Shop
                 "tap Diamond60@60 BuyDiamondButtonEvent DiamondBoxButtonHandler",
                 "tap successButton");
             Assert.Contains("popupTextMessage: ErrorPurchase", Shown);
+            Assert.DoesNotContain("Doing Transaction", Shown);
             Assert.Equal(100, PlayerData.Diamond);
 
             StoreStandIn.PayNextPurchase();
@@ -113,7 +114,6 @@ namespace JalnoVik.Tests.Shop
             NewPlayerInMainMenu("annie", "ann@mail.io", "Team Ann");
             Play("tap CloseButton DailyLoginButtonEvent",
                 "tap SettingButton HeaderButtonEvent",
-                "tap TutorialButton SettingsTutorialButtonEvent checkbox",
                 "tap TutorialButton SettingsTutorialButtonEvent checkbox");
             Assert.Equal(0, PlayerPrefs.GetInt("ShowTutorial"));
 
@@ -178,7 +178,12 @@ namespace JalnoVik.Tests.Shop
 
                 Play("tap NWS0001 NewsTabButtonEvent", "tap News/NewsButton NewsButtonEvent", "until detected");
                 Assert.True(IsLoaded("QRScene"));
+                Assert.Contains("buttonLabel: RE-SCAN", Shown);
+
+                // RE-SCAN scans the card, still in view, again.
+                Play("tap cancelButton", "until detected", "wait 1");
                 Assert.Contains("popupTextMessage: QR Code detected. Would you like to register this code to this account?", Shown);
+                Assert.Contains("buttonLabel: REGISTER", Shown);
 
                 Play("tap successButton");
                 Assert.Contains("popupTextMessage: Please claim your item through mail", Shown);

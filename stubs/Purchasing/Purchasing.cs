@@ -1,6 +1,7 @@
 // Stand-in for the in-app purchase plug-in (UnityEngine.Purchasing) and the app store behind it.
 // It knows the products it is given and their prices from StoreCatalog (the store's own setup);
-// every purchase answers unpaid (PaymentDeclined). Only a test's own call to
+// every purchase answers unpaid (PaymentDeclined), on a later frame than the one that asked, as
+// the store answers once its own dialog is done. Only a test's own call to
 // StoreStandIn.PayNextPurchase makes the next purchase go through, with a receipt made from the
 // product id and a transaction number.
 using System;
@@ -174,6 +175,11 @@ namespace UnityEngine.Purchasing
             }
 
             public void InitiatePurchase(Product product)
+            {
+                Engine.RunNextFrame(() => Answer(product));
+            }
+
+            private void Answer(Product product)
             {
                 if (product == null || !product.availableToPurchase)
                 {

@@ -134,6 +134,16 @@ namespace UnityEngine
         /// shared.</summary>
         public static Func<Type, bool> ShareInScene { get; set; }
 
+        /// <summary>Which component types, not shared by type, a scene holds once per field name:
+        /// every field of that name refers to the one object (a popup panel that several menus
+        /// show), other fields to others. Null: none.</summary>
+        public static Func<Type, bool> ShareInSceneByName { get; set; }
+
+        /// <summary>For a component type, the name of its GameObject field whose object the game
+        /// shows and hides instead of the component's own (a menu's panel): the scene file holds
+        /// the object's other parts in it, and it starts hidden. Null: none.</summary>
+        public static Func<Type, string> ScenePartHolder { get; set; }
+
         /// <summary>For a component type a scene creates, the other component types its scene file
         /// holds on the same object. Null: none.</summary>
         public static Func<Type, IEnumerable<Type>> SceneCompanions { get; set; }
@@ -355,9 +365,9 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Runs the action at the start of the next frame (async operations finish
-        /// there).</summary>
-        internal static void RunNextFrame(Action action)
+        /// <summary>Runs the action at the start of the next frame (async operations and the
+        /// app store's answers finish there).</summary>
+        public static void RunNextFrame(Action action)
         {
             nextFrameActions.Add(action);
         }

@@ -7,7 +7,7 @@
 //   are remapped to the copies. The objects the scene made for a copied object's fields are its
 //   parts, as a prefab holds them: the copy gets copies of them, hung under it.
 // - SceneBuilder: what a scene file would provide. It creates the registered root components and
-//   gives every empty serialized reference an object.
+//   gives every empty serialized reference an object, nested as the scene file nests them.
 using System;
 using System.Linq;
 using System.Collections;
@@ -216,6 +216,7 @@ namespace UnityEngine
             }
             foreach (Transform child in st.children.ToArray())
             {
+                if (SceneBuilder.Hung.TryGetValue(child.gameObject, out _)) continue;
                 CopyTree(child.gameObject, copy, map, pairs);
             }
             return copy;
@@ -326,21 +327,34 @@ namespace UnityEngine
     /// GameObject (named after the field) with that component, filled the same way; null arrays and
     /// Lists become empty, or hold the elements Engine.SceneListLength gives, null strings "", null
     /// [Serializable] classes new filled instances. New objects hang under the object whose
-    /// field they fill (shared ones under the root being filled); those of the types
-    /// Engine.SceneStartsHidden names start inactive. Awake runs for the whole scene, then OnEnable;
-    /// Start waits for the next frame.</summary>
+    /// field they fill, or in its holder (Engine.ScenePartHolder); a shared one under the object
+    /// nearest the root that refers to it, as a menu holds its panels and tabs; one shared by
+    /// field name (a popup) under the root, outside the menus that turn their input off while it
+    /// shows. Those of the types Engine.SceneStartsHidden names, and holders, start inactive.
+    /// Awake runs for the whole scene, then OnEnable; Start waits for the next frame.</summary>
     internal static class SceneBuilder
     {
         private sealed class BuildState
         {
             public int sceneHandle;
             public readonly Dictionary<Type, Component> shared = new Dictionary<Type, Component>();
+            /// <summary>The components shared by field name (Engine.ShareInSceneByName).</summary>
+            public readonly Dictionary<string, Component> named = new Dictionary<string, Component>();
+            /// <summary>The objects of shared components, each with the object nearest the root
+            /// that refers to it and that object's depth.</summary>
+            public readonly Dictionary<GameObject, KeyValuePair<GameObject, int>> users = new Dictionary<GameObject, KeyValuePair<GameObject, int>>();
+            /// <summary>The holders (Engine.ScenePartHolder), by the object whose parts they hold.</summary>
+            public readonly Dictionary<GameObject, GameObject> holders = new Dictionary<GameObject, GameObject>();
             /// <summary>The object whose fields are being filled.</summary>
             public GameObject owner;
         }
 
         /// <summary>The objects made for an object's fields (not shared ones), by owner.</summary>
         internal static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, List<GameObject>> Parts = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, List<GameObject>>();
+
+        /// <summary>The objects of shared components hung under another object: not its parts,
+        /// so a copy of that object does not copy them.</summary>
+        internal static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, object> Hung = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, object>();
 
         /// <summary>Records the part and hangs it under its owner, as a scene file holds an
         /// object's own widgets, texts and parts, so they show and hide with it.</summary>
@@ -382,6 +396,19 @@ namespace UnityEngine
                         AddCompanions(rootComponents[i], build, roots[i], 0);
                     }
                 }
+                foreach (KeyValuePair<GameObject, KeyValuePair<GameObject, int>> use in build.users)
+                {
+                    if (use.Value.Key.transform.IsChildOf(use.Key.transform)) continue;
+                    Hung.AddOrUpdate(use.Key, null);
+                    use.Key.transform.Attach(use.Value.Key.transform);
+                }
+                foreach (KeyValuePair<GameObject, GameObject> holder in build.holders)
+                {
+                    foreach (Transform child in holder.Key.transform.children.ToArray())
+                    {
+                        if (child.gameObject != holder.Value) child.Attach(holder.Value.transform);
+                    }
+                }
             }
             finally
             {
@@ -401,6 +428,7 @@ namespace UnityEngine
                 object set = Engine.SceneFieldValue == null ? Engine.SceneFills : Engine.SceneFieldValue(SceneManager.FindRecord(build.sceneHandle).name, f);
                 if (set != Engine.SceneFills)
                 {
+                    if (set is GameObject && IsHolder(target, f)) build.holders[build.owner] = (GameObject)set;
                     f.SetValue(target, set);
                     continue;
                 }
@@ -408,7 +436,14 @@ namespace UnityEngine
                 object value = f.GetValue(target);
                 if (type == typeof(GameObject))
                 {
-                    if (IsNull(value)) f.SetValue(target, Own(build.owner, NewBlank(f.Name, root)));
+                    if (!IsNull(value)) continue;
+                    GameObject go = Own(build.owner, NewBlank(f.Name, root));
+                    if (IsHolder(target, f))
+                    {
+                        go.activeSelfFlag = false;
+                        build.holders[build.owner] = go;
+                    }
+                    f.SetValue(target, go);
                 }
                 else if (typeof(Component).IsAssignableFrom(type))
                 {
@@ -482,6 +517,12 @@ namespace UnityEngine
             return items;
         }
 
+        /// <summary>Whether the field holds the object's other parts (Engine.ScenePartHolder).</summary>
+        private static bool IsHolder(object target, FieldInfo f)
+        {
+            return target is Component && Engine.ScenePartHolder != null && Engine.ScenePartHolder(target.GetType()) == f.Name;
+        }
+
         private static bool IsNull(object value)
         {
             return value == null || (value is Object && !(Object)value);
@@ -500,7 +541,9 @@ namespace UnityEngine
             if (type == typeof(Transform)) return Own(build.owner, NewBlank(fieldName, root)).transform;
             Component existing;
             bool share = Engine.ShareInScene == null || Engine.ShareInScene(type);
-            if (share && build.shared.TryGetValue(type, out existing) && existing) return existing;
+            string name = !share && Engine.ShareInSceneByName != null && Engine.ShareInSceneByName(type) ? type.FullName + "." + fieldName : null;
+            if (share && build.shared.TryGetValue(type, out existing) && existing) return Use(existing, build, depth);
+            if (name != null && build.named.TryGetValue(name, out existing) && existing) return existing;
             if (type.IsAbstract || type.ContainsGenericParameters || Engine.ConcreteComponentType(type) == null)
             {
                 foreach (KeyValuePair<Type, Component> pair in build.shared)
@@ -513,10 +556,24 @@ namespace UnityEngine
             go.activeSelfFlag = Engine.SceneStartsHidden == null || !Engine.SceneStartsHidden(type);
             Component c = go.AddComponent(type);
             if (c == null) return null;
-            if (share) build.shared[type] = c;
+            if (share) build.shared[type] = Use(c, build, depth);
+            else if (name != null) build.named[name] = c;
             else Own(build.owner, go);
             Fill(c, build, root, depth + 1);
             AddCompanions(c, build, root, depth + 1);
+            return c;
+        }
+
+        /// <summary>Records the owner being filled as one that refers to the shared component, if
+        /// it is the nearest the root so far (a root stays a root).</summary>
+        private static Component Use(Component c, BuildState build, int depth)
+        {
+            KeyValuePair<GameObject, int> user;
+            if (build.owner != null && build.owner != c.gameObject && c.transform.parent != null
+                && (!build.users.TryGetValue(c.gameObject, out user) || depth < user.Value))
+            {
+                build.users[c.gameObject] = new KeyValuePair<GameObject, int>(build.owner, depth);
+            }
             return c;
         }
 
