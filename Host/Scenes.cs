@@ -88,7 +88,7 @@ namespace JalnoVik.Host
 
             // The mini-games, by the scene names of Sport's CustomDescription.
             Engine.RegisterScene("ArcheryCompetition", typeof(ArcheryCompetition));
-            Engine.RegisterScene("ArcheryTraining", typeof(ArcheryTraining));
+            Engine.RegisterScene("ArcheryTraining", typeof(ArcheryTraining), typeof(CanvasTouchHandler));
             Engine.RegisterScene("BadmintonCompetition", typeof(BadmintonCompetitionGame));
             Engine.RegisterScene("BadmintonTraining", typeof(BadmintonTraining));
             // The football competition's ball, defenders' manager and UI camera are objects of
@@ -164,6 +164,10 @@ namespace JalnoVik.Host
                 list.transform.SetParent(friendTabs[tab].transform);
                 return list;
             };
+
+            // The buttons named as their handlers compare them, and the parts under the holders
+            // the game hides.
+            SceneParts.Register();
 
             SportScenes.Register();
         }

@@ -180,8 +180,8 @@ namespace JalnoVik.Host
             return thrown;
         }
 
-        /// <summary>The football competition's layer of its UI camera and swipe pad.</summary>
-        private const int FootballUiLayer = 5;
+        /// <summary>The layer of a game's UI camera and its touch pads (football, archery training).</summary>
+        private const int UiLayer = 5;
 
         /// <summary>The football competition's pitch: the dribbler ("MINIGAME MANAGER") on the
         /// kick-off spot with the spots its ball rolls to when tackled and comes back from, the goal
@@ -209,9 +209,9 @@ namespace JalnoVik.Host
         private static GameObject FootballSwipePad()
         {
             GameObject camera = UnityEngine.Object.FindObjectOfType<CanvasTouchHandler>().gameObject;
-            camera.layer = FootballUiLayer;
+            camera.layer = UiLayer;
             GameObject pad = Part(camera, "swipeController");
-            pad.layer = FootballUiLayer;
+            pad.layer = UiLayer;
             pad.transform.localPosition = new Vector3(0f, 0f, 10f);
             pad.AddComponent<BoxCollider>().size = new Vector3(12f, 12f, 1f);
             ButtonHandler button = pad.AddComponent<ButtonHandler>();
@@ -286,12 +286,13 @@ namespace JalnoVik.Host
         }
 
         /// <summary>The high jump track: the run-up along +x to the curve at x 10, the take-off
-        /// mark a quarter circle further, and the landing on the mat beyond the bar.</summary>
+        /// mark a quarter circle further on the curve (radius 4, turning towards -z as the
+        /// athlete does), and the landing on the mat beyond the bar.</summary>
         private static readonly Dictionary<string, object> HighJumpTrack = new Dictionary<string, object>
         {
             { "targetPosition", new Vector3(10f, 0f, 0f) },
-            { "jumpPos", new Vector3(14f, 0f, 4f) },
-            { "endPosition", new Vector3(17f, 0f, 7f) },
+            { "jumpPos", new Vector3(14f, 0f, -4f) },
+            { "endPosition", new Vector3(17f, 0f, -7f) },
             { "jumpSpeed", 1f },
             { "trajectoryHeight", 2f },
         };
@@ -345,20 +346,57 @@ namespace JalnoVik.Host
         }
 
         /// <summary>The archery training target: the face (collider) with its stand as the first
-        /// child and its two score digits.</summary>
+        /// child and its two score digits, shown when hit.</summary>
         private static GameObject ArcheryTargetPrefab()
         {
             GameObject target = Prefab("target");
             new GameObject("stand").transform.parent = target.transform;
             target.AddComponent<BoxCollider>();
             ArcheryTarget face = target.AddComponent<ArcheryTarget>();
-            Device.SetSerialized(face, "tens", Part<SpriteRenderer>(target, "tens"));
-            Device.SetSerialized(face, "ones", Part<SpriteRenderer>(target, "ones"));
+            GameObject score = Part(target, "scoreParent");
+            score.SetActive(false);
+            Device.SetSerialized(face, "scoreParent", score);
+            Device.SetSerialized(face, "tens", Part<SpriteRenderer>(score, "tens"));
+            Device.SetSerialized(face, "ones", Part<SpriteRenderer>(score, "ones"));
             Sprite[] digits = new Sprite[10];
             for (int i = 0; i < digits.Length; i++)
                 digits[i] = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
             Device.SetSerialized(face, "digitSprite", digits);
             return target;
+        }
+
+        /// <summary>The archery training arrow: it flies by itself, with its hit effect.</summary>
+        private static GameObject ArcheryArrowPrefab()
+        {
+            GameObject arrow = Prefab("arrow", typeof(ArrowScript));
+            Device.SetSerialized(arrow.GetComponent<ArrowScript>(), "speed", 30f);
+            return arrow;
+        }
+
+        /// <summary>The archery training's shoot control: a button over the whole screen of the
+        /// scene's UI camera, telling where the finger goes down. The camera, behind the arrows'
+        /// flight, shows the range as the game aims (a touch at (x, y) aims 20 ahead of the bow at
+        /// ((x / width - 0.5) * 62, (y / height - 0.5) * 35)), so a touch where a target shows
+        /// aims at it.</summary>
+        private static LayerMask ArcheryShootPad()
+        {
+            GameObject view = UnityEngine.Object.FindObjectOfType<CanvasTouchHandler>().gameObject;
+            view.layer = UiLayer;
+            view.tag = "MainCamera";
+            view.transform.position = new Vector3(0f, -0.6f, -30f);
+            Camera camera = view.AddComponent<Camera>();
+            camera.orthographic = true;
+            camera.orthographicSize = 7f;
+            camera.aspect = 62f / 35f;
+            GameObject pad = Part(view, "ShootController");
+            pad.layer = UiLayer;
+            pad.transform.localPosition = new Vector3(0f, 0f, 1f);
+            pad.AddComponent<BoxCollider>().size = new Vector3(26f, 15f, 0.1f);
+            ButtonHandler button = pad.AddComponent<ButtonHandler>();
+            Device.SetSerialized(button, "eventName", "ShootControllerEvent");
+            Device.SetSerialized(button, "broadcastDownEvent", true);
+            Device.SetSerialized(button, "isChangeSize", false);
+            return (LayerMask)(1 << UiLayer);
         }
 
         /// <summary>The badminton training shuttle: the ball object, its model with a renderer,
@@ -593,6 +631,8 @@ namespace JalnoVik.Host
                 return BadmintonPatterns();
             if (field.DeclaringType == typeof(ArcheryTraining) && field.Name == "target")
                 return ArcheryTargetPrefab();
+            if (field.DeclaringType == typeof(ArcheryTraining) && field.Name == "arrow")
+                return ArcheryArrowPrefab();
             if (field.DeclaringType == typeof(BadmintonTraining) && field.Name == "ball")
                 return ShuttlePrefab();
             if (field.DeclaringType == typeof(PencakSilatTrainingManager) && field.Name == "enemyPrefab")
@@ -656,8 +696,10 @@ namespace JalnoVik.Host
                     return FootballSwipePad();
                 if (scene == "FootballCompetition" && name == "FootballCompetition.scorePrefab")
                     return FootballScore();
+                if (scene == "ArcheryTraining" && name == "CanvasTouchHandler.layerMask")
+                    return ArcheryShootPad();
                 if (scene == "FootballCompetition" && name == "CanvasTouchHandler.layerMask")
-                    return (LayerMask)(1 << FootballUiLayer);
+                    return (LayerMask)(1 << UiLayer);
                 if (name == "SyncSwimmingTraining.swimmerPrefab")
                     return Prefab("Swimmer", typeof(BoxCollider), typeof(SwimmerScript));
                 if (name == "TrampolineTrainingManager.trampolinePrefab")

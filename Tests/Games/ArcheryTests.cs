@@ -13,13 +13,21 @@ namespace JalnoVik.Tests.Games
     /// </summary>
     public class ArcheryTests : MiniGameTest
     {
+        /// <summary>
+        /// The finger aims where it touches the screen: shots far off the targets miss, shots
+        /// where a target shows hit it.
+        /// </summary>
         [Fact]
-        public void TrainingRunsItsMinuteAndSendsTheScore()
+        public void TrainingAimsWhereTheFingerTouchesAndSendsTheScore()
         {
             StartTraining("Archery");
-            Play("wait 5", "tap ShootController ShootControllerEvent", "wait 1", "tap ShootController ShootControllerEvent", "until itemCount 70");
+            Play("wait 5", "touch 60,1860", "touch 1020,60", "touch 60,60");
+            Assert.Contains("scoreText: 0", Shown);
+            for (int shot = 0; shot < 8; shot++)
+                Play("touch ArcheryTarget");
+            Play("until itemCount 70");
 
-            EndTraining("ArcheryTraining", "ITE1010", 900);
+            Assert.True(EndTraining("ArcheryTraining", "ITE1010", 900) > 0);
         }
 
         /// <summary>

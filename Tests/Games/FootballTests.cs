@@ -38,7 +38,7 @@ namespace JalnoVik.Tests.Games
             // The goal built the next stage's defenders.
             Assert.Equal(2, UnityEngine.Object.FindObjectOfType<FootballLevelManager>().LevelIndex);
             int score = ShownNumber("scoreText");
-            Play("tap OKButton ResultOKButtonEvent");
+            Play("wait 1", "tap OKButton ResultOKButtonEvent");
 
             Assert.False(IsLoaded("FootballCompetition"));
             Assert.Empty(UnityEngine.Engine.Exceptions);

@@ -22,7 +22,8 @@ namespace JalnoVik.Tests.Games
 
         protected void StartTraining(string sport)
         {
-            Play("tap TrainingButton HomeMenuButtonEvent",
+            Play("tap CloseButton DailyLoginButtonEvent",
+                "tap TrainingButton HomeMenuButtonEvent",
                 "tap " + sport + "@" + sport + "Icon TrainingSportButtonEvent TrainingSportButtonHandler",
                 "tap ManualButton TrainingManualButtonEvent",
                 "tap StartButton TutorialButtonEvent");
@@ -39,11 +40,12 @@ namespace JalnoVik.Tests.Games
         }
 
         /// <summary>
-        /// Ends a training game whose result panel score the test read in its own way.
+        /// Ends a training game whose result panel score the test read in its own way: OK shows
+        /// once the server has taken the score.
         /// </summary>
         protected int EndTraining(string scene, string bookItemID, int maxScore, int score)
         {
-            Play("tap OKButton ResultOKButtonEvent");
+            Play("wait 1", "tap OKButton ResultOKButtonEvent");
 
             Assert.False(IsLoaded(scene));
             lock (server.State.Sync)

@@ -29,7 +29,7 @@ namespace JalnoVik.Tests.Games
             Play("wait 5", "key Space", "key Z 10", "until scoreText 60");
 
             int score = ShownNumber("scoreText");
-            Play("tap OKButton ResultOKButtonEvent");
+            Play("wait 1", "tap OKButton ResultOKButtonEvent");
 
             Assert.True(score > 0, Shown);
             Assert.False(IsLoaded("RowingCompetition"));

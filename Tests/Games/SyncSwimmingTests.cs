@@ -43,7 +43,7 @@ namespace JalnoVik.Tests.Games
             int rounds = RepeatTheMovesUntilTheEnd();
 
             int score = ShownNumber("scoreText");
-            Play("tap OKButton ResultOKButtonEvent");
+            Play("wait 1", "tap OKButton ResultOKButtonEvent");
 
             // Every move right: 2 points each and 3 more each when a round of 3, 4, 5... is
             // complete; four rounds at least fit in the minute.

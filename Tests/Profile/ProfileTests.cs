@@ -130,13 +130,20 @@ namespace JalnoVik.Tests.Profile
                 Give(p, "ITE0001", 1);
                 Give(p, "ITE2002", 1);
                 Give(p, "ITE3001", 1);
+                Give(p, "ITE1010", 1);
             });
             int drinks = PlayerData.GetItem("ITE0001").quantity;
             int tickets = PlayerData.GetItem("ITE3001").quantity;
 
+            // A book only tells about itself: its popup closes with OK and the menu takes input again.
+            string book = "popupTextMessage: <color=green>" + ItemData.GetItemData("ITE1010").itemName + "</color>";
             Play("tap Profile HomeMenuButtonEvent",
                 "tap InventoryButton ProfileMenuButtonEvent",
-                "tap EnergyDrink@ITE0001 InventoryItemButtonEvent InventoryItemButtonHandler",
+                "tap Book@ITE1010 InventoryItemButtonEvent InventoryItemButtonHandler");
+            Assert.Contains(book, Shown);
+            Play("tap OKButton PopupButtonEvent");
+            Assert.DoesNotContain(book, Shown);
+            Play("tap EnergyDrink@ITE0001 InventoryItemButtonEvent InventoryItemButtonHandler",
                 "tap successButton",
                 "tap MoneyBoost@ITE2002 InventoryItemButtonEvent InventoryItemButtonHandler",
                 "tap successButton",
@@ -171,9 +178,9 @@ namespace JalnoVik.Tests.Profile
             Play("tap Profile HomeMenuButtonEvent",
                 "tap TrophyButton ProfileMenuButtonEvent",
                 "tap ClaimButton TrophyMenuButtonEvent",
-                "tap ClaimCoach@CoachI ClaimTrophyButtonEvent TrophyBoxButtonHandler trophyBoxType=Claim",
+                "tap ClaimButton@CoachI ClaimTrophyButtonEvent TrophyBoxButtonHandler",
                 "tap cancelButton",
-                "tap ClaimMentor@MentorI ClaimTrophyButtonEvent TrophyBoxButtonHandler trophyBoxType=Claim",
+                "tap ClaimButton@MentorI ClaimTrophyButtonEvent TrophyBoxButtonHandler",
                 "tap cancelButton");
             Assert.Contains("trophyNameText: Coach II", Shown);
             Play("tap cancelButton",
@@ -259,6 +266,7 @@ namespace JalnoVik.Tests.Profile
                 p.Units.Add(Archer("ARCmaxed01", 10, false));
                 p.Units.Add(Archer("ARCrookie1", 1, false));
                 Give(p, "ITE1010", 3);
+                Give(p, "ITE1020", 2);
                 p.Money += 100;
             });
             int money = PlayerData.Money;
@@ -276,8 +284,8 @@ namespace JalnoVik.Tests.Profile
                 "tap AssignButton TeamUnitDetailButtonEvent",
                 "tap Rookie@ARCrookie1 TeamUnitButtonEvent CommonUnitButtonHandler",
                 "tap AddExperienceButton TeamUnitDetailButtonEvent",
-                "tap PlusButton BookEvent ButtonHandler eventName= broadcastDownEvent=True broadcastUpEvent=True",
-                "tap PlusButton",
+                "tap PlusButton SmallBookEvent",
+                "tap PlusButton SmallBookEvent",
                 "tap successButton");
             Assert.Contains("Reading books success", Shown);
             Assert.Equal(2, PlayerData.GetUnit("ARCrookie1", 10).Level);
@@ -297,6 +305,7 @@ namespace JalnoVik.Tests.Profile
                 Assert.False(player.Units.Single(u => u.UnitID == formerArcher).InTeam);
                 Assert.DoesNotContain(player.Units, u => u.UnitID == "ARCrookie1");
                 Assert.Equal(books - 2 + 3, Quantity(player, "ITE1010"));
+                Assert.Equal(2, Quantity(player, "ITE1020"));
                 Assert.Equal(money - 1000 - 100, player.Money);
             }
         }

@@ -102,7 +102,7 @@ namespace JalnoVik.Tests.Progress
                 "wait 6",
                 "tap cancelButton",
                 "tap RewardButton ConquestRewardButtonEvent",
-                "tap Claim@3 ConquestRewardClaimButtonEvent ConquestRewardButtonHandler");
+                "tap ClaimButton@3 ConquestRewardClaimButtonEvent ConquestRewardButtonHandler");
 
             Assert.Equal(1000 + 500 + 1000, PlayerData.Money);
             Assert.Equal(2, PlayerData.Level);
@@ -131,10 +131,13 @@ namespace JalnoVik.Tests.Progress
                 "tap ChallengeButton ConquestChallengeButtonEvent");
             Assert.Contains("popupTextMessage: Your Energy is not enough to Play Conquest.", Shown);
 
+            // Without the mission's medals the game turns auto play off and shows no claim button.
             Play("tap cancelButton",
+                "tap AutoButton ConquestChallengeButtonEvent",
                 "tap RewardButton ConquestRewardButtonEvent",
-                "tap Claim@3 ConquestRewardClaimButtonEvent ConquestRewardButtonHandler");
-            Assert.Contains("popupTextMessage: Not enough medals to claim this reward", Shown);
+                "tap ClaimButton@3 ConquestRewardClaimButtonEvent ConquestRewardButtonHandler");
+            Assert.Contains("AutoButton is not showing", output.ToString());
+            Assert.Contains("ClaimButton is not showing", output.ToString());
             Assert.False(PlayerData.IsConquestRewardClaimed("CRW001"));
             lock (server.State.Sync)
             {
@@ -210,7 +213,7 @@ namespace JalnoVik.Tests.Progress
 
             Play("tap ExitButton GachaButtonEvent", "tap RecruitDailyButton FreeRecruitButtonEvent");
             Assert.False(IsLoaded("Gacha"));
-            Assert.Contains("popupTextMessage: Free Recruit is still in cooldown", Shown);
+            Assert.Contains("RecruitDailyButton is not showing", output.ToString());
             lock (server.State.Sync)
             {
                 Assert.Equal(9, ServerPlayer.Units.Count);

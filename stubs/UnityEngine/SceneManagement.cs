@@ -60,6 +60,17 @@ namespace UnityEngine.SceneManagement
             return Record != null;
         }
 
+        /// <summary>The scene's objects that have no parent, hidden ones too.</summary>
+        public GameObject[] GetRootGameObjects()
+        {
+            List<GameObject> roots = new List<GameObject>();
+            foreach (GameObject go in Engine.AllGameObjects())
+            {
+                if (go.sceneHandle == m_Handle && go.transform.parent == null) roots.Add(go);
+            }
+            return roots.ToArray();
+        }
+
         public static bool operator ==(Scene lhs, Scene rhs) { return lhs.m_Handle == rhs.m_Handle; }
         public static bool operator !=(Scene lhs, Scene rhs) { return lhs.m_Handle != rhs.m_Handle; }
         public bool Equals(Scene other) { return m_Handle == other.m_Handle; }
