@@ -1,3 +1,4 @@
+using System.Linq;
 using GameServer;
 using JalnoVik.Data;
 using Xunit;
@@ -37,7 +38,8 @@ namespace JalnoVik.Tests.Games
                 Play(Tricks);
             Play("until 00:00 60", "wait 1");
 
-            int score = ShownNumber("scoreText");
+            // The result panel's score (whole points) is listed before the game's own, rounded.
+            int score = int.Parse(Shown.Split('\n').First(l => l.StartsWith("scoreText: ")).Substring("scoreText: ".Length));
             Play("tap OKButton ResultOKButtonEvent");
 
             Assert.False(IsLoaded("TrampolineCompetition"));
