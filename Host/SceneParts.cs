@@ -14,8 +14,8 @@ namespace JalnoVik.Host
     /// Scene parts named and nested as the game's code expects them, as the scene files hold
     /// them: the buttons the game shows, hides and tells apart by name (named as their handler
     /// compares them, on the event it listens to, hidden where the game shows them later), and
-    /// the parts that hang under a holder the game hides (a loading text under the loading
-    /// object, a menu's list under its menu object).
+    /// the parts that hang under a holder the game hides apart from the rest of their panel (a
+    /// result's level-up texts under its level-up holder).
     /// </summary>
     public static class SceneParts
     {
@@ -67,26 +67,8 @@ namespace JalnoVik.Host
         /// the part hangs under, which the game hides.</summary>
         private static readonly Dictionary<string, string> Holders = new Dictionary<string, string>
         {
-            { "LoadingPanel.loadingSprite", "loadingObject" },
-            { "LoadingPanel.loadingTextMessage", "loadingObject" },
-            { "LoadingPanel.avatarHolder", "loadingObject" },
             { "PlayerResultPanel.previousLevel", "levelUpHolder" },
             { "PlayerResultPanel.currentLevel", "levelUpHolder" },
-            { "TrainingMenuUIController.sportBoxParent", "menuObject" },
-            { "TeamMenuUIController.sportBoxParent", "menuObject" },
-            { "GymMenuUIController.sportBoxParent", "menuObject" },
-            { "ChallengeMenuUIController.sportGroupParent", "menuObject" },
-            { "DailyLoginMenuUIController.dailyLoginBoxParent", "menuObject" },
-            { "DailyLoginMenuUIController.claimButton", "menuObject" },
-            { "MoneyStoreMenuUIController.goodsBoxParent", "menuObject" },
-            { "DiamondStoreMenuUIController.goodsBoxParent", "menuObject" },
-        };
-
-        /// <summary>Parts the scene file holds hidden, for the game to show: a menu's object
-        /// (BaseMenuUIController.ShowMenu).</summary>
-        private static readonly HashSet<string> StartHidden = new HashSet<string>
-        {
-            "BaseMenuUIController.menuObject",
         };
 
         /// <summary>The names the scene file gives the elements of a list, by component type and
@@ -113,7 +95,7 @@ namespace JalnoVik.Host
                 string holder;
                 string[] values;
                 bool named = Buttons.TryGetValue(key, out button);
-                bool held = Holders.TryGetValue(key, out holder) || StartHidden.Contains(key);
+                bool held = Holders.TryGetValue(key, out holder);
                 bool element = ElementValues.TryGetValue(key, out values);
                 Component owner = named || held || element ? Owner(scene, field) : null;
                 if (owner == null)
@@ -129,7 +111,6 @@ namespace JalnoVik.Host
                 part.transform.SetParent(holder != null ? Holder(owner, holder) : owner.transform, false);
                 if (!named)
                 {
-                    part.SetActive(!StartHidden.Contains(key));
                     if (field.FieldType == typeof(GameObject))
                         return part;
                     if (field.FieldType == typeof(Transform))
