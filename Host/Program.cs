@@ -32,6 +32,7 @@ namespace JalnoVik.Host
             ServerSettings settings = ServerSettings.FromArgsAndEnvironment(serverArgs.ToArray());
             if (settings.DataRoot == null)
                 settings.DataRoot = Path.Combine(root, "001_JalnoVik");
+            settings.Clock = GameClock();
             RunningServer server = join ? null : GameServer.Program.Start(settings);
             try
             {
@@ -68,6 +69,17 @@ namespace JalnoVik.Host
             Device device = new Device(output);
             device.Settle();
             return device;
+        }
+
+        /// <summary>
+        /// The hosted server's clock: the real time now, moved on by the game time stepped from
+        /// now on, so the server's time rules count the time the game counts.
+        /// </summary>
+        public static Func<DateTime> GameClock()
+        {
+            DateTime start = DateTime.UtcNow;
+            double stepped = Engine.SteppedSeconds;
+            return () => start.AddSeconds(Engine.SteppedSeconds - stepped);
         }
 
         /// <summary>

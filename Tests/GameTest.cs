@@ -29,6 +29,7 @@ namespace JalnoVik.Tests
             RestartProcessStatics();
             string root = JalnoVik.Host.Program.FindRepositoryRoot();
             ServerSettings settings = ServerSettings.FromArgsAndEnvironment(serverSettings.Concat(new[] { "--port", FreePortPair().ToString(), "--data", Path.Combine(root, "001_JalnoVik") }).ToArray());
+            settings.Clock = JalnoVik.Host.Program.GameClock();
             server = GameServer.Program.Start(settings);
             device = JalnoVik.Host.Program.Start(root, server.Port, dataPath, output);
         }

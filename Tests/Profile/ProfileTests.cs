@@ -228,13 +228,10 @@ namespace JalnoVik.Tests.Profile
                 "tap Treadmill GymEquipmentButtonEvent GymEquipmentButtonHandler gymEquipment=Treadmill",
                 "tap successButton",
                 "tap cancelButton");
-            lock (server.State.Sync)
-            {
-                player.GymRooms[0].EndUtc = DateTime.UtcNow;
-            }
             Restart(dataPath);
             Play("tap InstructionBox LoadingButtonEvent",
                 "tap GymButton HomeMenuButtonEvent",
+                "wait 900",
                 "tap CollectRoom@index=0 GymRoomButtonEvent GymRoomButtonHandler");
             Assert.Contains("Training has been completed!", Shown);
 
@@ -307,7 +304,7 @@ namespace JalnoVik.Tests.Profile
             Player player = SeededPlayer(p =>
             {
                 p.Money = 0;
-                p.GymRooms[0] = new GymRoom { IsActive = true, UnitID = p.Units[0].UnitID, SportID = 10, TrainingID = 10, TrainingLevel = 1, EndUtc = DateTime.UtcNow.AddMinutes(10) };
+                p.GymRooms[0] = new GymRoom { IsActive = true, UnitID = p.Units[0].UnitID, SportID = 10, TrainingID = 10, TrainingLevel = 1, EndUtc = server.State.Now.AddMinutes(10) };
             });
 
             Play("tap GymButton HomeMenuButtonEvent", "tap UpgradeButton GymButtonEvent");
@@ -347,7 +344,7 @@ namespace JalnoVik.Tests.Profile
                 p.Money = 0;
                 p.Units.Add(Archer("ARCmaxed01", 10, false));
                 p.Units.Add(Archer("ARCgym0001", 1, false));
-                p.GymRooms[0] = new GymRoom { IsActive = true, UnitID = "ARCgym0001", SportID = 10, TrainingID = 10, TrainingLevel = 1, EndUtc = DateTime.UtcNow.AddMinutes(10) };
+                p.GymRooms[0] = new GymRoom { IsActive = true, UnitID = "ARCgym0001", SportID = 10, TrainingID = 10, TrainingLevel = 1, EndUtc = server.State.Now.AddMinutes(10) };
             });
             string archer = PlayerData.GetUnit(PlayerData.GetEquippedUnit(10), 10).UnitName;
 

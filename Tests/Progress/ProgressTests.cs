@@ -116,12 +116,12 @@ namespace JalnoVik.Tests.Progress
         }
 
         [Fact]
-        public void ConquestRefusesWithoutEnergyOrMedals()
+        public void ConquestRefusesWithoutEnergyOrMedalsAndPlaysWhenEnergyIsBack()
         {
             lock (server.State.Sync)
             {
                 ServerPlayer.Energy = 3;
-                ServerPlayer.EnergyRegenStartUtc = System.DateTime.UtcNow;
+                ServerPlayer.EnergyRegenStartUtc = server.State.Now;
             }
             Restart(dataPath);
             Play("tap InstructionBox LoadingButtonEvent",
@@ -140,6 +140,15 @@ namespace JalnoVik.Tests.Progress
             {
                 Assert.Equal(3, ServerPlayer.Energy);
                 Assert.Empty(ServerPlayer.Progress.ClaimedConquestRewards);
+            }
+
+            // Two points come back in ten minutes, on the device and on the server alike.
+            Play("tap cancelButton", "tap cancelButton", "wait 600", "tap ChallengeButton ConquestChallengeButtonEvent");
+            Assert.True(IsLoaded("ArcheryCompetition"), Shown);
+            Assert.Equal(0, PlayerData.Energy);
+            lock (server.State.Sync)
+            {
+                Assert.Equal(0, ServerPlayer.Energy);
             }
         }
 
@@ -250,7 +259,7 @@ namespace JalnoVik.Tests.Progress
         {
             lock (server.State.Sync)
             {
-                server.State.Tournaments.Find("TUR101").RoundEndUtc = System.DateTime.UtcNow.AddSeconds(60);
+                server.State.Tournaments.Find("TUR101").RoundEndUtc = server.State.Now.AddSeconds(60);
             }
             Play("tap TournamentButton HomeMenuButtonEvent",
                 "tap Tour101@tournamentID=TUR101 TournamentPanelButtonEvent TournamentPanelButtonHandler",
@@ -259,7 +268,7 @@ namespace JalnoVik.Tests.Progress
 
             lock (server.State.Sync)
             {
-                server.State.Tournaments.Find("TUR101").RoundEndUtc = System.DateTime.UtcNow.AddHours(1);
+                server.State.Tournaments.Find("TUR101").RoundEndUtc = server.State.Now.AddHours(1);
             }
             Play("tap cancelButton", "tap BackButton BackButtonEvent", "wait 6",
                 "tap Tour101@tournamentID=TUR101 TournamentPanelButtonEvent TournamentPanelButtonHandler",

@@ -24,12 +24,12 @@ namespace JalnoVik.Tests.Shop
         {
             NewPlayerInMainMenu("annie", "ann@mail.io", "Team Ann");
 
-            DailyRewardDetails reward = DailyLoginData.Instance.GetDailyLoginTable().GetRewardData(DateTime.UtcNow.Day - 1);
+            DailyRewardDetails reward = DailyLoginData.Instance.GetDailyLoginTable().GetRewardData(server.State.Now.Day - 1);
             if (reward.rewardType == "Item")
                 Assert.Equal(reward.quantity, PlayerData.GetItem(reward.rewardID).quantity);
             lock (server.State.Sync)
             {
-                Assert.Equal(new[] { DateTime.UtcNow.Date }, ServerPlayer("Team Ann").DailyLoginDays);
+                Assert.Equal(new[] { server.State.Now.Date }, ServerPlayer("Team Ann").DailyLoginDays);
                 Assert.Equal(1, ServerPlayer("Team Ann").Achievement("DailyLogin"));
             }
 

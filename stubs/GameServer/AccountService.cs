@@ -155,7 +155,7 @@ namespace GameServer
                     Email = email,
                     Password = password,
                     Nick = nick,
-                    CreatedUtc = DateTime.UtcNow
+                    CreatedUtc = state.Now
                 };
                 state.Accounts[email.ToLowerInvariant()] = account;
 
@@ -203,7 +203,7 @@ namespace GameServer
             {
                 Account account = state.FindAccountByEmail(email);
                 if (account == null) return Reply(ForgotPasswordEmailNotFound);
-                state.PasswordResets.Add(new PasswordResetRequest { Email = account.Email, RequestedUtc = DateTime.UtcNow });
+                state.PasswordResets.Add(new PasswordResetRequest { Email = account.Email, RequestedUtc = state.Now });
                 return Reply(ForgotPasswordOk);
             }
         }

@@ -31,7 +31,7 @@ namespace GameServer
 
         public void Map(IEndpointRouteBuilder routes)
         {
-            routes.MapGet(Prefix + "/ApplicationInfo.json", (HttpContext context) => Wire.WriteJson(context, BuildApplicationInfo(DateTime.UtcNow)));
+            routes.MapGet(Prefix + "/ApplicationInfo.json", (HttpContext context) => Wire.WriteJson(context, BuildApplicationInfo(settings.Clock())));
             routes.MapGet(Prefix + "/StaticDataJSON/{**path}", (HttpContext context, string path) => ServeStaticFile(context, path));
         }
 

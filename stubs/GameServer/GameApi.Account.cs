@@ -21,8 +21,8 @@ namespace GameServer
 
         private void MapAccount(IEndpointRouteBuilder routes)
         {
-            routes.MapPost("/api/account/login", async (HttpContext context) => await Wire.WriteJson(context, Login(await Wire.ReadClientDocument(context), DateTime.UtcNow)));
-            routes.MapPost("/api/account/register", async (HttpContext context) => await Wire.WriteJson(context, Register(await Wire.ReadClientDocument(context), DateTime.UtcNow)));
+            routes.MapPost("/api/account/login", async (HttpContext context) => await Wire.WriteJson(context, Login(await Wire.ReadClientDocument(context), state.Now)));
+            routes.MapPost("/api/account/register", async (HttpContext context) => await Wire.WriteJson(context, Register(await Wire.ReadClientDocument(context), state.Now)));
         }
 
         /// <summary>

@@ -16,7 +16,7 @@ namespace GameServer
     {
         partial void MapMainMenu(IEndpointRouteBuilder routes)
         {
-            routes.MapGet("/api/daily-login", (HttpContext context) => Protected(context, (player, request) => DailyLoginState(player, DateTime.UtcNow)));
+            routes.MapGet("/api/daily-login", (HttpContext context) => Protected(context, (player, request) => DailyLoginState(player, state.Now)));
             routes.MapGet("/api/store/resource-data", (HttpContext context) => Protected(context, (player, request) => ResourceData()));
         }
 

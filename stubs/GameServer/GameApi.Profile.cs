@@ -30,20 +30,20 @@ namespace GameServer
         partial void MapProfile(IEndpointRouteBuilder routes)
         {
             routes.MapPost("/api/avatar", (HttpContext context) => Protected(context, ChangeAvatar));
-            routes.MapPost("/api/trophy/claim", (HttpContext context) => Protected(context, (player, request) => ClaimTrophy(player, request, DateTime.UtcNow)));
+            routes.MapPost("/api/trophy/claim", (HttpContext context) => Protected(context, (player, request) => ClaimTrophy(player, request, state.Now)));
             routes.MapPost("/api/trophy/equip", (HttpContext context) => Protected(context, EquipTrophy));
             routes.MapGet("/api/mail/check", (HttpContext context) => Protected(context, (player, request) => CheckMail(player)));
-            routes.MapPost("/api/mail/claim", (HttpContext context) => Protected(context, (player, request) => ClaimMail(player, Wire.GetInt(request, "MailID"), DateTime.UtcNow)));
-            routes.MapPost("/api/mail/claim-all", (HttpContext context) => Protected(context, (player, request) => ClaimMail(player, null, DateTime.UtcNow)));
-            routes.MapPost("/api/item/use", (HttpContext context) => Protected(context, (player, request) => UseItem(player, request, DateTime.UtcNow)));
+            routes.MapPost("/api/mail/claim", (HttpContext context) => Protected(context, (player, request) => ClaimMail(player, Wire.GetInt(request, "MailID"), state.Now)));
+            routes.MapPost("/api/mail/claim-all", (HttpContext context) => Protected(context, (player, request) => ClaimMail(player, null, state.Now)));
+            routes.MapPost("/api/item/use", (HttpContext context) => Protected(context, (player, request) => UseItem(player, request, state.Now)));
             routes.MapPost("/api/unit/assign", (HttpContext context) => Protected(context, AssignUnit));
             routes.MapPost("/api/unit/promote", (HttpContext context) => Protected(context, PromoteUnit));
             routes.MapPost("/api/unit/retire", (HttpContext context) => Protected(context, RetireUnit));
             routes.MapPost("/api/unit/use-exp-book", (HttpContext context) => Protected(context, UseExpBook));
             routes.MapPost("/api/gym/upgrade", (HttpContext context) => Protected(context, (player, request) => UpgradeGym(player)));
-            routes.MapPost("/api/gym/train", (HttpContext context) => Protected(context, (player, request) => TrainInGym(player, request, DateTime.UtcNow)));
-            routes.MapPost("/api/gym/train-complete", (HttpContext context) => Protected(context, (player, request) => CompleteGymTraining(player, request, false, DateTime.UtcNow)));
-            routes.MapPost("/api/gym/train-complete-force", (HttpContext context) => Protected(context, (player, request) => CompleteGymTraining(player, request, true, DateTime.UtcNow)));
+            routes.MapPost("/api/gym/train", (HttpContext context) => Protected(context, (player, request) => TrainInGym(player, request, state.Now)));
+            routes.MapPost("/api/gym/train-complete", (HttpContext context) => Protected(context, (player, request) => CompleteGymTraining(player, request, false, state.Now)));
+            routes.MapPost("/api/gym/train-complete-force", (HttpContext context) => Protected(context, (player, request) => CompleteGymTraining(player, request, true, state.Now)));
         }
 
         /// <summary>{Head, Body, Pants, Accessory} → wears the parts; each must be owned ("" = no accessory).</summary>

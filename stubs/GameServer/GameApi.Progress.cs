@@ -44,29 +44,29 @@ namespace GameServer
         {
             routes.MapGet("/api/conquest/data", (HttpContext context) => Protected(context, (player, request) => ConquestData(player)));
             routes.MapGet("/api/conquest/best-participant/{missionID}", (HttpContext context, string missionID) => Protected(context, (player, request) => BestParticipant(missionID)));
-            routes.MapPost("/api/conquest/participate", (HttpContext context) => Protected(context, (player, request) => ParticipateConquest(player, request, false, DateTime.UtcNow)));
-            routes.MapPost("/api/conquest/participate-auto", (HttpContext context) => Protected(context, (player, request) => ParticipateConquest(player, request, true, DateTime.UtcNow)));
-            routes.MapPost("/api/conquest/complete-conquest", (HttpContext context) => Protected(context, (player, request) => CompleteConquest(player, request, DateTime.UtcNow)));
-            routes.MapPost("/api/conquest/claim-reward", (HttpContext context) => Protected(context, (player, request) => ClaimConquestReward(player, request, DateTime.UtcNow)));
+            routes.MapPost("/api/conquest/participate", (HttpContext context) => Protected(context, (player, request) => ParticipateConquest(player, request, false, state.Now)));
+            routes.MapPost("/api/conquest/participate-auto", (HttpContext context) => Protected(context, (player, request) => ParticipateConquest(player, request, true, state.Now)));
+            routes.MapPost("/api/conquest/complete-conquest", (HttpContext context) => Protected(context, (player, request) => CompleteConquest(player, request, state.Now)));
+            routes.MapPost("/api/conquest/claim-reward", (HttpContext context) => Protected(context, (player, request) => ClaimConquestReward(player, request, state.Now)));
 
-            routes.MapGet("/api/tournament/data", (HttpContext context) => Protected(context, (player, request) => TournamentList(DateTime.UtcNow)));
-            routes.MapGet("/api/tournament/room-data/{roomID}", (HttpContext context, string roomID) => Protected(context, (player, request) => TournamentRoomData(roomID, DateTime.UtcNow)));
-            routes.MapPost("/api/tournament/join", (HttpContext context) => Protected(context, (player, request) => JoinTournament(player, request, DateTime.UtcNow)));
-            routes.MapPost("/api/tournament/participate", (HttpContext context) => Protected(context, (player, request) => ParticipateTournament(player, request, DateTime.UtcNow)));
+            routes.MapGet("/api/tournament/data", (HttpContext context) => Protected(context, (player, request) => TournamentList(state.Now)));
+            routes.MapGet("/api/tournament/room-data/{roomID}", (HttpContext context, string roomID) => Protected(context, (player, request) => TournamentRoomData(roomID, state.Now)));
+            routes.MapPost("/api/tournament/join", (HttpContext context) => Protected(context, (player, request) => JoinTournament(player, request, state.Now)));
+            routes.MapPost("/api/tournament/participate", (HttpContext context) => Protected(context, (player, request) => ParticipateTournament(player, request, state.Now)));
             routes.MapPost("/api/tournament/complete", (HttpContext context) => Protected(context, (player, request) => CompleteTournament(player, request)));
-            routes.MapGet("/api/tournament/result", (HttpContext context) => Protected(context, (player, request) => TournamentResult(player, DateTime.UtcNow)));
+            routes.MapGet("/api/tournament/result", (HttpContext context) => Protected(context, (player, request) => TournamentResult(player, state.Now)));
             routes.MapGet("/api/tournament/leaderboard", (HttpContext context) => Protected(context, (player, request) => Leaderboard(player, false)));
             routes.MapGet("/api/tournament/leaderboard/tormenex", (HttpContext context) => Protected(context, (player, request) => Leaderboard(player, true)));
 
-            routes.MapPost("/api/training/participate", (HttpContext context) => Protected(context, (player, request) => ParticipateTraining(player, request, DateTime.UtcNow)));
-            routes.MapPost("/api/training/participate-auto", (HttpContext context) => Protected(context, (player, request) => AutoTraining(player, request, DateTime.UtcNow)));
+            routes.MapPost("/api/training/participate", (HttpContext context) => Protected(context, (player, request) => ParticipateTraining(player, request, state.Now)));
+            routes.MapPost("/api/training/participate-auto", (HttpContext context) => Protected(context, (player, request) => AutoTraining(player, request, state.Now)));
             routes.MapPost("/api/training/complete", (HttpContext context) => Protected(context, (player, request) => CompleteTraining(player, request)));
 
             routes.MapGet("/api/store/avatar-data", (HttpContext context) => Protected(context, (player, request) => AvatarStoreData()));
             routes.MapPost("/api/store/buy-avatar", (HttpContext context) => Protected(context, (player, request) => BuyAvatar(player, request)));
             routes.MapPost("/api/store/buy-avatar-set", (HttpContext context) => Protected(context, (player, request) => BuyAvatarSet(player, request)));
             routes.MapPost("/api/store/gacha", (HttpContext context) => Protected(context, (player, request) => Recruit(player, request)));
-            routes.MapPost("/api/store/daily-gacha", (HttpContext context) => Protected(context, (player, request) => DailyRecruit(player, DateTime.UtcNow)));
+            routes.MapPost("/api/store/daily-gacha", (HttpContext context) => Protected(context, (player, request) => DailyRecruit(player, state.Now)));
         }
 
         #region Static data
@@ -1026,9 +1026,9 @@ namespace GameServer
         public readonly List<TournamentEvent> Events = new List<TournamentEvent>();
         public readonly List<TournamentRoom> Rooms = new List<TournamentRoom>();
 
-        public TournamentBoard()
+        public TournamentBoard(DateTime utcNow)
         {
-            DateTime end = DateTime.UtcNow.AddSeconds(DefaultRoundSeconds);
+            DateTime end = utcNow.AddSeconds(DefaultRoundSeconds);
             Add("TUR101", 1, new[] { 10, 30, 60 }, DefaultRoundSeconds, 800, 20, 2, end);
             Add("TUR201", 5, new[] { 20, 40, 50, 70 }, DefaultRoundSeconds, 1600, 40, 2, end);
             Add("TUR301", 10, new[] { 10, 20, 30, 40, 50, 60, 70, 80 }, DefaultRoundSeconds, 3200, 80, 2, end);

@@ -34,9 +34,9 @@ namespace GameServer
 
         partial void MapShop(IEndpointRouteBuilder routes)
         {
-            routes.MapPost("/api/daily-login/claim", (HttpContext context) => Protected(context, (player, request) => ClaimDailyLogin(player, DateTime.UtcNow)));
-            routes.MapPost("/api/store/buy-energy", (HttpContext context) => Protected(context, (player, request) => BuyEnergy(player, DateTime.UtcNow)));
-            routes.MapPost("/api/store/buy-money", (HttpContext context) => Protected(context, (player, request) => BuyMoney(player, request, DateTime.UtcNow)));
+            routes.MapPost("/api/daily-login/claim", (HttpContext context) => Protected(context, (player, request) => ClaimDailyLogin(player, state.Now)));
+            routes.MapPost("/api/store/buy-energy", (HttpContext context) => Protected(context, (player, request) => BuyEnergy(player, state.Now)));
+            routes.MapPost("/api/store/buy-money", (HttpContext context) => Protected(context, (player, request) => BuyMoney(player, request, state.Now)));
             routes.MapPost("/api/store/buy-diamond", (HttpContext context) => Protected(context, BuyDiamond));
             routes.MapPost("/api/account/link", (HttpContext context) => Protected(context, LinkAccount));
             routes.MapPost("/api/account/merge", (HttpContext context) => Protected(context, MergeAccount));

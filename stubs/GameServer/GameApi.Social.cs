@@ -49,7 +49,7 @@ namespace GameServer
             routes.MapPost("/api/friend/unblock", (HttpContext context) => Protected(context, (player, request) => BlockFriend(player, request, false)));
             routes.MapPost("/api/friend/remove", (HttpContext context) => Protected(context, RemoveFriend));
 
-            routes.MapPost("/api/challenge/send", (HttpContext context) => Protected(context, (player, request) => SendChallenge(player, request, DateTime.UtcNow)));
+            routes.MapPost("/api/challenge/send", (HttpContext context) => Protected(context, (player, request) => SendChallenge(player, request, state.Now)));
             routes.MapPost("/api/challenge/cancel", (HttpContext context) => Protected(context, CancelChallenge));
             routes.MapGet("/api/challenge/check", (HttpContext context) => Protected(context, (player, request) => CheckChallenge(player)));
             routes.MapPost("/api/challenge/accept", (HttpContext context) => Protected(context, (player, request) => AnswerChallenge(player, request, true)));

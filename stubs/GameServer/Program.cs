@@ -77,7 +77,7 @@ namespace GameServer
             builder.Logging.SetMinimumLevel(LogLevel.Warning);
             builder.WebHost.UseKestrel(options => options.Listen(IPAddress.Loopback, settings.Port));
 
-            ServerState state = new ServerState();
+            ServerState state = new ServerState(settings.Clock);
             StaticData staticData = new StaticData(settings.DataRoot);
 
             WebApplication app = builder.Build();

@@ -39,6 +39,10 @@ namespace GameServer
         /// <summary>--write-bundles: write the blank bundles (BundleCatalog) instead of serving.</summary>
         public bool WriteBundles;
 
+        /// <summary>The server's one clock (UTC), read by every time rule: real time, unless the
+        /// process that hosts the server moves it with its game's time.</summary>
+        public Func<DateTime> Clock = () => DateTime.UtcNow;
+
         public static ServerSettings FromArgsAndEnvironment(string[] args)
         {
             ServerSettings settings = new ServerSettings();

@@ -55,7 +55,7 @@ namespace GameServer
         public readonly List<Challenge> Challenges = new List<Challenge>();
 
         /// <summary>Game API: the tournaments, their rounds and rooms (GameApi.Progress.cs).</summary>
-        public readonly TournamentBoard Tournaments = new TournamentBoard();
+        public readonly TournamentBoard Tournaments;
 
         /// <summary>Game API: registered QR cards (QRID to the UserID that registered it).</summary>
         public readonly Dictionary<string, string> QRCards = new Dictionary<string, string>(StringComparer.Ordinal);
@@ -63,7 +63,17 @@ namespace GameServer
         /// <summary>Game API: store transactions whose diamonds were credited (/api/store/buy-diamond).</summary>
         public readonly HashSet<string> StoreTransactions = new HashSet<string>(StringComparer.Ordinal);
 
+        private readonly Func<DateTime> clock;
         private int userCounter;
+
+        public ServerState(Func<DateTime> clock)
+        {
+            this.clock = clock;
+            Tournaments = new TournamentBoard(Now);
+        }
+
+        /// <summary>The time every rule of the server reads (ServerSettings.Clock).</summary>
+        public DateTime Now { get { return clock(); } }
 
         public Account FindAccountByEmail(string email)
         {

@@ -51,6 +51,7 @@ namespace UnityEngine
         internal static float fixedDeltaTime = FrameTime;
         internal static bool inFrame;
         internal static FramePhase phase;
+        private static long steppedFrames;
 
         private static readonly List<Action> nextFrameActions = new List<Action>();
         private static readonly List<Action> endOfFrameActions = new List<Action>();
@@ -94,6 +95,11 @@ namespace UnityEngine
                 lock (exceptions) return new List<Exception>(exceptions).AsReadOnly();
             }
         }
+
+        /// <summary>Game seconds stepped since the process started, unscaled. Reset does not set it
+        /// back: a restart of the app leaves the world's clock going (the start program's server
+        /// stand-in keeps its time by it).</summary>
+        public static double SteppedSeconds { get { return Interlocked.Read(ref steppedFrames) * FrameTimeD; } }
 
         /// <summary>Number of UnityWebRequests sent and not yet answered.</summary>
         internal static int InFlightRequests { get { return Volatile.Read(ref inFlightRequests); } }
@@ -169,6 +175,7 @@ namespace UnityEngine
             try
             {
                 frameCount++;
+                Interlocked.Increment(ref steppedFrames);
                 unscaledDeltaTime = FrameTime;
                 unscaledTimeD = frameCount / 30.0;
                 deltaTime = FrameTime * timeScale;

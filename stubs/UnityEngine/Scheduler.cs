@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: the coroutine and Invoke scheduler of the player loop. A coroutine
 // runs to its first yield at once; afterwards it resumes in the frame's coroutine pass (after
-// Update) or at the end of the frame, according to what it yielded. A nested IEnumerator runs as a
+// Update) or at the end of the frame, according to what it yielded (an operation such as a web
+// request on a later frame, never inside the call that started it). A nested IEnumerator runs as a
 // child the parent waits on; stopping a coroutine stops its children; a host that is destroyed or
 // deactivated loses its coroutines.
 using System;
@@ -132,9 +133,10 @@ namespace UnityEngine
             AsyncOperation operation = yielded as AsyncOperation;
             if (operation != null)
             {
-                if (operation.isDone) return false;
+                // As in Unity, never before the next frame, even when the operation is done.
                 c.waitKind = Coroutine.WaitKind.Async;
                 c.waitObject = operation;
+                c.resumeFrame = Engine.frameCount + 1;
                 return true;
             }
             IEnumerator nested = yielded as IEnumerator;
@@ -273,7 +275,7 @@ namespace UnityEngine
                         }
                         break;
                     case Coroutine.WaitKind.Async:
-                        ready = ((AsyncOperation)c.waitObject).isDone;
+                        ready = Engine.frameCount >= c.resumeFrame && ((AsyncOperation)c.waitObject).isDone;
                         break;
                     default:
                         ready = false;
