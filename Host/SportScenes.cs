@@ -210,14 +210,22 @@ namespace JalnoVik.Host
         {
             GameObject camera = UnityEngine.Object.FindObjectOfType<CanvasTouchHandler>().gameObject;
             camera.layer = UiLayer;
-            GameObject pad = Part(camera, "swipeController");
+            GameObject pad = ScreenPad(camera, "swipeController", "SwipeControlEvent", new Vector3(0f, 0f, 10f), new Vector3(12f, 12f, 1f));
+            Device.SetSerialized(pad.GetComponent<ButtonHandler>(), "broadcastUpEvent", true);
+            return pad;
+        }
+
+        /// <summary>A button on the UI layer covering the screen of the camera it hangs under,
+        /// telling where the finger goes down.</summary>
+        private static GameObject ScreenPad(GameObject camera, string name, string eventName, Vector3 position, Vector3 size)
+        {
+            GameObject pad = Part(camera, name);
             pad.layer = UiLayer;
-            pad.transform.localPosition = new Vector3(0f, 0f, 10f);
-            pad.AddComponent<BoxCollider>().size = new Vector3(12f, 12f, 1f);
+            pad.transform.localPosition = position;
+            pad.AddComponent<BoxCollider>().size = size;
             ButtonHandler button = pad.AddComponent<ButtonHandler>();
-            Device.SetSerialized(button, "eventName", "SwipeControlEvent");
+            Device.SetSerialized(button, "eventName", eventName);
             Device.SetSerialized(button, "broadcastDownEvent", true);
-            Device.SetSerialized(button, "broadcastUpEvent", true);
             Device.SetSerialized(button, "isChangeSize", false);
             return pad;
         }
@@ -388,14 +396,7 @@ namespace JalnoVik.Host
             camera.orthographic = true;
             camera.orthographicSize = 7f;
             camera.aspect = 62f / 35f;
-            GameObject pad = Part(view, "ShootController");
-            pad.layer = UiLayer;
-            pad.transform.localPosition = new Vector3(0f, 0f, 1f);
-            pad.AddComponent<BoxCollider>().size = new Vector3(26f, 15f, 0.1f);
-            ButtonHandler button = pad.AddComponent<ButtonHandler>();
-            Device.SetSerialized(button, "eventName", "ShootControllerEvent");
-            Device.SetSerialized(button, "broadcastDownEvent", true);
-            Device.SetSerialized(button, "isChangeSize", false);
+            ScreenPad(view, "ShootController", "ShootControllerEvent", new Vector3(0f, 0f, 1f), new Vector3(26f, 15f, 0.1f));
             return (LayerMask)(1 << UiLayer);
         }
 

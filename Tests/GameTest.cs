@@ -118,6 +118,26 @@ namespace JalnoVik.Tests
             }
         }
 
+        /// <summary>
+        /// Runs start-program commands and returns what the device printed meanwhile (toasts,
+        /// opened addresses, the log viewer).
+        /// </summary>
+        protected string Printed(params string[] commands)
+        {
+            TextWriter console = Console.Out;
+            StringWriter printed = new StringWriter();
+            Console.SetOut(printed);
+            try
+            {
+                Play(commands);
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return printed.ToString();
+        }
+
         protected string Shown
         {
             get { return string.Join("\n", device.Screen()); }

@@ -90,18 +90,7 @@ namespace JalnoVik.Tests.Developer
         [Fact]
         public void ReporterShowsTheLogOfItsScene()
         {
-            TextWriter console = Console.Out;
-            StringWriter screen = new StringWriter();
-            Console.SetOut(screen);
-            try
-            {
-                Play("open ReporterGUI", "key Space");
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            Assert.Contains("[Reporter] Connected True", screen.ToString());
+            Assert.Contains("[Reporter] Connected True", Printed("open ReporterGUI", "key Space"));
         }
 
         [Fact]

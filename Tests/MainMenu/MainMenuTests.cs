@@ -46,18 +46,7 @@ namespace JalnoVik.Tests.MainMenu
             Play("tap AvatarButton AvatarMenuButtonEvent", "wait 1");
             Assert.Equal(new[] { "CommonIdlePoseFemale", "CommonIdleStandard" }, poses.Take(2));
 
-            TextWriter console = Console.Out;
-            StringWriter toasts = new StringWriter();
-            Console.SetOut(toasts);
-            try
-            {
-                Play("key Escape");
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            Assert.Contains("[toast] Press back again to close", toasts.ToString());
+            Assert.Contains("[toast] Press back again to close", Printed("key Escape"));
             Assert.False(Engine.QuitRequested);
 
             // Logging in on another device ends this device's session: its next call is refused.

@@ -240,8 +240,8 @@ namespace JalnoVik.Tests.Profile
                 "tap cancelButton");
             Restart(dataPath);
             Play("tap InstructionBox LoadingButtonEvent",
-                "tap GymButton HomeMenuButtonEvent",
                 "wait 900",
+                "tap GymButton HomeMenuButtonEvent",
                 "tap CollectRoom@index=0 GymRoomButtonEvent GymRoomButtonHandler");
             Assert.Contains("Training has been completed!", Shown);
 

@@ -168,18 +168,7 @@ namespace JalnoVik.Tests.Start
             Play("tap InstructionBox LoadingButtonEvent");
             Assert.False(IsLoaded("LoginScene"));
 
-            TextWriter console = Console.Out;
-            StringWriter screen = new StringWriter();
-            Console.SetOut(screen);
-            try
-            {
-                Play("tap cancelButton");
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            Assert.Contains("[device] Application.OpenURL(https://play.google.com/store/apps/details?id=YOUR_APP_ID)", screen.ToString());
+            Assert.Contains("[device] Application.OpenURL(https://play.google.com/store/apps/details?id=YOUR_APP_ID)", Printed("tap cancelButton"));
         }
     }
 
