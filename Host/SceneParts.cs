@@ -51,6 +51,7 @@ namespace JalnoVik.Host
             { "TeamMenuUIController.assignButton", new Button { Name = "AssignButton", Event = "TeamUnitDetailButtonEvent" } },
             { "AthleteTabUIController.freeRecruitButton", new Button { Name = "RecruitDailyButton", Event = "FreeRecruitButtonEvent" } },
             { "MailTabUIController.claimAllButton", new Button { Name = "ClaimAllButton", Event = "MailTabButtonEvent" } },
+            { "SettingsMenuUIController.tutorialCheckbox", new Button { Name = "TutorialButton", Event = "SettingsTutorialButtonEvent" } },
             { "SettingsMenuUIController.fbSignButton", new Button { Name = "FBSignButton", Event = "SettingsMenuButtonEvent" } },
             { "SettingsMenuUIController.dalvevanSignButton", new Button { Name = "DalvevanSignButton", Event = "SettingsMenuButtonEvent" } },
             { "FriendProfilePopup.blockButton", new Button { Name = "BlockButton", Event = "FriendProfilePopupButtonEvent" } },
@@ -111,16 +112,18 @@ namespace JalnoVik.Host
                 part.transform.SetParent(holder != null ? Holder(owner, holder) : owner.transform, false);
                 if (!named)
                 {
-                    if (field.FieldType == typeof(GameObject))
-                        return part;
-                    if (field.FieldType == typeof(Transform))
-                        return part.transform;
-                    Component component = part.AddComponent(field.FieldType);
-                    if (component is TMP_Text)
-                        ((TMP_Text)component).text = string.Empty;
-                    return component;
+                    TMP_Text text = (TMP_Text)part.AddComponent(field.FieldType);
+                    text.text = string.Empty;
+                    return text;
                 }
                 Component widget = part.AddComponent(field.FieldType == typeof(GameObject) ? button.Type ?? typeof(ButtonHandler) : field.FieldType);
+                // A checkbox shows its state by its check mark.
+                if (widget is CheckboxButton)
+                {
+                    GameObject checkMark = new GameObject("checkMark");
+                    checkMark.transform.SetParent(part.transform, false);
+                    Device.SetSerialized(widget, "checkMark", checkMark.AddComponent<SpriteRenderer>());
+                }
                 if (button.Event != null)
                     Device.SetSerialized(widget, "eventName", button.Event);
                 foreach (string setting in button.Settings)
@@ -145,22 +148,13 @@ namespace JalnoVik.Host
                 .LastOrDefault(c => field.DeclaringType.IsInstanceOfType(c) && IsNull(field.GetValue(c)));
         }
 
-        /// <summary>The object a holder field of the component holds, made first if the field
-        /// comes later in the component.</summary>
+        /// <summary>The object a holder field of the component holds.</summary>
         private static Transform Holder(Component owner, string holderField)
         {
             FieldInfo info = null;
             for (Type type = owner.GetType(); info == null; type = type.BaseType)
                 info = type.GetField(holderField, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-            object value = info.GetValue(owner);
-            if (IsNull(value))
-            {
-                GameObject holder = new GameObject(holderField);
-                holder.transform.SetParent(owner.transform, false);
-                info.SetValue(owner, holder);
-                return holder.transform;
-            }
-            return value is GameObject ? ((GameObject)value).transform : ((Component)value).transform;
+            return ((GameObject)info.GetValue(owner)).transform;
         }
 
         private static bool IsNull(object value)

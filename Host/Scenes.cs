@@ -18,7 +18,6 @@ using JalnoVik.UI.Loading;
 using JalnoVik.UI.Login;
 using JalnoVik.UI.MainMenu;
 using JalnoVik.UI.MainMenu.Challenge;
-using JalnoVik.UI.MainMenu.Settings;
 using JalnoVik.UI.Register;
 using JalnoVik.Training.Archery;
 using JalnoVik.Training.Badminton;
@@ -151,17 +150,6 @@ namespace JalnoVik.Host
             Func<string, FieldInfo, object> fieldValue = Engine.SceneFieldValue;
             Engine.SceneFieldValue = (scene, field) =>
             {
-                // The settings' tutorial checkbox is the widget its handler compares by name.
-                if (field.DeclaringType == typeof(SettingsMenuUIController) && field.Name == "tutorialCheckbox")
-                {
-                    CheckboxButton checkbox = new GameObject("TutorialButton").AddComponent<CheckboxButton>();
-                    checkbox.transform.SetParent(UnityEngine.Object.FindObjectOfType<SettingsMenuUIController>().transform);
-                    Device.SetSerialized(checkbox, "eventName", "SettingsTutorialButtonEvent");
-                    GameObject checkMark = new GameObject("checkMark");
-                    checkMark.transform.SetParent(checkbox.transform);
-                    Device.SetSerialized(checkbox, "checkMark", checkMark.AddComponent<SpriteRenderer>());
-                    return checkbox;
-                }
                 if (field.DeclaringType != typeof(ChallengeMenuUIController))
                     return fieldValue(scene, field);
                 if (field.Name == "friendTabGroup")
