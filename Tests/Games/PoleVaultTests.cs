@@ -26,6 +26,22 @@ namespace JalnoVik.Tests.Games
         }
 
         [Fact]
+        public void TrainingJumpLandingAfterTheClockEndsTheGameOnce()
+        {
+            StartTraining("PoleVault");
+            int completions = 0;
+            Action<string> count = line => completions += line.Contains("CompleteTraining!") ? 1 : 0;
+            Debug.LogWritten += count;
+            // The last click comes just before 00:00, so the jump is still in the air then.
+            Play("until gameTimeText: 00:01 60", "wait 0.8", "click 0,0", "wait 5");
+            Debug.LogWritten -= count;
+
+            Assert.Equal(1, completions);
+            Assert.DoesNotContain("not being trained", Shown);
+            EndTraining("PoleVaultTraining", "ITE1410", 180);
+        }
+
+        [Fact]
         public void ConquestMissionVaultsThreeTimesAndRecordsTheMedals()
         {
             lock (server.State.Sync)

@@ -110,7 +110,7 @@ namespace JalnoVik.Training.PoleVault
             }
 
             // This runs in every state so a jump that has already started still finishes after
-            // game over.
+            // game over (and the game stays over).
             if (isJumping)
             {
                 ParabolicMovement();
@@ -398,8 +398,12 @@ namespace JalnoVik.Training.PoleVault
 
             failedBar.color = Color.clear;
 
-            // Only a clear moves on to a new box and a new speed and tolerance; a miss goes back
-            // to Idle on the same box.
+            // A jump that lands after game over leaves the game Over. Only a clear moves on to a
+            // new box and a new speed and tolerance; a miss goes back to Idle on the same box.
+            if (currState == PoleVaultTrainingState.Over)
+            {
+                yield break;
+            }
             if (isJumpSuccess)
             {
                 SetNextVaultBox(true);
