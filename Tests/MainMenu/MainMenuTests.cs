@@ -18,7 +18,7 @@ namespace JalnoVik.Tests.MainMenu
         private static readonly string[] Menus = { "Profile", "Conquest", "Challenge", "Tournament", "Training", "News", "Gym", "Store", "Team" };
 
         [Fact]
-        public void MenusPopupsPoseToastAndDisconnect()
+        public void MenusPopupsPoseAndDisconnect()
         {
             NewPlayerInMainMenu("annie", "ann@mail.io", "Team Ann");
             Play("tap CloseButton DailyLoginButtonEvent");
@@ -46,9 +46,6 @@ namespace JalnoVik.Tests.MainMenu
             Play("tap AvatarButton AvatarMenuButtonEvent", "wait 1");
             Assert.Equal(new[] { "CommonIdlePoseFemale", "CommonIdleStandard" }, poses.Take(2));
 
-            Assert.Contains("[toast] Press back again to close", Printed("key Escape"));
-            Assert.False(Engine.QuitRequested);
-
             // Logging in on another device ends this device's session: its next call is refused.
             lock (server.State.Sync)
                 server.State.IssueToken(server.State.Players.Values.Single());
@@ -59,6 +56,21 @@ namespace JalnoVik.Tests.MainMenu
             Assert.True(IsLoaded("LoginScene"));
             Assert.False(IsLoaded("MainMenuScene"));
             Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void BackTwiceWithinASecondQuits()
+        {
+            NewPlayerInMainMenu("annie", "ann@mail.io", "Team Ann");
+            Play("tap CloseButton DailyLoginButtonEvent");
+
+            // Each key command settles for a second, so the second press comes after the window.
+            Assert.Contains("[toast] Press back again to close", Printed("key Escape"));
+            Assert.Contains("[toast] Press back again to close", Printed("key Escape"));
+            Assert.False(Engine.QuitRequested);
+
+            Play("keys 2 Escape");
+            Assert.True(Engine.QuitRequested);
         }
 
         [Fact]
