@@ -119,11 +119,7 @@ namespace JalnoVik.Host
                 Component widget = part.AddComponent(field.FieldType == typeof(GameObject) ? button.Type ?? typeof(ButtonHandler) : field.FieldType);
                 // A checkbox shows its state by its check mark.
                 if (widget is CheckboxButton)
-                {
-                    GameObject checkMark = new GameObject("checkMark");
-                    checkMark.transform.SetParent(part.transform, false);
-                    Device.SetSerialized(widget, "checkMark", checkMark.AddComponent<SpriteRenderer>());
-                }
+                    Device.AddCheckMark(widget);
                 if (button.Event != null)
                     Device.SetSerialized(widget, "eventName", button.Event);
                 foreach (string setting in button.Settings)
