@@ -66,8 +66,10 @@ public class ApplicationController : MonoBehaviour
 		}
 
 		AudioManager.InitializeAudioManager();
-		AudioManager.SetBGMVolume(PlayerPrefs.GetFloat("BGMVolume"));
-		AudioManager.SetSFXVolume(PlayerPrefs.GetFloat("SFXVolume"));
+		if (PlayerPrefs.HasKey("BGMVolume"))
+			AudioManager.SetBGMVolume(PlayerPrefs.GetFloat("BGMVolume"));
+		if (PlayerPrefs.HasKey("SFXVolume"))
+			AudioManager.SetSFXVolume(PlayerPrefs.GetFloat("SFXVolume"));
 	}
 
 	[ContextMenu("Initialize Application Manager")]
