@@ -120,11 +120,13 @@ public class BoatController : MonoBehaviour
 
 		if (isLeft)
 		{
+			isLeft = false;
 			StartCoroutine(StartRotate("Left"));
 		}
 
 		if (isRight)
 		{
+			isRight = false;
 			StartCoroutine(StartRotate("Right"));
 		}
 	}
