@@ -85,6 +85,9 @@ namespace JalnoVik.Host
                     return value;
                 if (field.DeclaringType == typeof(CameraFollow) && field.Name == "target")
                     return UnityEngine.Object.FindObjectOfType<BoatController>().transform;
+                // The camera closes an eighth of its distance to the boat each frame.
+                if (field.DeclaringType == typeof(CameraFollow) && field.Name == "smoothSpeed")
+                    return 0.125f;
             }
             return Engine.SceneFills;
         }

@@ -31,7 +31,7 @@ public class CameraFollow : MonoBehaviour
     private void Begin()
     {
         Vector3 desired = target.position + offset;
-        Vector3 smoothPos = Vector3.Lerp(transform.position, desired, boatController.BoatSpeed);
+        Vector3 smoothPos = Vector3.Lerp(transform.position, desired, smoothSpeed);
         transform.position = smoothPos;
     }
 }

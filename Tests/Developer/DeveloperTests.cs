@@ -102,7 +102,8 @@ namespace JalnoVik.Tests.Developer
             CameraFollow camera = UnityEngine.Object.FindObjectOfType<CameraFollow>();
             Assert.True(boat.BoatSpeed > 0f);
             Assert.True(boat.transform.position.z < 0f);
-            Assert.True(Vector3.Distance(boat.transform.position, camera.transform.position) < 0.05f);
+            // The camera follows, a little behind the boat.
+            Assert.True(camera.transform.position.z < 0f && camera.transform.position.z > boat.transform.position.z);
         }
 
         [Fact]
