@@ -326,7 +326,10 @@ namespace JalnoVik.Character
             headMaterial.SetColor("_Color", new Color(0, 0, 0, 1));
             shoesMaterial.SetColor("_Color", new Color(0, 0, 0, 1));
             eyesMaterial.SetColor("_Color", new Color(0, 0, 0, 1));
-            hairMaterial.SetColor("_Color", new Color(0, 0, 0, 1));
+            if (hairMaterial != null)
+            {
+                hairMaterial.SetColor("_Color", new Color(0, 0, 0, 1));
+            }
         }
         public void FadeToColor(System.Action onCompleteCallback)
         {
@@ -343,7 +346,10 @@ namespace JalnoVik.Character
             headMaterial.SetColor("_Color", new Color(val, val, val, 1));
             shoesMaterial.SetColor("_Color", new Color(val, val, val, 1));
             eyesMaterial.SetColor("_Color", new Color(val, val, val, 1));
-            hairMaterial.SetColor("_Color", new Color(val, val, val, 1));
+            if (hairMaterial != null)
+            {
+                hairMaterial.SetColor("_Color", new Color(val, val, val, 1));
+            }
         }
     }
 }
