@@ -217,6 +217,7 @@ namespace JalnoVik.Competition.Badminton
         //=== Badminton Game Event Handler ===
         void DoGameOver()
         {
+            CancelInvoke("StartRally");
             player.SetActive(false);
             enemy.SetActive(false);
             if (listOfTrackingType.Contains(MissionType.Score))
