@@ -62,11 +62,13 @@ namespace JalnoVik.Competition.Badminton
                 // Coroutines are started by string name so StopCoroutine can stop them by the same
                 // name; renaming the methods breaks both calls.
                 StopCoroutine("EnemyTweenIndicator");
+                StopCoroutine("PlayerTweenIndicator");
                 StartCoroutine("PlayerTweenIndicator");
             }
             else
             {
                 StopCoroutine("PlayerTweenIndicator");
+                StopCoroutine("EnemyTweenIndicator");
                 StartCoroutine("EnemyTweenIndicator");
             }
         }
