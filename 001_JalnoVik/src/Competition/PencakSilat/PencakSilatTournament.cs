@@ -295,9 +295,12 @@ namespace JalnoVik.Competition.PencakSilat
                 gameMissionTracker.UpdateMissionValue(MissionType.Score, score);
             }
 
-            // Every resolved input leads into Showdown, which picks between the finishing sequence
-            // and normal fighting and then spawns the next input.
-            StartCoroutine("Showdown");
+            // Every resolved input before game over leads into Showdown, which picks between the
+            // finishing sequence and normal fighting and then spawns the next input.
+            if(isGameOver == false)
+            {
+                StartCoroutine("Showdown");
+            }
         }
 
         public void InputSuccessful(bool success) //Digunakan untuk memanggil score, dan menampilkan tulisan BAD, SEMPURNA, dll
@@ -560,10 +563,13 @@ namespace JalnoVik.Competition.PencakSilat
                     yield return new WaitForSeconds(1.35f);
                     missTextSprite.SetActive(false);
                 }
+
+                tempScore = 0;
             }
 
             else if(gameStart == true)
             {
+                StopCoroutine("PlayerStandardFighting");
                 StartCoroutine("PlayerStandardFighting");
             }
 
