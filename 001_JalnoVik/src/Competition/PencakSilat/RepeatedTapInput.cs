@@ -82,9 +82,9 @@ namespace JalnoVik.Competition.PencakSilat
 
         private void Shrink()
         {
-            // Shrinks by 0.1 per tap, so after 13 taps a sphere that started at scale 1 is at
-            // about 0.1.
-            size -= 1f / 10f;
+            // Shrinks by 0.1 per tap and stops at zero, so a sphere that started at scale 1
+            // reaches zero after 10 taps.
+            size = Mathf.Max(size - 1f / 10f, 0f);
             startSize = scalingSphere.transform.localScale;
             targetSize = new Vector3(size, size, size);
             sizeDifference = 1f / 10f;
