@@ -443,13 +443,13 @@ namespace JalnoVik.Competition.Rowing
                 {
                     case 0:
                         transform.Translate(Vector3.left * Time.deltaTime * wavePower);
-                        // The whirlpool drags speed down by 1 per second. No floor is applied
-                        // here.
-                        boatSpeed -= Time.deltaTime;
+                        // The whirlpool drags speed down by 1 per second. Speed is not allowed
+                        // below zero.
+                        boatSpeed = Mathf.Max(0f, boatSpeed - Time.deltaTime);
                         break;
                     case 1:
                         transform.Translate(Vector3.right * Time.deltaTime * wavePower);
-                        boatSpeed -= Time.deltaTime;
+                        boatSpeed = Mathf.Max(0f, boatSpeed - Time.deltaTime);
                         break;
                 }
             }
