@@ -220,6 +220,8 @@ namespace JalnoVik.Competition.Rowing
                     isReleasedRight = false;
 
                     timer = 0.4f;
+                    leftYPos = 0f;
+                    rightYPos = 0f;
 
                     holdTimer = holdTimerDuration;
                     eventName = eventObject.name;
@@ -252,9 +254,8 @@ namespace JalnoVik.Competition.Rowing
                     isHolding = false;
                     eventName = string.Empty;
 
-                    // leftYPos and rightYPos keep their last swipe values across strokes. A
-                    // negative value on either side makes this branch count as a downward stroke,
-                    // even for the other handle.
+                    // leftYPos and rightYPos are cleared on each press, so only this stroke's swipe
+                    // counts. A negative value makes this branch count as a downward stroke.
                     if (leftYPos < 0 || rightYPos < 0)
                     {
                         // A release after holding only ends the hold. The speed boost is granted
