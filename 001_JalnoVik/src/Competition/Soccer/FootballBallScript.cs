@@ -26,6 +26,7 @@ namespace JalnoVik.Competition.Soccer
         private Vector3 goalPosition = new Vector3(22.5f, 0.6f, 32.5f);
         private float rotateX;
         private float offset = 1.0f;
+        private bool kickRunning;
 
         void Awake()
         {
@@ -60,10 +61,10 @@ namespace JalnoVik.Competition.Soccer
             // the state is Stop.
             if (footballCompetition.currentState != GameState.Stop)
             {
-                if (shootEnable)
+                if (shootEnable && !kickRunning)
                 {
-                    // This runs on every frame while shootEnable is true, so KickTheBall can be
-                    // started several times before its delay clears the flag.
+                    // kickRunning keeps KickTheBall to a single run while shootEnable is true.
+                    kickRunning = true;
                     StartCoroutine(KickTheBall());
                 }
 
@@ -187,6 +188,7 @@ namespace JalnoVik.Competition.Soccer
 
             currentStatus = Status.Kick;
             shootEnable = false;
+            kickRunning = false;
         }
 
         /// <summary>
