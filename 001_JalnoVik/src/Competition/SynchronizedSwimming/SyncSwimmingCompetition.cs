@@ -369,6 +369,7 @@ namespace JalnoVik.Competition.SynchronizedSwimming
             // 1.4 seconds.
             yield return new WaitForSeconds((1f + (round * 0.15f)) + (attributeConcentration * 0.0005f));
 
+            isWaitingInputEnabled = false;
             inputEnabled = true;
         }
         private IEnumerator RoundSequence()
