@@ -106,10 +106,9 @@ namespace JalnoVik.Data
             {
                 if (avatarEffectList[i].effectType == avatarDetail.avatarEffects.effectType)
                 {
-                    // This adds into the effect object held by the catalogue entry for the head
-                    // (or the first matching slot), so the stored value grows each time this
-                    // method runs.
-                    avatarEffectList[i].effectValue += avatarDetail.avatarEffects.effectValue;
+                    // The summed value goes into a new effect object, so the catalogue entry for
+                    // the head (or the first matching slot) keeps its stored value.
+                    avatarEffectList[i] = new AvatarEffect { effectType = avatarEffectList[i].effectType, effectValue = avatarEffectList[i].effectValue + avatarDetail.avatarEffects.effectValue };
                     break;
                 }
                 else if (i == avatarEffectList.Count - 1)
@@ -124,7 +123,7 @@ namespace JalnoVik.Data
             {
                 if (avatarEffectList[i].effectType == avatarDetail.avatarEffects.effectType)
                 {
-                    avatarEffectList[i].effectValue += avatarDetail.avatarEffects.effectValue;
+                    avatarEffectList[i] = new AvatarEffect { effectType = avatarEffectList[i].effectType, effectValue = avatarEffectList[i].effectValue + avatarDetail.avatarEffects.effectValue };
                     break;
                 }
                 else if (i == avatarEffectList.Count - 1)
@@ -139,7 +138,7 @@ namespace JalnoVik.Data
             {
                 if (avatarEffectList[i].effectType == avatarDetail.avatarEffects.effectType)
                 {
-                    avatarEffectList[i].effectValue += avatarDetail.avatarEffects.effectValue;
+                    avatarEffectList[i] = new AvatarEffect { effectType = avatarEffectList[i].effectType, effectValue = avatarEffectList[i].effectValue + avatarDetail.avatarEffects.effectValue };
                     break;
                 }
                 else if (i == avatarEffectList.Count - 1)
