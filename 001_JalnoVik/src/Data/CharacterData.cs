@@ -232,15 +232,14 @@ namespace JalnoVik.Data
         public ConquestProgressData() { }
 
         /// <summary>
-        /// A new result is created only while the index is past the dictionary size. A mission ID
-        /// that is not yet a key at a lower index throws on line 398.
+        /// A new result is created when the mission ID is not yet a key.
         /// </summary>
         public void SetConquestProgressData(BsonDocument data)
         {
             for (int i = 0; i < data["ConquestResult"].AsBsonArray.Count; i++)
             {
                 int conquestMissionID = data["ConquestResult"][i]["ConquestMissionID"].AsInt32;
-                if (i >= conquestResultList.Count)
+                if (!conquestResultList.ContainsKey(conquestMissionID))
                 {
                     ConquestResult conquestResult = new ConquestResult();
                     conquestResultList.Add(conquestMissionID, conquestResult);
