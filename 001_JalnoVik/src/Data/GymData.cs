@@ -31,9 +31,9 @@ namespace JalnoVik.Data {
 
 			BsonArray gymStatusArray = data ["GymData"].AsBsonArray;
 
-			// The array is allocated only on the first load and its length comes from that first
-			// "GymData" array. A later load writes into the same array.
-			if (instance.gymStatus == null) instance.gymStatus = new GymStatusData[gymStatusArray.Count];
+			// The array is allocated on the first load and again whenever the "GymData" array
+			// length changes. A later load of the same length writes into the same array.
+			if (instance.gymStatus == null || instance.gymStatus.Length != gymStatusArray.Count) instance.gymStatus = new GymStatusData[gymStatusArray.Count];
 
 			// Each load builds fresh status objects, replacing the ones already in those slots.
 			for (int i = 0; i < gymStatusArray.Count; i++) {
@@ -163,7 +163,7 @@ namespace JalnoVik.Data {
 						}
 						//if index already 0, set it as our current index
 						else {
-							if (iteratingEquipmentStatus.Value [i].gymLevelRequirement == gymLevel)
+							if (iteratingEquipmentStatus.Value [i].gymLevelRequirement <= gymLevel)
 							{
 								result.Add (iteratingEquipmentStatus.Key, iteratingEquipmentStatus.Value [i]);
 							}
