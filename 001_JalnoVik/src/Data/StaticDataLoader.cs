@@ -112,10 +112,12 @@ namespace JalnoVik.Data
         /// Files load strictly in this order, each one finishing before the next starts. Reordering
         /// the steps changes the order the data classes are set up in, and makes the progress
         /// fields that several steps share move non-monotonically. The callback receives the error
-        /// code of the last download, which is NoError once its retries have succeeded.
+        /// code of a download that failed during this load, or NoError.
         /// </summary>
         private IEnumerator DoLoadData(Action<ApplicationErrorCode> callback)
         {
+            errorCode = ApplicationErrorCode.NoError;
+
             // Mission Data
             yield return CoroutineHelper.StartQualetraCoroutine(LoadMissionData());
 
@@ -757,11 +759,16 @@ namespace JalnoVik.Data
             yield return CoroutineHelper.StartQualetraCoroutine(downloadDataRequest);
             if (downloadDataRequest.IsError)
             {
-                // Records the error for the final callback, then retries immediately by recursing,
-                // with no limit and no delay, until a download succeeds.
+                // Records the error for the final callback. An existing local copy stays in place,
+                // so the load goes on with it; with none, the download is tried again a second later.
                 errorCode = downloadDataRequest.ErrorCode;
                 downloadDataRequest.Dispose();
-                yield return CoroutineHelper.StartQualetraCoroutine(DownloadData(dataPath, dataType));
+                if (!File.Exists(Application.persistentDataPath + dataPath + dataType + ".json"))
+                {
+                    yield return new WaitForSeconds(1f);
+                    yield return CoroutineHelper.StartQualetraCoroutine(DownloadData(dataPath, dataType));
+                }
+                yield break;
             }
             else
             {
@@ -772,9 +779,6 @@ namespace JalnoVik.Data
                     // missing directories.
                     Directory.CreateDirectory(Application.persistentDataPath + dataPath);
                 }
-
-                // A retry that succeeds clears the error a failed attempt recorded.
-                errorCode = ApplicationErrorCode.NoError;
 
                 // Save Data to Device
                 File.WriteAllBytes(
