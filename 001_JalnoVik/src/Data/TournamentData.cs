@@ -31,11 +31,9 @@ namespace JalnoVik.Data
             for (int i = 0; i < tournamentData["TournamentList"].AsBsonArray.Count; i++)
             {
                 string tournamentID = tournamentData["TournamentList"][i]["TournamentID"].AsString;
-                // A new entry is added only when the index is past the current count, so this
-                // assumes later responses list the same IDs in the same order. A new ID at an
-                // existing index throws KeyNotFoundException, and a repeated ID at a new index
-                // throws from Add.
-                if (i >= instance.tournamentList.Count)
+                // A new entry is added only when the ID is not yet stored; entries already
+                // stored are updated in place, whatever their order in the response.
+                if (!instance.tournamentList.ContainsKey(tournamentID))
                 {
                     TournamentDetail tournamentDetail = new TournamentDetail();
                     instance.tournamentList.Add(tournamentID, tournamentDetail);
