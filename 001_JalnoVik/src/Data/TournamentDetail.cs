@@ -128,8 +128,7 @@ namespace JalnoVik.Data
         public List<PlayerRankDetail> legendaryRankDetailList = new List<PlayerRankDetail>();
 
         /// <summary>
-        /// Each call appends to both lists without clearing them, so loading twice duplicates every
-        /// rank.
+        /// Each call clears both lists before filling them, so loading again replaces every rank.
         /// </summary>
         public static void SetTournamentRankData(BsonDocument data)
         {
@@ -137,6 +136,9 @@ namespace JalnoVik.Data
             {
                 instance = new TournamentRankData();
             }
+
+            instance.rankDetailList.Clear();
+            instance.legendaryRankDetailList.Clear();
 
             for(int i = 0; i < data["PlayerRankData"].AsBsonArray.Count; i++)
             {
