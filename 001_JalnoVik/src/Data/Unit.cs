@@ -62,8 +62,8 @@ namespace JalnoVik.Data
         }
 
         /// <summary>
-        /// Sport value 0 is skipped, and every other Sport value must have an entry, otherwise the
-        /// lookup throws.
+        /// Sport value 0 is skipped, and any other Sport value without an entry is skipped as
+        /// well.
         /// </summary>
         public bool IsOwnAthleteRank(UnitRank unitRank)
         {
@@ -77,6 +77,7 @@ namespace JalnoVik.Data
 
             for (int j = 0; j < allSportIDs.Count; j++)
             {
+                if (!unitList.ContainsKey(allSportIDs[j])) continue;
                 foreach (var item in unitList[allSportIDs[j]])
                 {
                     if(item.Value.Rank == unitRank)
