@@ -119,7 +119,7 @@ namespace JalnoVik.Gacha
 					{
 						botCharacterHolder.transform.localPosition = new Vector3(-10f, 1.05f, 0.5f);
 					}
-					for(int i = 0; i < characterControllers.Count; i++)
+					for(int i = 0; i < gachaResult.Count; i++)
 					{
 						DoEntryCharacter(characterControllers[i], i);
 					}
@@ -166,7 +166,7 @@ namespace JalnoVik.Gacha
 			// the rest to the top.
 			for(int i = 0; characterControllers.Count < gachaResult.Count; i++)
 			{
-				Gender gender = gachaResult[i].Gender;
+				Gender gender = gachaResult[characterControllers.Count].Gender;
 				if(characterControllers.Count < 5)
 				{
 					tempController = Instantiate(CharacterFactory.GetCharacter(gender).GetComponent<CharacterController>(), botCharacterHolder.transform);
