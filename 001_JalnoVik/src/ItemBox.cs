@@ -45,8 +45,7 @@ namespace JalnoVik
                 itemIcon.sprite = CyroNix.AssetBundleManager.RequestAsset<Sprite>("ui/resources", resourceName + "Icon");
             }
 
-            // -1 means no count; the badge stays hidden from DeactivateSprite-less state, so
-            // earlier counts may remain visible.
+            // -1 means no count; the badge stays hidden as DeactivateSprite left it.
             if (quantityText != null && quantity != -1)
             {
                 if (quantityBox != null)
@@ -114,6 +113,14 @@ namespace JalnoVik
             if (itemIcon != null)
             {
                 itemIcon.gameObject.SetActive(false);
+            }
+            if (quantityBox != null)
+            {
+                quantityBox.gameObject.SetActive(false);
+            }
+            if (quantityText != null)
+            {
+                quantityText.gameObject.SetActive(false);
             }
             if(headSprite != null)
 	        {
