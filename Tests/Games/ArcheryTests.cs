@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using GameServer;
 using JalnoVik.Data;
+using JalnoVik.Training.Archery;
+using UnityEngine;
 using Xunit;
 
 namespace JalnoVik.Tests.Games
@@ -24,7 +26,11 @@ namespace JalnoVik.Tests.Games
             Play("wait 5", "touch 60,1860", "touch 1020,60", "touch 60,60");
             Assert.Contains("scoreText: 0", Shown);
             for (int shot = 0; shot < 8; shot++)
-                Play("touch ArcheryTarget");
+            {
+                // At the newest target: an older one has had its two seconds and can no longer be hit.
+                Vector3 aim = Camera.main.WorldToScreenPoint(UnityEngine.Object.FindObjectsOfType<ArcheryTarget>().Last().transform.position);
+                Play("touch " + (int)aim.x + "," + (int)aim.y);
+            }
             Play("until itemCount 70");
 
             Assert.True(EndTraining("ArcheryTraining", "ITE1010", 900) > 0);

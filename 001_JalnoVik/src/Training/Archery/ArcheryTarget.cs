@@ -124,6 +124,12 @@ namespace JalnoVik.Training.Archery
 		#region Methods
 		public void TargetHitted(Transform arrowTransform)
 		{
+			if (!canBeHit)
+			{
+				GetComponent<Collider>().enabled = false;
+				return;
+			}
+
 			range = Vector3.Distance(new Vector3(transform.position.x, transform.position.y, 0.0f), new Vector3(arrowTransform.position.x, arrowTransform.position.y, 0.0f));
 			Debug.Log(range);
 			// The score scales from 16 at the centre down to 0 at the rim, floored at 1; a hit at
