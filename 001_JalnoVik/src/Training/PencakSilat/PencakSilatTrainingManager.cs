@@ -255,7 +255,7 @@ namespace JalnoVik.Training.PencakSilat
                 // enemySpawnDelay, which shrinks with each difficulty step.
                 yield return new WaitForSeconds(UnityEngine.Random.Range(enemySpawnDelay, enemySpawnDelay * 1.5f));
 
-                if (!playerScript.Alive)
+                if (!playerScript.Alive || !gameStart)
                     yield break;
 
                 // Near an edge of X = ±8, enemies only come from the open side. Otherwise the side
