@@ -336,15 +336,13 @@ namespace JalnoVik.Training.Rowing
             {
                 AudioManager.PlaySFX("RowingHitDrum");
 
-                // This scan compares each node only with its immediate predecessor, not with the
-                // best found so far.
                 for (int i = 0; i < comboNode.Count; i++)
                 {
                     if (i == 0)
                     {
                         chosenTargetIndex = 0;
                     }
-                    else if (Mathf.Abs(comboNode[i].transform.position.x) < Mathf.Abs(comboNode[i - 1].transform.position.x))
+                    else if (Mathf.Abs(comboNode[i].transform.position.x) < Mathf.Abs(comboNode[chosenTargetIndex].transform.position.x))
                     {
                         chosenTargetIndex = i;
                     }
@@ -374,7 +372,7 @@ namespace JalnoVik.Training.Rowing
                             {
                                 chosenTargetIndex = 0;
                             }
-                            else if (Mathf.Abs(leftNode[i].transform.position.x) < Mathf.Abs(leftNode[i - 1].transform.position.x))
+                            else if (Mathf.Abs(leftNode[i].transform.position.x) < Mathf.Abs(leftNode[chosenTargetIndex].transform.position.x))
                             {
                                 chosenTargetIndex = i;
                             }
@@ -396,7 +394,7 @@ namespace JalnoVik.Training.Rowing
                             {
                                 chosenTargetIndex = 0;
                             }
-                            else if (Mathf.Abs(rightNode[i].transform.position.x) < Mathf.Abs(rightNode[i - 1].transform.position.x))
+                            else if (Mathf.Abs(rightNode[i].transform.position.x) < Mathf.Abs(rightNode[chosenTargetIndex].transform.position.x))
                             {
                                 chosenTargetIndex = i;
                             }
