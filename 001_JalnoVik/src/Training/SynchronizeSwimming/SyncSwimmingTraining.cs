@@ -205,9 +205,8 @@ namespace JalnoVik.Training.SynchronizeSwimming
 
         private void CheckRemainingSwimmer()
         {
-            // Because this condition also requires difficulty below 3, the inner else branch never
-            // runs; clearing level 3 ends nothing, and only the timer ends the game.
-            if (swimmerAmount == 0 && currentDifficulty < 3)
+            // Clearing levels 1 and 2 spawns the next level; clearing level 3 ends the game.
+            if (swimmerAmount == 0)
             {
                 if (currentDifficulty < 3)
                 {
@@ -220,6 +219,7 @@ namespace JalnoVik.Training.SynchronizeSwimming
                 else
                 {
                     // game over
+                    isGameOver = true;
                     Game.GameManager.ShowResult((int)score);
                 }
             }
