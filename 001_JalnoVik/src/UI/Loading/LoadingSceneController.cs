@@ -75,13 +75,22 @@ namespace JalnoVik.UI.Loading
 
 		private void StaticDataLoaderCallback(ApplicationErrorCode errorCode)
 		{
-			// A failed data load changes nothing, so the scene stays in loading with no popup from
-			// here.
+			// A failed data load keeps the scene in loading and shows a popup whose button retries
+			// the load.
 			if(errorCode == ApplicationErrorCode.None)
 			{
 				isLoading = false;
 				isLoadingData = false;
 				loadingSceneUIManager.FinishLoading();
+			}
+			else
+			{
+				PopupDetail popupDetail = new PopupDetail();
+				popupDetail.SetPopupDetail(errorCode.GetDescriptionValue(), null, () =>
+				{
+					StaticDataLoader.LoadData(StaticDataLoaderCallback);
+				}, PopupEffect.Elastic, PopupEffect.Elastic);
+				loadingSceneUIManager.ShowCommonPopup(popupDetail, "RETRY");
 			}
 		}
 
