@@ -130,6 +130,7 @@ namespace JalnoVik.UI.MainMenu
 	    {
 		    // Reset first, so a popup left at 0.75 by the elastic hide reopens at full size when
 		    // no effect plays.
+		    LeanTween.cancel(popupPanel.gameObject);
 		    popupPanel.transform.localScale = Vector3.one;
 		    if(isShowEffect)
 		    {
