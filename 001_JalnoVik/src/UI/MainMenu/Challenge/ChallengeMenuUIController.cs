@@ -167,14 +167,18 @@ namespace JalnoVik.UI.MainMenu.Challenge
 					}
 				}
 
-				// Checks the pooled row count, not the match count, so with zero matches the first
-				// row, now hidden, still becomes the selection.
-				if (friendGroupList.Count > 0)
+				// Checks the match count too, so with zero matches no hidden row becomes the selection.
+				if (friendGroupList.Count > 0 && filteredFriendData.Count > 0)
 				{
 					if (reset || currSelectedFriendID == string.Empty)
 					{
 						SetSelectedFriend(friendGroupList[0]);
 					}
+				}
+				else
+				{
+					chooseChallengePanel.gameObject.SetActive(false);
+					noChallengePanel.gameObject.SetActive(true);
 				}
 			}
 		}
