@@ -109,8 +109,8 @@ namespace JalnoVik.UI.MainMenu.Challenge
 		}
 
 		/// <summary>
-		/// Assumes the reply holds "Result" and, on failure, "ErrorMessage"; unlike the reject
-		/// path, there is no fallback text.
+		/// Assumes the reply holds "Result" and, on failure, may hold "ErrorMessage"; like the
+		/// reject path, it falls back to a default text.
 		/// </summary>
 		private void AcceptChallengeRequestCallback(BsonDocument data)
 		{
@@ -128,7 +128,7 @@ namespace JalnoVik.UI.MainMenu.Challenge
 				Messenger.Broadcast<string>("MainMenuEvent", "DeactivateMainMenuInput");
 
 				PopupDetail popupDetail = new PopupDetail();
-				popupDetail.SetPopupDetail(data["ErrorMessage"].AsString, null,
+				popupDetail.SetPopupDetail(data.Contains("ErrorMessage") ? data["ErrorMessage"].AsString : "Network Error", null,
 					() =>
 					{
 						Messenger.Broadcast<string>("MainMenuEvent", "ActivateMainMenuInput");
