@@ -32,8 +32,7 @@ namespace JalnoVik.UI.MainMenu.Challenge
 
         /// <summary>
         /// Ignored while a popup is already active, so a second call cannot overwrite the shown
-        /// friend. Trophy boxes beyond the friend's trophy list are left untouched and keep
-        /// whatever they showed before.
+        /// friend. Trophy boxes beyond the friend's trophy list are hidden.
         /// </summary>
         public void ShowPopup(PopupDetail _popupDetail, FriendData friendData)
         {
@@ -51,6 +50,7 @@ namespace JalnoVik.UI.MainMenu.Challenge
                 levelText.text = friendData.Level.ToString();
                 for(int i = 0; i < trophyBoxes.Length; i++)
                 {
+                    trophyBoxes[i].gameObject.SetActive(friendData.trophyList.Count > i);
                     if (friendData.trophyList.Count > i)
                     {
                         trophyBoxes[i].SetTrophyBox(friendData.trophyList[i]);
