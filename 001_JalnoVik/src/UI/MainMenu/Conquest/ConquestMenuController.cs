@@ -417,7 +417,7 @@ namespace JalnoVik.UI.MainMenu.Conquest
             else
             {
                 PopupDetail popupDetail = new PopupDetail();
-                popupDetail.SetPopupDetail(data["ErrorMessage"].AsString, null, delegate ()
+                popupDetail.SetPopupDetail(data.Contains("ErrorMessage") ? data["ErrorMessage"].AsString : "Network Error", null, delegate ()
                 {
                     HideMenu();
                 }, PopupEffect.Elastic, PopupEffect.Elastic);
