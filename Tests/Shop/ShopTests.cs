@@ -33,8 +33,9 @@ namespace JalnoVik.Tests.Shop
                 Assert.Equal(1, ServerPlayer("Team Ann").Achievement("DailyLogin"));
             }
 
+            // Opened again the same day, the calendar claims nothing more and shows no error.
             Play("tap CloseButton DailyLoginButtonEvent", "tap DailyLoginButton HeaderButtonEvent");
-            Assert.Contains("popupTextMessage: Daily login reward already claimed today", Shown);
+            Assert.DoesNotContain("popupTextMessage:", Shown);
         }
 
         [Fact]

@@ -19,6 +19,8 @@ namespace JalnoVik.UI.MainMenu.DailyLogin
 
 		private int todaysDate = -1;
 
+		private bool claimPending;
+
 		/// <summary>
 		/// Cached on first read and kept for this object's lifetime, so the day index stays the
 		/// same even if the clock passes midnight.
@@ -61,9 +63,13 @@ namespace JalnoVik.UI.MainMenu.DailyLogin
 
 			dailyLoginMenuUIController.ShowMenu(this.attendanceData);
 
-			var request = new BsonDocument();
+			if (!this.claimPending && (this.attendanceData == null || this.attendanceData[this.TodaysDate - 1] != 1))
+			{
+				this.claimPending = true;
+				var request = new BsonDocument();
 
-            HttpNetwork.Post(ServerUrls.GetUrl("/api/daily-login/claim"), request, this.ClaimRequestCallback);
+	            HttpNetwork.Post(ServerUrls.GetUrl("/api/daily-login/claim"), request, this.ClaimRequestCallback);
+			}
         }
 
 		public void SetAttendance(int attendanceCode, Action requestDailyLoginCallback)
@@ -125,13 +131,14 @@ namespace JalnoVik.UI.MainMenu.DailyLogin
 			if (AcceptInput)
 			{
 				// attendanceData must already be filled by SetAttendance, or this index throws.
-				if(this.attendanceData[this.TodaysDate - 1] != 1)
+				if(!this.claimPending && this.attendanceData[this.TodaysDate - 1] != 1)
 				{
                     // Hide the box before posting so it cannot send a second claim while the first
                     // is pending.
                     buttonObject.gameObject.SetActive(false);
 
 
+					this.claimPending = true;
 					var request = new BsonDocument();
                     HttpNetwork.Post(ServerUrls.GetUrl("/api/daily-login/claim"), request, this.ClaimRequestCallback);
 				}
@@ -140,6 +147,7 @@ namespace JalnoVik.UI.MainMenu.DailyLogin
 
 		private void ClaimRequestCallback(BsonDocument data)
 		{
+			this.claimPending = false;
             if (data[StringValues.Components.kResult].AsBoolean)
             {
                 var DailyLoginReward = new DailyRewardDetails();
