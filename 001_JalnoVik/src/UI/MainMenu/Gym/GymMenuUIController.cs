@@ -582,6 +582,9 @@ namespace JalnoVik.UI.MainMenu.Gym
             {
                 currGymMenu = "SportSelect";
                 SetCurrentMenu(true);
+
+                characterController.gameObject.SetActive(true);
+                characterController.PlayAnimation("CommonIdleStandard");
             }
             else if (currGymMenu == "EquipmentSelect")
             {
