@@ -86,8 +86,11 @@ namespace JalnoVik.UI.MainMenu.News
 			}
 
 			newsTabGroup.SetTabList(newsTabList);
-			// Selects the first news item; an empty array throws here.
-			SetNewsTab(newsArray[0]["ID"].AsString);
+			// Selects the first news item when there is one.
+			if(newsArray.Count > 0)
+			{
+				SetNewsTab(newsArray[0]["ID"].AsString);
+			}
 		}
 
 		public void SetNewsTab(string newsID)
