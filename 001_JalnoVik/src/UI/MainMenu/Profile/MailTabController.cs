@@ -312,9 +312,12 @@ namespace JalnoVik.UI.MainMenu.Profile
             }
             // This runs on every path, after the popup is set up.
             Messenger.Broadcast("HideLoadingEvent");
-            // The scroll view is deactivated again after the popup is shown; the popup callbacks
+            // The scroll view is deactivated again after a popup is shown; the popup callbacks
             // reactivate it once dismissed.
-            mailBoxScrollView.DeactivateObject();
+            if (data["Result"].AsBoolean || data.Contains("ErrorMessage"))
+            {
+                mailBoxScrollView.DeactivateObject();
+            }
         }
     }
 }
