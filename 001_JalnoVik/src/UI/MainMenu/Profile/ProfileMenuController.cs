@@ -16,6 +16,7 @@ namespace JalnoVik.UI.MainMenu.Profile
     public class ProfileMenuController : BaseMenuController
     {
         private ProfileMenuUIController profileMenuUIController;
+        private bool avatarSavePending;
 
 
         #region OVERRIDE_METHOD
@@ -118,7 +119,7 @@ namespace JalnoVik.UI.MainMenu.Profile
             // IsDataChanged copies the edited outfit into PlayerData when it differs, so the save
             // below sends the new values. The menu hides only after the server callback reports
             // success.
-            if (profileMenuUIController.IsDataChanged())
+            if (profileMenuUIController.IsDataChanged() || avatarSavePending)
             {
                 UpdateAvatarData();
             }
@@ -130,6 +131,7 @@ namespace JalnoVik.UI.MainMenu.Profile
 
         private void UpdateAvatarData()
         {
+            avatarSavePending = true;
             Messenger.Broadcast<string>("ShowLoadingEvent", "Saving data");
             BsonDocument data = new BsonDocument();
             data["Head"] = PlayerData.PlayerAvatar.HeadAvatar;
@@ -148,6 +150,7 @@ namespace JalnoVik.UI.MainMenu.Profile
             // is dismissed. PlayerData already holds the edited outfit at that point.
             if (data["Result"].AsBoolean)
             {
+                avatarSavePending = false;
                 profileMenuUIController.HideMenu();
             }
             else
