@@ -63,6 +63,13 @@ namespace JalnoVik.UI.MainMenu.Profile
                     // again without being rejected by the active check.
                     DeactivatePopup();
 
+                    // Callbacks are cleared before use so a stale PopupDetail cannot fire them
+                    // again, while a callback that reopens this popup keeps its new ones.
+                    var successCallback = popupDetail.successCallback;
+                    var cancelCallback = popupDetail.cancelCallback;
+                    popupDetail.successCallback = null;
+                    popupDetail.cancelCallback = null;
+
                     if (buttonObject == successButton)
                     {
                         if (isSuccessEffect)
@@ -74,9 +81,9 @@ namespace JalnoVik.UI.MainMenu.Profile
                             gameObject.SetActive(false);
                         }
 
-                        if (popupDetail.successCallback != null)
+                        if (successCallback != null)
                         {
-                            popupDetail.successCallback();
+                            successCallback();
                         }
                     }
                     else
@@ -90,15 +97,11 @@ namespace JalnoVik.UI.MainMenu.Profile
                             gameObject.SetActive(false);
                         }
 
-                        if (popupDetail.cancelCallback != null)
+                        if (cancelCallback != null)
                         {
-                            popupDetail.cancelCallback();
+                            cancelCallback();
                         }
                     }
-                    // Callbacks are cleared after one use so a stale PopupDetail cannot fire them
-                    // again.
-                    popupDetail.successCallback = null;
-                    popupDetail.cancelCallback = null;
                 }
             }
         }
