@@ -4,6 +4,7 @@ using GameServer;
 using JalnoVik.Data;
 using CyroNix.Utility;
 using JalnoVik.Game;
+using JalnoVik.UI.MainMenu.Store;
 using Xunit;
 
 namespace JalnoVik.Tests.Progress
@@ -167,6 +168,11 @@ namespace JalnoVik.Tests.Progress
                 "tap StoreButton HomeMenuButtonEvent",
                 "tap StoreCostumeButton StoreButtonEvent",
                 "tap HeadButton CostumeMenuButtonEvent",
+                "tap BodyButton CostumeMenuButtonEvent");
+            // The shorter list of bodies leaves no head of the longer list showing.
+            Assert.All(UnityEngine.Object.FindObjectsOfType<AvatarPartGoodsBox>().Where(box => box.goodsData != null && box.gameObject.activeInHierarchy),
+                box => Assert.Equal("Body", box.goodsData.avatarDetail.avatarType));
+            Play("tap HeadButton CostumeMenuButtonEvent",
                 "tap SpikyLook@HEA0002 AvatarPreviewButtonEvent AvatarPartButtonHandler",
                 "tap Spiky@HEA0002 AvatarBuyButtonEvent AvatarPartButtonHandler",
                 "tap successButton",

@@ -84,8 +84,8 @@ namespace JalnoVik.UI.MainMenu.Store
         }
 
         /// <summary>
-        /// The box pool only grows: missing boxes are created, but spare boxes from a longer
-        /// earlier list are neither hidden nor cleared, so they keep showing their old goods.
+        /// The box pool only grows: missing boxes are created, and spare boxes from a longer
+        /// earlier list are hidden.
         /// </summary>
         public void SetupStore(List<AvatarPartGoodsData> _avatarGoodsData)
         {
@@ -94,8 +94,12 @@ namespace JalnoVik.UI.MainMenu.Store
                 goodsBoxes.Add(instantiateGoodsBox);
             }
 
-            for (int i = 0; i < _avatarGoodsData.Count; i++) {
-                goodsBoxes[i].SetGoodsBox(_avatarGoodsData[i]);
+            for (int i = 0; i < goodsBoxes.Count; i++) {
+                bool isUsed = i < _avatarGoodsData.Count;
+                goodsBoxes[i].gameObject.SetActive(isUsed);
+                if (isUsed) {
+                    goodsBoxes[i].SetGoodsBox(_avatarGoodsData[i]);
+                }
             }
         }
 
