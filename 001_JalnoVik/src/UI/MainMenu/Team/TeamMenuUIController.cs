@@ -253,8 +253,11 @@ namespace JalnoVik.UI.MainMenu.Team
 
             // Reparenting makes the icon scroll with its unit box; the offset is in that box's
             // local space.
-            inTeamIcon.transform.parent = unitBoxList[inTeamIconIndex].transform;
-            inTeamIcon.transform.localPosition = new Vector3(-0.23f, 0.60f, 0f);
+            if (unitBoxList.Count > 0)
+            {
+                inTeamIcon.transform.parent = unitBoxList[inTeamIconIndex].transform;
+                inTeamIcon.transform.localPosition = new Vector3(-0.23f, 0.60f, 0f);
+            }
         }
 
         /// <summary>
