@@ -539,11 +539,20 @@ namespace JalnoVik.UI.MainMenu.Tournament
                     message = "Network Error, Please Try Again";
                 }
 
+                Messenger.Broadcast("HideLoadingEvent");
+
                 PopupDetail popupDetail = new PopupDetail();
 
-                // The popup has no close action, so input stays as it was and loading is not
-                // hidden on this path.
-                popupDetail.SetPopupDetail(message, null, null, PopupEffect.Elastic, PopupEffect.Elastic);
+                // Closing the popup ends the first load, so main menu input and the periodic
+                // refresh resume.
+                popupDetail.SetPopupDetail(message, null, delegate ()
+                {
+                    if (isShowingMenu)
+                    {
+                        isShowingMenu = false;
+                        Messenger.Broadcast<string>("MainMenuEvent", "ActivateMainMenuInput");
+                    }
+                }, PopupEffect.Elastic, PopupEffect.Elastic);
                 Messenger.Broadcast<PopupDetail>("ShowPopupEvent", popupDetail);
             }
         }
