@@ -246,12 +246,11 @@ namespace JalnoVik.UI.MainMenu.Tournament
 			{
 				joinTournamentButton.gameObject.SetActive (false);
 
-				// The play button stays up while any sport group, including hidden ones, is not
-				// cleared.
+				// The play button stays up while any shown sport group is not cleared.
 				bool sportFinished = true;
 				for(int i = 0; i < sportGroupList.Count; i++)
 				{
-					if(!sportGroupList[i].IsCleared)
+					if(sportGroupList[i].gameObject.activeSelf && !sportGroupList[i].IsCleared)
 					{
 						sportFinished = false;
 						break;
