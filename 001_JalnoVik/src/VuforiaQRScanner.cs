@@ -51,11 +51,12 @@ public class VuforiaQRScanner : MonoBehaviour
           if (data != null)
           {
             // The QR format check and the handoff to the scene script run on the main thread.
+            Result found = data;
             Loom.QueueOnMainThread(() =>
             {
-              if (data.BarcodeFormat == ZXing.BarcodeFormat.QR_CODE)
+              if (found.BarcodeFormat == ZXing.BarcodeFormat.QR_CODE)
               {
-                currQRCode = data.Text;
+                currQRCode = found.Text;
                 qrSceneScript.QRCodeFound(currQRCode);
               }
             });
