@@ -132,7 +132,7 @@ namespace CyroNix
                 MuteSFX = false;
             }
 
-            Version = float.Parse(Application.version);
+            Version = float.Parse(Application.version, System.Globalization.CultureInfo.InvariantCulture);
             yield return applicationConfigurationObject = Resources.Load("ApplicationConfiguration") as ApplicationConfigurationObject;
             yield return LoadApplicationDataInfo().StartQualetraCoroutine();
         }
