@@ -221,6 +221,11 @@ namespace CyroNix
                             downloadAssetBundle = false;
                         }
                     }
+                    else
+                    {
+                        File.Delete(assetBundleLocalPath + currentAssetBundleName + ".bundle");
+                        downloadAssetBundle = true;
+                    }
                 }
                 else
                 {
@@ -289,7 +294,7 @@ namespace CyroNix
         
         public AssetBundle GetAssetBundle(string assetBundleName)
         {
-            if (assetBundles.ContainsKey(assetBundleName.ToLower()))
+            if (assetBundles != null && assetBundles.ContainsKey(assetBundleName.ToLower()))
             {
                 return assetBundles[assetBundleName.ToLower()];
             }
