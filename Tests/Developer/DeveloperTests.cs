@@ -53,6 +53,15 @@ namespace JalnoVik.Tests.Developer
         }
 
         [Fact]
+        public void TcpLinkClosedByTheServerDisconnects()
+        {
+            NewPlayerInMainMenu("tina", "tina@mail.io", "Tcp Team");
+            server.Tcp.Dispose();
+            Play("wait 1");
+            Assert.Contains("popupTextMessage: Network Disconnected", Shown);
+        }
+
+        [Fact]
         public void ApplicationControllerLogsInWithTheTokenAndStartsItsGame()
         {
             NewPlayerInMainMenu("harn", "harn@mail.io", "Harness");

@@ -83,7 +83,8 @@ namespace CyroNix.Networking
 				break;
 				case "NetworkData":
 				Debug.Log("Data Received : " + networkData);
-				networkDataList.Add(networkData);
+				lock(networkDataList)
+					networkDataList.Add(networkData);
 				break;
 				case "NetworkError":
 				isError = true;
@@ -136,6 +137,7 @@ namespace CyroNix.Networking
 			{
 				if(isConnected)
 				{
+					lock(networkDataList)
 					if(networkDataList.Count > 0)
 					{
 						ExecuteClientData(networkDataList[0]);
@@ -180,6 +182,7 @@ namespace CyroNix.Networking
 		}
 		public void DisconnectTest()
 		{
+			lock(networkDataList)
 			if(networkDataList.Count > 0)
 			{
 				ExecuteClientData(networkDataList[0]);
@@ -352,6 +355,10 @@ namespace CyroNix.Networking
 					// Reading is re-armed only when bytes arrived. A read of zero bytes means the
 					// peer closed, and receiving stops.
 					receiveSocket.BeginReceive(buffer,0,bufferSize,0,new AsyncCallback(ReceiveData),receiveSocket);
+				}
+				else
+				{
+					networkCallback("NetworkDisconnected","");
 				}
 			}
 			catch(Exception e)
