@@ -103,6 +103,20 @@ namespace JalnoVik.Tests.Start
             Assert.True(IsLoaded("MainMenuScene"));
             Assert.Equal("Facebookers", PlayerData.Username);
             Assert.Equal("Facebook", PlayerPrefs.GetString("LoginMethod"));
+
+            // A cancelled Facebook sign-in at the next start ends in an error, not in a wait.
+            Environment.SetEnvironmentVariable("FB_CANCEL", "1");
+            try
+            {
+                Restart(dataPath);
+                Play("tap InstructionBox LoadingButtonEvent");
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("FB_CANCEL", null);
+            }
+            Assert.Contains("popupTextMessage: Login Error", Shown);
+            Assert.Equal(string.Empty, PlayerPrefs.GetString("LoginMethod"));
         }
 
         [Fact]

@@ -100,6 +100,7 @@ namespace CyroNix.SocialMedia
 			else if(loginResult.Cancelled)
 			{
 				Debug.Log("");
+				callback(ApplicationErrorCode.InvalidMethod,new BsonDocument());
 			}
 		}
 		/// <summary>
