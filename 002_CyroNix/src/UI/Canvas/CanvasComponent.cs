@@ -275,7 +275,7 @@ namespace CyroNix.UI.Canvas
             UpdatePosition();
             UpdateSize();
             UpdateSpriteOrderIncursive();
-            lastPosition = transform.position;
+            lastPosition = transform.localPosition;
         }
 
         private void DisableCanvasComponent()
