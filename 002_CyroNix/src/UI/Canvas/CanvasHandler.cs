@@ -15,9 +15,14 @@ namespace CyroNix.UI.Canvas
         private CameraHandler cameraManager;
         private float distance;
 
+        private void OnEnable()
+        {
+            Reset();
+        }
+
         private void Reset()
         {
-            // References are set only on Reset; without them Update does nothing.
+            // References are set on Reset and OnEnable; without them Update does nothing.
             camera = GetComponentInParent<Camera>();
             cameraManager = GetComponentInParent<CameraHandler>();
         }
