@@ -79,7 +79,7 @@ namespace CyroNix.UI.Canvas
             Vector2 minSize;
             if (minimumSizeReference != null)
             {
-                minSize = minimumSizeReference.size;
+                minSize = minimumSizeReference.size / minimumSizeReference.DPI;
             }
             else
             {
@@ -149,7 +149,7 @@ namespace CyroNix.UI.Canvas
             int objIndex = index;
             if (minimumSizeReference != null)
             {
-                minSize = minimumSizeReference.size;
+                minSize = minimumSizeReference.size / minimumSizeReference.DPI;
             }
             else
             {
