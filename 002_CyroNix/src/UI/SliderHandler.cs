@@ -95,9 +95,10 @@ namespace CyroNix.UI
                 Vector3 newHandlePosition = uiCamera.ScreenToWorldPoint(currDeltaPos);
                 newHandlePosition = sliderHandlerCanvas.transform.InverseTransformPoint(newHandlePosition);
 
-                // X is taken from the pointer first, then restored if horizontal sliding is off. Y
-                // is never set from the pointer.
+                // X and Y are taken from the pointer first, then each is restored if sliding on
+                // its axis is off.
                 targetPosition.x = newHandlePosition.x;
+                targetPosition.y = newHandlePosition.y;
                 if (horizontalSlide == false)
                 {
                     targetPosition.x = handlePosition.x;
