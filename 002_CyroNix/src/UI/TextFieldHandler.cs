@@ -59,13 +59,13 @@ namespace CyroNix.UI
                 if (isPassword)
                 {
                     // The fifth argument opens the keyboard in secure (masked) mode.
-                    keyboard = TouchScreenKeyboard.Open(textField.text, TouchScreenKeyboardType.Default, false, false, true);
+                    keyboard = TouchScreenKeyboard.Open(currentText, TouchScreenKeyboardType.Default, false, false, true);
                 }
                 else
                 {
                     keyboard = TouchScreenKeyboard.Open(textField.text, TouchScreenKeyboardType.Default);
                 }
-                keyboard.text = textField.text;
+                keyboard.text = isPassword ? currentText : textField.text;
             }
         }
 
@@ -75,11 +75,13 @@ namespace CyroNix.UI
             base.Update();
             if (isInputActive)
             {
-                // Mirrors the keyboard text live. Length is capped only when input is done, so the
-                // field can briefly show more than maxChar.
-                textField.text = keyboard.text;
+                // Mirrors the keyboard text live, masked for passwords. Length is capped only when
+                // input is done, so the field can briefly show more than maxChar.
+                string typed = keyboard.text;
+                textField.text = isPassword ? new string('*', typed.Length) : typed;
                 if (keyboard.done)
                 {
+                    textField.text = typed;
                     if (textField.text.Length > maxChar)
                     {
                         textField.text = textField.text.Substring(0, maxChar);
