@@ -113,6 +113,8 @@ namespace JalnoVik.Tests.Shop
         public void SettingsStoreVolumeAndTutorialLinkFacebookAndLogOut()
         {
             NewPlayerInMainMenu("annie", "ann@mail.io", "Team Ann");
+            // No volume saved yet: the music plays at full volume.
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), source => source.isPlaying && source.volume == 1f);
             Play("tap CloseButton DailyLoginButtonEvent",
                 "tap SettingButton HeaderButtonEvent",
                 "tap TutorialButton SettingsTutorialButtonEvent checkbox");

@@ -47,8 +47,8 @@ namespace JalnoVik.UI.Loading
 			if(errorCode == ApplicationErrorCode.None)
 			{
 				AudioManager.InitializeAudioManager();
-				AudioManager.SetBGMVolume(PlayerPrefs.GetFloat("BGMVolume"));
-				AudioManager.SetSFXVolume(PlayerPrefs.GetFloat("SFXVolume"));
+				AudioManager.SetBGMVolume(PlayerPrefs.GetFloat("BGMVolume", 1f));
+				AudioManager.SetSFXVolume(PlayerPrefs.GetFloat("SFXVolume", 1f));
 				isLoadingData = true;
 				loadingSceneUIManager.UpdateLoadingText("Connecting to server");
 				StaticDataLoader.LoadData(StaticDataLoaderCallback);
