@@ -171,12 +171,12 @@ public class BoatController : MonoBehaviour
 		if (twisterLeft)
 		{
 			transform.Translate(Vector3.left * Time.deltaTime * wavePower);
-			boatSpeed -= Time.deltaTime;
+			boatSpeed = Mathf.Max(0f, boatSpeed - Time.deltaTime);
 		}
 		if (twisterRight)
 		{
 			transform.Translate(Vector3.right * Time.deltaTime * wavePower);
-			boatSpeed -= Time.deltaTime;
+			boatSpeed = Mathf.Max(0f, boatSpeed - Time.deltaTime);
 		}
 	}
 
