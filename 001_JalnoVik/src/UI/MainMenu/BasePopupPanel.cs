@@ -87,13 +87,14 @@ namespace JalnoVik.UI.MainMenu
 	    {
 		    if(isPopupActive)
 		    {
-			    // Closing from code runs the success callback, never the cancel one, then clears
-			    // both so they can't fire twice.
+			    // Closing from code runs the success callback, never the cancel one, after clearing
+			    // both so they can't fire twice; a callback that reopens this popup keeps its new ones.
 			    DeactivatePopup();
 			    gameObject.SetActive(false);
-			    if(popupDetail.successCallback != null) popupDetail.successCallback();
+			    System.Action successCallback = popupDetail.successCallback;
 			    popupDetail.successCallback = null;
 			    popupDetail.cancelCallback = null;
+			    if(successCallback != null) successCallback();
 		    }
 	    }
 
@@ -106,22 +107,25 @@ namespace JalnoVik.UI.MainMenu
 				    // Deactivated before the hide effect starts, so a second click during the
 				    // animation is dropped.
 				    DeactivatePopup();
+				    // Cleared before use so a reused PopupDetail can't fire an old callback on a later
+				    // click, while a callback that reopens this popup keeps its new ones.
+				    System.Action successCallback = popupDetail.successCallback;
+				    System.Action cancelCallback = popupDetail.cancelCallback;
+				    popupDetail.successCallback = null;
+				    popupDetail.cancelCallback = null;
 				    if(buttonObject == successButton)
 				    {
 					    if(isSuccessEffect) DoHideEffect(()=> gameObject.SetActive(false));
 					    else gameObject.SetActive(false);
 					    // The callback runs right away, not after the hide animation ends.
-					    if(popupDetail.successCallback != null) popupDetail.successCallback();
+					    if(successCallback != null) successCallback();
 				    }
 				    else
 				    {
 					    if(isCancelEffect) DoHideEffect(()=> gameObject.SetActive(false));
 					    else gameObject.SetActive(false);
-					    if(popupDetail.cancelCallback != null) popupDetail.cancelCallback();
+					    if(cancelCallback != null) cancelCallback();
 				    }
-				    // Cleared so a reused PopupDetail can't fire an old callback on a later click.
-				    popupDetail.successCallback = null;
-				    popupDetail.cancelCallback = null;
 			    }
 		    }
 	    }

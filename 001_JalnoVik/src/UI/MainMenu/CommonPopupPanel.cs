@@ -42,11 +42,16 @@ namespace JalnoVik.UI.MainMenu
 				if(buttonObject == successButton || buttonObject == cancelButton || buttonObject == exitButton)
 				{
 					DeactivatePopup();
+					// Cleared before use, so a callback that reopens this popup keeps its new ones.
+					System.Action successCallback = popupDetail.successCallback;
+					System.Action cancelCallback = popupDetail.cancelCallback;
+					popupDetail.successCallback = null;
+					popupDetail.cancelCallback = null;
 					if(buttonObject == successButton)
 					{
 						if(isSuccessEffect) DoHideEffect(()=> gameObject.SetActive(false));
 						else gameObject.SetActive(false);
-						if(popupDetail.successCallback != null) popupDetail.successCallback();
+						if(successCallback != null) successCallback();
 					}
 					else
 					{
@@ -54,10 +59,8 @@ namespace JalnoVik.UI.MainMenu
 						// effect for both.
 						if(isCancelEffect || isExitEffect) DoHideEffect(()=> gameObject.SetActive(false));
 						else gameObject.SetActive(false);
-						if(popupDetail.cancelCallback != null) popupDetail.cancelCallback();
+						if(cancelCallback != null) cancelCallback();
 					}
-					popupDetail.successCallback = null;
-					popupDetail.cancelCallback = null;
 				}
 			}
 		}
