@@ -129,8 +129,8 @@ namespace JalnoVik.Competition.Trampoline
             InitializePlayer();
             AudioManager.PlayBGM("Archer", true);
 
-            var tmpPlayerAttr = PlayerData.GetEquippedUnit((int)Sport.Trampoline);
-            UnitData tmpPlayerUnitData = PlayerData.GetUnit(tmpPlayerAttr, (int)Sport.Trampoline);
+            var tmpPlayerUnitID = PlayerData.GetEquippedUnit((int)Sport.Trampoline);
+            UnitData tmpPlayerUnitData = PlayerData.GetUnit(tmpPlayerUnitID, (int)Sport.Trampoline);
             attributeAcrobatic = tmpPlayerUnitData.CalculatedUnitStatus((int)Status.Acrobatic);
             attributeJumpingPower = tmpPlayerUnitData.CalculatedUnitStatus((int)Status.JumpingPower);
             attributeRotateSkill = tmpPlayerUnitData.CalculatedUnitStatus((int)Status.RotateSkill);

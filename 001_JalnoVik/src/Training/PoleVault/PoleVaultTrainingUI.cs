@@ -40,13 +40,12 @@ namespace JalnoVik.Training.PoleVault
         /// <summary>
         /// Set the ratio ahead of the jump interface
         /// </summary>
-        /// <param name="hitBoxPosX">Vault Box Which The Player Jump At.</param>
+        /// <param name="hitBoxPosY">Vault Box Which The Player Jump At.</param>
         /// <param name="hitBoxSize">Range Amount Between Mix And Max Power Of The Jump.</param>
-        public void SetJumpInterface(float hitBoxPosX, float hitBoxSize)
+        public void SetJumpInterface(float hitBoxPosY, float hitBoxSize)
         {
-            // Despite the parameter name, the value sets the local Y, so the window sits at the
-            // needed power along the same axis the bar moves on.
-            this.hitBox.transform.localPosition = new Vector2(0f, hitBoxPosX);
+            // The window sits at the needed power along the same axis the bar moves on.
+            this.hitBox.transform.localPosition = new Vector2(0f, hitBoxPosY);
             // The height is twice the tolerance times 1.05, so the drawn window is a little wider
             // than the range that is actually accepted.
             this.hitBoxSprite.size = new Vector2(0.52f, hitBoxSize * 2.1f);

@@ -11,7 +11,7 @@ namespace JalnoVik.Training.Soccer
         private int area;
         private int direction;
         private float t;
-        private float y;
+        private float currentX;
         private float posX;
 
         bool stop;
@@ -43,11 +43,11 @@ namespace JalnoVik.Training.Soccer
                 // Each curve is zero at t = 0 and returns to posX at about t = 1.42 + area*0.04
                 // (or 1.58 - area*0.04), e.g. 1.50 for the middle lane either way.
                 if (direction == -1)
-                    y = posX + (-9f) * t * (t - 1.42f - (area * 0.04f));
+                    currentX = posX + (-9f) * t * (t - 1.42f - (area * 0.04f));
                 else
-                    y = posX + (9f) * t * (t - 1.58f + (area * 0.04f));
+                    currentX = posX + (9f) * t * (t - 1.58f + (area * 0.04f));
 
-                transform.position = new Vector3(y, transform.position.y, transform.position.z);
+                transform.position = new Vector3(currentX, transform.position.y, transform.position.z);
             }
         }
 

@@ -11,7 +11,7 @@ namespace JalnoVik.Training.Soccer
         private int area;
         private int direction;
         private float t;
-        private float y;
+        private float currentX;
         private float posX;
 
         bool stop;
@@ -34,10 +34,10 @@ namespace JalnoVik.Training.Soccer
                 // At 6.75 radians per second one full swing lasts about 0.93 seconds.
                 t += Time.deltaTime * 6.75f;
 
-                y = posX + Mathf.Sin(t * direction);
+                currentX = posX + Mathf.Sin(t * direction);
 
 
-                transform.position = new Vector3(y, transform.position.y, transform.position.z);
+                transform.position = new Vector3(currentX, transform.position.y, transform.position.z);
             }
         }
 

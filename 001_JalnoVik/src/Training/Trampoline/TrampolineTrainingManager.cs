@@ -51,7 +51,7 @@ namespace JalnoVik.Training.Trampoline
         private float limitedZ;
         private float overDirection;
         private float power;
-        private float x;
+        private float powerDecayTime;
 
 		private float scoreMultiplier
 		{
@@ -158,14 +158,14 @@ namespace JalnoVik.Training.Trampoline
 
 				if (power > 0)
 				{
-                    x += Time.deltaTime;
-                    // Falls from 1 to 0 at x = 2 seconds, then resets. It only runs while power is
-                    // positive, and power never becomes positive here.
-                    power = (-0.25f * (x * x)) + 1;
+                    powerDecayTime += Time.deltaTime;
+                    // Falls from 1 to 0 once powerDecayTime hits 2 s, then resets. It only runs
+                    // while power is positive, and power never becomes positive here.
+                    power = (-0.25f * (powerDecayTime * powerDecayTime)) + 1;
 					if (power < 0)
 					{
                         power = 0;
-                        x = 0;
+                        powerDecayTime = 0;
 					}
 				}
 

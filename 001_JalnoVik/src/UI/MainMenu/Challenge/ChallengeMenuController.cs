@@ -26,7 +26,7 @@ namespace JalnoVik.UI.MainMenu.Challenge
         /// <summary>
         /// Used as the SportID in a challenge until the player picks a sport.
         /// </summary>
-        private int currSelectedSportChallengeIndex = 10;
+        private int currSelectedSportChallengeID = 10;
         
         // 0: Friends, 1: Requests, 2: Add
         private int currActiveTab;
@@ -700,8 +700,7 @@ namespace JalnoVik.UI.MainMenu.Challenge
         {
             if (AcceptInput)
             {                
-                // Stores the sport's ID, not its position in the list, despite the field name.
-                currSelectedSportChallengeIndex = sportGroup.SportID;
+                currSelectedSportChallengeID = sportGroup.SportID;
                 challengeMenuUIController.SetSelectedSport(buttonObject.gameObject);
             }
         }
@@ -716,7 +715,7 @@ namespace JalnoVik.UI.MainMenu.Challenge
                 // The target comes from the UI controller's selection, not currentSelectedFriend,
                 // which is only set by the profile popup.
                 challengeFriendRequestData["TargetID"] = challengeMenuUIController.currSelectedFriendID;
-                challengeFriendRequestData["SportID"] = currSelectedSportChallengeIndex;
+                challengeFriendRequestData["SportID"] = currSelectedSportChallengeID;
                 HttpNetwork.Post(ServerUrls.GetUrl("/api/challenge/send"), challengeFriendRequestData, ChallengeFriendRequestCallback);
 
                 // Block main menu input
@@ -740,7 +739,7 @@ namespace JalnoVik.UI.MainMenu.Challenge
                 // Broadcast challenge data
                 BsonDocument challengeData = new BsonDocument();
                 challengeData["ChallengeID"] = data["ChallengeID"].AsInt32;
-                challengeData["SportID"] = currSelectedSportChallengeIndex;
+                challengeData["SportID"] = currSelectedSportChallengeID;
                 // Looked up from local friend data by the same target ID sent in the request.
                 challengeData["ChallengerName"] = PlayerData.GetFriendData(challengeMenuUIController.currSelectedFriendID).Username;
                 // Hands the new challenge to other listeners along with the selected sport.
