@@ -127,9 +127,9 @@ namespace JalnoVik.Competition.Badminton
             gameTime = 120f;
             player.Initialize();
             enemy.Initialize();
-            // 20 is passed both to find the equipped unit and to read it; stats 0, 1 and 2 map to
+            // The same sport ID finds the equipped unit and reads it; stats 0, 1 and 2 map to
             // footwork, smash and swing skill.
-            UnitData data = PlayerData.GetUnit(PlayerData.GetEquippedUnit(20), 20);
+            UnitData data = PlayerData.GetUnit(PlayerData.GetEquippedUnit((int)Sport.Badminton), (int)Sport.Badminton);
             attributeFootwork = data.CalculatedUnitStatus(0);
             attributeSmash = data.CalculatedUnitStatus(1);
             attributeSwingSkill = data.CalculatedUnitStatus(2);

@@ -153,7 +153,7 @@ namespace JalnoVik.Competition.PencakSilat
 
             healthBarParent.SetActive(true);
 
-            UnitData playerData = PlayerData.GetUnit(PlayerData.GetEquippedUnit(40), 40);
+            UnitData playerData = PlayerData.GetUnit(PlayerData.GetEquippedUnit((int)Sport.PencakSilat), (int)Sport.PencakSilat);
 
             //  Get attribute
             attributeEndurance = playerData.CalculatedUnitStatus(0);
@@ -167,7 +167,7 @@ namespace JalnoVik.Competition.PencakSilat
 
             //  Spawn player character.
             character = Instantiate(CharacterFactory.GetCharacter(playerData.Gender).GetComponent<CharacterController>());
-            character.InitializeCharacter(PlayerData.GetEquippedUnit(40), -1);
+            character.InitializeCharacter(PlayerData.GetEquippedUnit((int)Sport.PencakSilat), -1);
 
             // Only this tournament ID gets the avatar override.
             if(PlayerData.CurrentTournament.tournamentID == "TUR401")

@@ -66,7 +66,7 @@ namespace JalnoVik.Competition.PoleVault
 		/// </summary>
 		public override void InitializeGame ()
 		{
-			UnitData data = PlayerData.GetUnit(PlayerData.GetEquippedUnit(50), 50);
+			UnitData data = PlayerData.GetUnit(PlayerData.GetEquippedUnit((int)Sport.PoleVault), (int)Sport.PoleVault);
 			if (!isTestingAttributes)
 			{
 				attributeSprintSpeed = data.CalculatedUnitStatus(0);

@@ -85,7 +85,7 @@ namespace JalnoVik.Competition.SynchronizedSwimming
             autoAmount = 0;
             round = 0;
 
-            UnitData selectedUnit = PlayerData.GetUnit(PlayerData.GetEquippedUnit(70), 70);
+            UnitData selectedUnit = PlayerData.GetUnit(PlayerData.GetEquippedUnit((int)Sport.SynchronizeSwimming), (int)Sport.SynchronizeSwimming);
 
             attributeConcentration = selectedUnit.CalculatedUnitStatus(0);
             attributeLungCapacity = selectedUnit.CalculatedUnitStatus(1);

@@ -26,7 +26,7 @@ namespace JalnoVik.UI.MainMenu.Challenge
         /// <summary>
         /// Used as the SportID in a challenge until the player picks a sport.
         /// </summary>
-        private int currSelectedSportChallengeID = 10;
+        private int currSelectedSportChallengeID = (int)Sport.Archery;
         
         // 0: Friends, 1: Requests, 2: Add
         private int currActiveTab;
