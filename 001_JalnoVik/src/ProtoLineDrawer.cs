@@ -47,7 +47,7 @@ public class ProtoLineDrawer : MonoBehaviour {
             {
                 pointsList.Add(mousePos);
                 line.SetVertexCount(pointsList.Count);
-                line.SetPosition(pointsList.Count - 1, (Vector3)pointsList[pointsList.Count - 1]);
+                line.SetPosition(pointsList.Count - 1, pointsList[pointsList.Count - 1]);
             }
         }
     }

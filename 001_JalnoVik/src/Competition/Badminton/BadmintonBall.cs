@@ -90,7 +90,7 @@ namespace JalnoVik.Competition.Badminton
                     return hitEffectList[i];
                 }
             }
-            ParticleSystem effect = Instantiate(hitEffect, hitEffectParent.transform) as ParticleSystem;
+            ParticleSystem effect = Instantiate(hitEffect, hitEffectParent.transform);
             hitEffectList.Add(effect);
             return effect;
         }

@@ -81,7 +81,7 @@ namespace JalnoVik.Training.Archery
 				AudioManager.PlaySFX("ArcheryBowReleased");
 				// Maps the touch position to a point 20 units ahead: screen centre is (0,0), the
 				// horizontal span covers -31 to 31 and the vertical span covers -17.5 to 17.5.
-				arrowFacingTarget = new Vector3((((TouchableObject)eventObject).currPos.x / Screen.width - 0.5f) * 62.0f, ((((TouchableObject)eventObject).currPos.y/ Screen.height) - 0.5f) * 35.0f, 20.0f);
+				arrowFacingTarget = new Vector3((eventObject.currPos.x / Screen.width - 0.5f) * 62.0f, ((eventObject.currPos.y/ Screen.height) - 0.5f) * 35.0f, 20.0f);
 				// The 0.3 second cooldown limits the player to about three shots per second.
 				cooldown = 0.3f;
 				ShootArrow(Instantiate(arrow, new Vector3(0, -1f, -10), Quaternion.identity));

@@ -59,7 +59,7 @@ namespace JalnoVik.Training.Rowing
             // units, e.g. from 1944 down to 1354.
             for (int j = 0; j < length; j++)
             {
-                go = (GameObject)Instantiate(arenaPrefabs[gameObjectIndex]);
+                go = Instantiate(arenaPrefabs[gameObjectIndex]);
                 go.transform.position = new Vector3(-80, 0, currentZPosition);
                 go.transform.rotation = Quaternion.identity;
                 go.transform.parent = transform;

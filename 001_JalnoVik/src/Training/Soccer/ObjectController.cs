@@ -70,7 +70,7 @@ namespace JalnoVik.Training.Soccer
 
         public void GenerateEffect()
         {
-            GameObject contactEffectClone = Instantiate(contactEffect, transform.position, Quaternion.identity) as GameObject;
+            GameObject contactEffectClone = Instantiate(contactEffect, transform.position, Quaternion.identity);
             // The effect shares the object's parent rather than the object, so it outlives the
             // object when the object is destroyed.
             contactEffectClone.transform.parent = transform.parent;

@@ -209,7 +209,7 @@ namespace JalnoVik.UI.MainMenu.Challenge
 					// list only hides the tail.
 					while (friendGroupList.Count < playerCount)
 					{
-						FriendGroup friendGroup = Instantiate(friendGroupPrefab, friendGroupParent.transform) as FriendGroup;
+						FriendGroup friendGroup = Instantiate(friendGroupPrefab, friendGroupParent.transform);
 
 						friendGroupList.Add(friendGroup);
 					}
@@ -250,7 +250,7 @@ namespace JalnoVik.UI.MainMenu.Challenge
 
 				while (friendRequestGroupList.Count < playerCount)
 				{
-					FriendGroup friendGroup = Instantiate(friendRequestGroupPrefab, friendRequestGroupParent.transform) as FriendGroup;
+					FriendGroup friendGroup = Instantiate(friendRequestGroupPrefab, friendRequestGroupParent.transform);
 
 					friendRequestGroupList.Add(friendGroup);
 				}
@@ -284,7 +284,7 @@ namespace JalnoVik.UI.MainMenu.Challenge
 
 				while (addFriendGroupList.Count < playerCount)
 				{
-					FriendGroup friendGroup = Instantiate(addFriendGroupPrefab, addFriendGroupParent.transform) as FriendGroup;
+					FriendGroup friendGroup = Instantiate(addFriendGroupPrefab, addFriendGroupParent.transform);
 
 					addFriendGroupList.Add(friendGroup);
 				}
@@ -358,7 +358,7 @@ namespace JalnoVik.UI.MainMenu.Challenge
 
 			while (sportGroupList.Count < sportList.Count)
 			{
-				SportGroup sportGroup = Instantiate(sportGroupPrefab, sportGroupParent.transform) as SportGroup;
+				SportGroup sportGroup = Instantiate(sportGroupPrefab, sportGroupParent.transform);
 
 				sportGroupList.Add(sportGroup);
 			}

@@ -56,7 +56,7 @@ namespace JalnoVik.UI.MainMenu.News
 				else
 				{
 					newsTabObject = newsTabGroup.TabList[i];
-					newsBannerObject = newsTabGroup.TabList[i].TabObject.GetComponent<SpriteRenderer>() as SpriteRenderer;
+					newsBannerObject = newsTabGroup.TabList[i].TabObject.GetComponent<SpriteRenderer>();
 				}
 
 				newsTabObject.SetTabSprite(

@@ -452,7 +452,7 @@ namespace JalnoVik.UI.MainMenu.Team
             // Retirement value grows with level and rank. For example, a rank E unit at level 1
             // gives 5 × 1 + 20 = 25, and at level 10 it gives 5 × 10^1.205 + 20 ≈ 100.2. A rank
             // outside the switch keeps a = 1 and b = 0, so it gives 5 × Level.
-            cost = (5 * Math.Pow((double)unitData.Level, a) + b);
+            cost = (5 * Math.Pow(unitData.Level, a) + b);
 
             // Each cost band splits a share of the cost across book sizes and floors each share.
             // For example, a cost of 25 gives 2 small books; a cost of 100.2 falls in the 100–500
