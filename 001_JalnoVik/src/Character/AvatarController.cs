@@ -254,7 +254,7 @@ namespace JalnoVik.Character
                     GameObject tempSportPrefab2 = AssetBundleManager.RequestAsset<GameObject>("sportaccessories/rowing", "KayakPaddle");
                     // The kayak hangs on the avatar root and the paddle on the right hand. Only
                     // the paddle can be fetched through GetSportAccessories.
-                    GameObject tempSportGo = GameObject.Instantiate(tempSportPrefab, this.transform);
+                    GameObject.Instantiate(tempSportPrefab, this.transform);
                     GameObject tempSportGo2 = GameObject.Instantiate(tempSportPrefab2, rightHandDummy.transform);
                     rightHandAccessory = tempSportGo2;
                 }
@@ -280,7 +280,7 @@ namespace JalnoVik.Character
                 {
                     GameObject tempSportPrefab = AssetBundleManager.RequestAsset<GameObject>("sportaccessories/rowing", "Kayak");
                     GameObject tempSportPrefab2 = AssetBundleManager.RequestAsset<GameObject>("sportaccessories/rowing", "KayakPaddle");
-                    GameObject tempSportGo = GameObject.Instantiate(tempSportPrefab, this.transform);
+                    GameObject.Instantiate(tempSportPrefab, this.transform);
                     GameObject tempSportGo2 = GameObject.Instantiate(tempSportPrefab2, rightHandDummy.transform);
                     rightHandAccessory = tempSportGo2;
                 }

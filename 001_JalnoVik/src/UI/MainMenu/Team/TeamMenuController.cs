@@ -372,9 +372,6 @@ namespace JalnoVik.UI.MainMenu.Team
         {
             if (data["Result"].AsBoolean)
             {
-                string smallBookID = ItemData.GetExpBookID(currentUnit.SportID, BookSize.Small);
-                string mediumBookID = ItemData.GetExpBookID(currentUnit.SportID, BookSize.Medium);
-                string largeBookID = ItemData.GetExpBookID(currentUnit.SportID, BookSize.Large);
                 // Books, money and the retire call all read currentUnit's rank and level. They run
                 // before RetireUnit removes the unit.
                 List<int> givenBooksQuantity = CalculateRetireBook(currentUnit);
