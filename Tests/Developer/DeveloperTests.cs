@@ -11,7 +11,7 @@ using Xunit;
 namespace JalnoVik.Tests.Developer
 {
     /// <summary>
-    /// F8 (the TCP network manager) and G41 (developer scenes opened by name).
+    /// The TCP network manager and developer scenes opened by name.
     /// </summary>
     public class DeveloperTests : GameTest
     {

@@ -5,7 +5,7 @@ using Xunit;
 namespace JalnoVik.Tests.Framework
 {
     /// <summary>
-    /// F10: ExtendLeanTweenAlpha fades a text or a sprite over the tween's frames.
+    /// ExtendLeanTweenAlpha fades a text or a sprite over the tween's frames.
     /// </summary>
     public class LeanTweenExtensionTests : EngineTest
     {

@@ -9,7 +9,7 @@ using Xunit;
 namespace JalnoVik.Tests.Framework
 {
     /// <summary>
-    /// F9: touches from the input device reach the widgets through CanvasTouchHandler's raycast
+    /// Touches from the input device reach the widgets through CanvasTouchHandler's raycast
     /// and come out as Messenger events.
     /// </summary>
     public class TouchWidgetTests : EngineTest

@@ -9,9 +9,9 @@ using Xunit;
 namespace JalnoVik.Tests.Games
 {
     /// <summary>
-    /// G23-G24 Archery: each game plays to its end, shows its result, sends its score and goes
+    /// Archery: each game plays to its end, shows its result, sends its score and goes
     /// back to the menu. The competition is played as a conquest mission, whose medals the
-    /// mission tracker awards (G40).
+    /// mission tracker awards.
     /// </summary>
     public class ArcheryTests : MiniGameTest
     {

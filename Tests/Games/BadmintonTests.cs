@@ -4,7 +4,7 @@ using Xunit;
 namespace JalnoVik.Tests.Games
 {
     /// <summary>
-    /// G25-G26 Badminton: the training game plays its patterns to the end, and a conquest
+    /// Badminton: the training game plays its patterns to the end, and a conquest
     /// match is played to its end with swings; each shows its result, sends its score and goes
     /// back to the menu.
     /// </summary>

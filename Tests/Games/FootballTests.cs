@@ -6,7 +6,7 @@ using Xunit;
 namespace JalnoVik.Tests.Games
 {
     /// <summary>
-    /// G33-G34 Football: each game plays to its end, shows its result, sends its score and goes
+    /// Football: each game plays to its end, shows its result, sends its score and goes
     /// back to the menu.
     /// </summary>
     public class FootballTests : MiniGameTest

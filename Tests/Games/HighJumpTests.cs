@@ -5,7 +5,7 @@ using Xunit;
 namespace JalnoVik.Tests.Games
 {
     /// <summary>
-    /// G39 High jump, opened by name: the athlete runs, jumps and scores, and the scene restarts
+    /// High jump, opened by name: the athlete runs, jumps and scores, and the scene restarts
     /// itself.
     /// </summary>
     public class HighJumpTests : GameTest

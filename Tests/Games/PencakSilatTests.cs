@@ -5,7 +5,7 @@ using Xunit;
 namespace JalnoVik.Tests.Games
 {
     /// <summary>
-    /// G27-G28 Pencak Silat: the training's fight and a tournament match each play to their end,
+    /// Pencak Silat: the training's fight and a tournament match each play to their end,
     /// show their result, send their score and go back to the menu.
     /// </summary>
     public class PencakSilatTests : MiniGameTest

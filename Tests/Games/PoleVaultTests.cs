@@ -6,7 +6,7 @@ using Xunit;
 namespace JalnoVik.Tests.Games
 {
     /// <summary>
-    /// G29-G30 Pole Vault: each game plays to its end, shows its result, sends its score and goes
+    /// Pole Vault: each game plays to its end, shows its result, sends its score and goes
     /// back to the menu.
     /// </summary>
     public class PoleVaultTests : MiniGameTest

@@ -4,7 +4,7 @@ using Xunit;
 namespace JalnoVik.Tests.Games
 {
     /// <summary>
-    /// G31-G32 Rowing: each game plays to its end, shows its result, sends its score and goes
+    /// Rowing: each game plays to its end, shows its result, sends its score and goes
     /// back to the menu.
     /// </summary>
     public class RowingTests : MiniGameTest

@@ -9,7 +9,7 @@ using Xunit;
 namespace JalnoVik.Tests.Games
 {
     /// <summary>
-    /// G35-G36 Synchronized Swimming: each game plays to its end, shows its result, sends its
+    /// Synchronized Swimming: each game plays to its end, shows its result, sends its
     /// score and goes back to the menu.
     /// </summary>
     public class SyncSwimmingTests : MiniGameTest

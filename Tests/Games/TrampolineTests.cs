@@ -6,7 +6,7 @@ using Xunit;
 namespace JalnoVik.Tests.Games
 {
     /// <summary>
-    /// G37-G38 Trampoline: each game plays to its end, shows its result, sends its score and goes
+    /// Trampoline: each game plays to its end, shows its result, sends its score and goes
     /// back to the menu; the competition's tricks are strokes drawn with the mouse.
     /// </summary>
     public class TrampolineTests : MiniGameTest

@@ -11,7 +11,7 @@ using CharacterController = JalnoVik.Character.CharacterController;
 namespace JalnoVik.Tests.MainMenu
 {
     /// <summary>
-    /// G6: the main menu shell, from a fresh login to the disconnect that ends it.
+    /// The main menu shell, from a fresh login to the disconnect that ends it.
     /// </summary>
     public class MainMenuTests : GameTest
     {

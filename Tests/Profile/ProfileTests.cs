@@ -8,7 +8,7 @@ using MailAttachment = GameServer.MailAttachment;
 namespace JalnoVik.Tests.Profile
 {
     /// <summary>
-    /// G8-G11, G17, G18: the profile (outfit, trophies, mail, inventory), the gym and the team.
+    /// The profile (outfit, trophies, mail, inventory), the gym and the team.
     /// </summary>
     public class ProfileTests : GameTest
     {

@@ -10,7 +10,7 @@ using Xunit;
 namespace JalnoVik.Tests.Progress
 {
     /// <summary>
-    /// G12 conquest, G13 tournament, G16 training menu and G19 store and gacha, from the main
+    /// Conquest, tournament, training menu, and store and gacha, from the main
     /// menu of a new player.
     /// </summary>
     public class ProgressTests : GameTest

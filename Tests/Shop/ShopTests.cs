@@ -10,7 +10,7 @@ using Xunit;
 namespace JalnoVik.Tests.Shop
 {
     /// <summary>
-    /// G7, G20-G22 and F7: daily login, the resource stores, settings, news and the QR card.
+    /// Daily login, the resource stores, settings, news and the QR card.
     /// </summary>
     public class ShopTests : GameTest
     {

@@ -16,7 +16,7 @@ using Xunit;
 namespace JalnoVik.Tests.Social
 {
     /// <summary>
-    /// G14 friends and G15 challenges between two players on one server: Bobcats registers first,
+    /// Friends and challenges between two players on one server: Bobcats registers first,
     /// then Annies plays on the device. Where both must act at the same time (a challenge), the
     /// other player's moves go to the server over the game API with that player's token.
     /// </summary>

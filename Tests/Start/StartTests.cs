@@ -11,7 +11,7 @@ using Xunit;
 namespace JalnoVik.Tests.Start
 {
     /// <summary>
-    /// G1-G5 and F1-F6: from the loading screen to a registered player in the main menu.
+    /// From the loading screen to a registered player in the main menu.
     /// </summary>
     public class StartTests : GameTest
     {
