@@ -20,12 +20,11 @@ namespace JalnoVik.Data{
 				instance = new ConquestData ();
 			}
 
-			// A new entry is added only while the position i exceeds the stored count. Reloading
-			// assumes each position keeps the same ConquestID; a changed ID at an existing
-			// position throws on the indexer below.
+			// A new entry is added when the ConquestID is not yet stored; a reload updates the
+			// stored entries in place, whatever their position.
 			for (int i = 0; i < conquestData ["ConquestData"].AsBsonArray.Count; i++) {
 				int detailID = conquestData ["ConquestData"] [i] ["ConquestID"].AsInt32;
-				if (i >= instance.conquestDetailList.Count) {
+				if (!instance.conquestDetailList.ContainsKey (detailID)) {
 					ConquestDetail newDetail = new ConquestDetail ();
 					instance.conquestDetailList.Add (detailID, newDetail);
 				}
@@ -73,9 +72,8 @@ namespace JalnoVik.Data{
 
 			for (int i = 0; i < conquestDetailData ["ConquestMissionList"].AsBsonArray.Count; i++) {
 				int missionID = conquestDetailData ["ConquestMissionList"] [i] ["ConquestMissionID"].AsInt32;
-				// Same position-based reuse as the stage list: mission IDs must keep their
-				// positions across reloads.
-				if (i >= conquestMissionList.Count) {
+				// Same reuse by ID as the stage list.
+				if (!conquestMissionList.ContainsKey (missionID)) {
 					ConquestMission newMission = new ConquestMission ();
 					conquestMissionList.Add (missionID, newMission);
 				}
