@@ -340,10 +340,12 @@ namespace JalnoVik.Competition.Rowing
 
             if (isLeft)
             {
+                isLeft = false;
                 StartCoroutine(StartRotate("Left", 1.5f));
             }
             else if (isRight)
             {
+                isRight = false;
                 StartCoroutine(StartRotate("Right", 1.5f));
             }
 
