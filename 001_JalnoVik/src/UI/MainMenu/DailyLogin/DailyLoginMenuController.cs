@@ -68,7 +68,7 @@ namespace JalnoVik.UI.MainMenu.DailyLogin
 				this.claimPending = true;
 				var request = new BsonDocument();
 
-	            HttpNetwork.Post(ServerUrls.GetUrl("/api/daily-login/claim"), request, this.ClaimRequestCallback);
+				HttpNetwork.Post(ServerUrls.GetUrl("/api/daily-login/claim"), request, this.ClaimRequestCallback);
 			}
         }
 
