@@ -43,6 +43,7 @@ namespace JalnoVik.Tests.Games
         [Fact]
         public void CompetitionAsConquestMissionShootsTenArrowsAndEarnsItsMedals()
         {
+            int money = PlayerData.Money;
             Play("tap CloseButton DailyLoginButtonEvent",
                 "tap ConquestButton HomeMenuButtonEvent",
                 "tap Maldives@TheMaldives ConquestNationButtonEvent ConquestNationButtonHandler",
@@ -73,7 +74,7 @@ namespace JalnoVik.Tests.Games
             {
                 Assert.Equal(medals, ServerPlayer.Progress.Medals(1001));
                 Assert.Equal(score, ServerPlayer.Progress.BestScores[1001]);
-                Assert.Equal(1000 + ResourceSourceData.GetConquestMoneyGain(0), ServerPlayer.Money);
+                Assert.Equal(money + ResourceSourceData.GetConquestMoneyGain(0), ServerPlayer.Money);
                 Assert.Equal(PlayerData.Experience, ServerPlayer.Exp);
             }
         }

@@ -92,6 +92,7 @@ namespace JalnoVik.Tests.Progress
         [Fact]
         public void AutoMissionAndConquestRewardPay()
         {
+            int money = PlayerData.Money;
             lock (server.State.Sync)
             {
                 ServerPlayer.Progress.ConquestResults[1001] = new[] { true, true, true };
@@ -105,7 +106,7 @@ namespace JalnoVik.Tests.Progress
                 "tap RewardButton ConquestRewardButtonEvent",
                 "tap ClaimButton@3 ConquestRewardClaimButtonEvent ConquestRewardButtonHandler");
 
-            Assert.Equal(1000 + 500 + 1000, PlayerData.Money);
+            Assert.Equal(money + 500 + 1000, PlayerData.Money);
             Assert.Equal(2, PlayerData.Level);
             lock (server.State.Sync)
             {
@@ -159,6 +160,7 @@ namespace JalnoVik.Tests.Progress
         [Fact]
         public void StoreSellsAPartAndASetAndRecruitsOneAndElevenUntilDiamondsRunOut()
         {
+            int money = PlayerData.Money;
             lock (server.State.Sync)
             {
                 ServerPlayer.Diamond = 700;
@@ -194,7 +196,7 @@ namespace JalnoVik.Tests.Progress
 
             Assert.False(IsLoaded("Gacha"));
             Assert.Contains("popupTextMessage: Your Diamond is not enough to Recruit <color=green>Athlete</color>.", Shown);
-            Assert.Equal(1000 - 500, PlayerData.Money);
+            Assert.Equal(money - 500, PlayerData.Money);
             Assert.Equal(700 - 150 - 30 - 270, PlayerData.Diamond);
             Assert.Equal(8 + 1 + 11, StaticData.SportIDs.Sum(sport => PlayerData.GetAllUnit(sport).Count));
             lock (server.State.Sync)

@@ -42,6 +42,7 @@ namespace JalnoVik.Tests.Shop
         public void EnergyRefillCostsTenDiamondsPerSixPointsAndNeedsMissingEnergy()
         {
             NewPlayerInMainMenu("annie", "ann@mail.io", "Team Ann");
+            int diamond = PlayerData.Diamond;
             Play("tap CloseButton DailyLoginButtonEvent", "tap EnergyStoreButton HeaderButtonEvent");
             Assert.Contains("popupTextMessage: Energy is already full. Cannot refill.", Shown);
 
@@ -55,11 +56,11 @@ namespace JalnoVik.Tests.Shop
             Play("tap BuyButton EnergyStoreMenuButtonEvent");
             Assert.Contains("popupTextMessage: Purchasing Success", Shown);
             Assert.Equal(20, PlayerData.Energy);
-            Assert.Equal(80, PlayerData.Diamond);
+            Assert.Equal(diamond - 20, PlayerData.Diamond);
             lock (server.State.Sync)
             {
                 Assert.Equal(20, ServerPlayer("Team Ann").Energy);
-                Assert.Equal(80, ServerPlayer("Team Ann").Diamond);
+                Assert.Equal(diamond - 20, ServerPlayer("Team Ann").Diamond);
             }
         }
 
@@ -67,44 +68,47 @@ namespace JalnoVik.Tests.Shop
         public void MoneyPackIsPaidWithDiamondsUnlessThereAreTooFew()
         {
             NewPlayerInMainMenu("annie", "ann@mail.io", "Team Ann");
+            int money = PlayerData.Money;
+            int diamond = PlayerData.Diamond;
             Play("tap CloseButton DailyLoginButtonEvent",
                 "tap MoneyStoreButton HeaderButtonEvent",
                 "tap Money5500@5500 BuyMoneyButtonEvent MoneyBoxButtonHandler",
                 "tap successButton");
             Assert.Contains("popupTextMessage: Purchase success", Shown);
-            Assert.Equal(6500, PlayerData.Money);
-            Assert.Equal(50, PlayerData.Diamond);
+            Assert.Equal(money + 5500, PlayerData.Money);
+            Assert.Equal(diamond - 50, PlayerData.Diamond);
             lock (server.State.Sync)
             {
-                Assert.Equal(6500, ServerPlayer("Team Ann").Money);
-                Assert.Equal(50, ServerPlayer("Team Ann").Diamond);
+                Assert.Equal(money + 5500, ServerPlayer("Team Ann").Money);
+                Assert.Equal(diamond - 50, ServerPlayer("Team Ann").Diamond);
             }
 
-            Play("tap cancelButton", "tap Money12000@12000 BuyMoneyButtonEvent MoneyBoxButtonHandler");
+            Play("tap cancelButton", "tap Money30000@30000 BuyMoneyButtonEvent MoneyBoxButtonHandler");
             Assert.Contains("popupTextMessage: Your Diamond is not enough to Buy <color=red>Money</color>.", Shown);
             lock (server.State.Sync)
-                Assert.Equal(50, ServerPlayer("Team Ann").Diamond);
+                Assert.Equal(diamond - 50, ServerPlayer("Team Ann").Diamond);
         }
 
         [Fact]
         public void DiamondPackIsCreditedOnlyForAPaidStoreReceipt()
         {
             NewPlayerInMainMenu("annie", "ann@mail.io", "Team Ann");
+            int diamond = PlayerData.Diamond;
             Play("tap CloseButton DailyLoginButtonEvent",
                 "tap DiamondStoreButton HeaderButtonEvent",
                 "tap Diamond60@60 BuyDiamondButtonEvent DiamondBoxButtonHandler",
                 "tap successButton");
             Assert.Contains("popupTextMessage: ErrorPurchase", Shown);
             Assert.DoesNotContain("Doing Transaction", Shown);
-            Assert.Equal(100, PlayerData.Diamond);
+            Assert.Equal(diamond, PlayerData.Diamond);
 
             StoreStandIn.PayNextPurchase();
             Play("tap cancelButton", "tap Diamond320@320 BuyDiamondButtonEvent DiamondBoxButtonHandler", "tap successButton");
             Assert.Contains("popupTextMessage: Transaction Success", Shown);
-            Assert.Equal(420, PlayerData.Diamond);
+            Assert.Equal(diamond + 320, PlayerData.Diamond);
             lock (server.State.Sync)
             {
-                Assert.Equal(420, ServerPlayer("Team Ann").Diamond);
+                Assert.Equal(diamond + 320, ServerPlayer("Team Ann").Diamond);
                 Assert.Single(server.State.StoreTransactions);
             }
         }
