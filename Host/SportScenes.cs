@@ -432,6 +432,21 @@ namespace JalnoVik.Host
                 Device.SetSerialized(script, "headCostumeID", "HEA000" + (i + 1));
                 Device.SetSerialized(script, "bodyCostumeID", "BOD000" + (i + 1));
                 Device.SetSerialized(script, "pantsCostumeID", "PAN000" + (i + 1));
+                // The two stronger fighters dodge a hit that does not fell them: the second is
+                // pushed back guarding, the third blinks past the player and turns.
+                EnemyBehaviourBase behaviour = null;
+                if (i == 1)
+                    behaviour = enemy.AddComponent<Durable>();
+                else if (i == 2)
+                {
+                    behaviour = enemy.AddComponent<Blinking>();
+                    Device.SetSerialized(behaviour, "blinkParticle", new[] { Prefab("blinkAwayParticle"), Prefab("blinkTowardsParticle") });
+                }
+                if (behaviour != null)
+                {
+                    Device.SetSerialized(behaviour, "enemyScript", script);
+                    Device.SetSerialized(script, "enemyBehaviour", behaviour);
+                }
                 enemies[i] = enemy;
             }
             return enemies;

@@ -1,5 +1,7 @@
 using System.Linq;
 using GameServer;
+using JalnoVik.Training.PencakSilat;
+using UnityEngine;
 using Xunit;
 
 namespace JalnoVik.Tests.Games
@@ -19,6 +21,28 @@ namespace JalnoVik.Tests.Games
                 Play("tap " + (punch % 2 == 0 ? "LeftButton" : "RightButton") + " PencakSilatAttackEvent ButtonHandler broadcastDownEvent=true");
             Play("wait 3");
             EndTraining("PencakSilatTraining", "ITE1310", 1700, ResultScore());
+        }
+
+        [Fact]
+        public void TrainingFighterWhoLastsMeetsEveryKindOfEnemy()
+        {
+            StartTraining("PencakSilat");
+            Play("wait 4");
+            // Punches only at the nearest enemy in reach, so the fight lasts; the enemies grow
+            // stronger over the round, up to the last kind.
+            Transform player = UnityEngine.Object.FindObjectOfType<PencakSilatTrainingManager>().playerScript.transform;
+            bool strongestCame = false;
+            while (!Shown.Contains("itemCount"))
+            {
+                EnemyScript[] enemies = UnityEngine.Object.FindObjectsOfType<EnemyScript>().Where(enemy => enemy.Alive).ToArray();
+                strongestCame |= enemies.Any(enemy => enemy.enemyID == 2);
+                EnemyScript nearest = enemies.OrderBy(enemy => Mathf.Abs(enemy.transform.position.x - player.position.x)).FirstOrDefault();
+                if (nearest != null && Mathf.Abs(nearest.transform.position.x - player.position.x) < 5.9f)
+                    Play("tap " + (nearest.transform.position.x < player.position.x ? "LeftButton" : "RightButton") + " PencakSilatAttackEvent ButtonHandler broadcastDownEvent=true");
+                else
+                    Play("wait 0.1");
+            }
+            Assert.True(strongestCame);
         }
 
         /// <summary>A finger on the swipe area wiggling up, right, left and down three times:

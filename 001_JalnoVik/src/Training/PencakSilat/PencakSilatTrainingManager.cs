@@ -274,9 +274,9 @@ namespace JalnoVik.Training.PencakSilat
 
         IEnumerator IncreaseDifficulty()
         {
-            // Stops once difficulty reaches enemyPrefab.Length - 1. Since Random.Range's upper
-            // bound is exclusive, the last prefab never spawns.
-            while (difficulty < enemyPrefab.Length - 1)
+            // Stops once difficulty reaches enemyPrefab.Length. Since Random.Range's upper bound
+            // is exclusive, the last prefab can then spawn.
+            while (difficulty < enemyPrefab.Length)
             {
                 yield return new WaitForSeconds(difficultyDelay);
                 difficulty++;
