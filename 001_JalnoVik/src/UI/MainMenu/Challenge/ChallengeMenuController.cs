@@ -435,7 +435,7 @@ namespace JalnoVik.UI.MainMenu.Challenge
             // Failed
             else
             {
-                addFriendTextResult = data["ErrorMessage"].AsString;
+                addFriendTextResult = data.Contains("ErrorMessage") ? data["ErrorMessage"].AsString : "Network Error";
             }
 
             // Update friend data from server
@@ -473,7 +473,7 @@ namespace JalnoVik.UI.MainMenu.Challenge
             // Failed
             else
             {
-                addFriendTextResult = data["ErrorMessage"].AsString;
+                addFriendTextResult = data.Contains("ErrorMessage") ? data["ErrorMessage"].AsString : "Network Error";
             }
 
             // Update friend data from server
@@ -549,7 +549,7 @@ namespace JalnoVik.UI.MainMenu.Challenge
                 // Show error message
                 PopupDetail popupDetail = new PopupDetail();
 
-                popupDetail.SetPopupDetail(data["ErrorMessage"].AsString, null,
+                popupDetail.SetPopupDetail(data.Contains("ErrorMessage") ? data["ErrorMessage"].AsString : "Network Error", null,
                     () =>
                     {
                         // Clearing the flag here, not when the error arrives, keeps Update from
@@ -753,7 +753,7 @@ namespace JalnoVik.UI.MainMenu.Challenge
                 PopupDetail popupDetail = new PopupDetail();
                 // Closing the error popup restores main menu input blocked when the challenge was
                 // sent.
-                popupDetail.SetPopupDetail(data["ErrorMessage"].AsString, null, () => { Messenger.Broadcast<string>("MainMenuEvent", "ActivateMainMenuInput"); }, PopupEffect.Elastic, PopupEffect.Elastic);
+                popupDetail.SetPopupDetail(data.Contains("ErrorMessage") ? data["ErrorMessage"].AsString : "Network Error", null, () => { Messenger.Broadcast<string>("MainMenuEvent", "ActivateMainMenuInput"); }, PopupEffect.Elastic, PopupEffect.Elastic);
                 Messenger.Broadcast<PopupDetail>("ShowPopupEvent", popupDetail);
             }
         }

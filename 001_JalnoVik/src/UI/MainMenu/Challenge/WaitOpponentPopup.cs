@@ -67,7 +67,8 @@ namespace JalnoVik.UI.MainMenu.Challenge
         /// <summary>
         /// On success the cancel is broadcast as a ChallengeEvent. On failure the error popup's
         /// cancel callback restores the main menu input that was locked when cancel was pressed.
-        /// Expects "Result" and, on failure, "ErrorMessage" in the reply.
+        /// Expects "Result" and, on failure, may hold "ErrorMessage"; without it the popup says
+        /// "Network Error".
         /// </summary>
         private void CancelChallengeRequestCallback(BsonDocument data)
         {
@@ -79,7 +80,7 @@ namespace JalnoVik.UI.MainMenu.Challenge
             else
             {
                 PopupDetail popupDetail = new PopupDetail();
-                popupDetail.SetPopupDetail(data["ErrorMessage"].AsString, null, delegate ()
+                popupDetail.SetPopupDetail(data.Contains("ErrorMessage") ? data["ErrorMessage"].AsString : "Network Error", null, delegate ()
                 {
                     Messenger.Broadcast("MainMenuEvent", "ActivateMainMenuInput");
                 }, PopupEffect.Elastic, PopupEffect.Elastic);
