@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using GameServer;
 using JalnoVik.Data;
+using JalnoVik.UI.MainMenu.Gym;
 using Xunit;
 using MailAttachment = GameServer.MailAttachment;
 
@@ -308,6 +309,26 @@ namespace JalnoVik.Tests.Profile
                 Assert.Equal(2, Quantity(player, "ITE1020"));
                 Assert.Equal(money - 1000 - 100, player.Money);
             }
+        }
+
+        [Fact]
+        public void GymEquipmentUnlockedByAnUpgradeCanBeChosen()
+        {
+            SeededPlayer(p => p.Money += 1000);
+            string[] chooseEquipment = { "tap Room@index=0 GymRoomButtonEvent GymRoomButtonHandler",
+                "tap Archery@Archery GymSportButtonEvent SportButtonHandler",
+                "tap SelectButton GymUnitSelectButtonEvent" };
+            Play("tap GymButton HomeMenuButtonEvent");
+            Play(chooseEquipment);
+            Play("tap BackButton BackButtonEvent", "tap BackButton BackButtonEvent", "tap BackButton BackButtonEvent",
+                "tap UpgradeButton GymButtonEvent",
+                "tap successButton",
+                "tap cancelButton");
+            Play(chooseEquipment);
+
+            GymEquipmentBox[] unlocked = UnityEngine.Object.FindObjectsOfType<GymEquipmentBox>().Where(box => box.equipmentStatus?.level > 0).ToArray();
+            Assert.Equal(4, unlocked.Length);
+            Assert.All(unlocked, box => Assert.True(box.transform.Find("buttonHandler").GetComponent<GymEquipmentButtonHandler>().isActive));
         }
 
         [Fact]

@@ -61,10 +61,10 @@ namespace JalnoVik.UI.MainMenu.Gym
                 timeIcon.SetActive(true);
 
                 inactiveNotification.SetActive(false);
-                buttonHandler.SetActive();
-                // SetActiveState must agree with SetActive/SetInactive, since ActivateObject in
-                // the handler refuses to activate when the state is false.
+                // SetActiveState comes before SetActive, since ActivateObject in the handler
+                // refuses to activate when the state is false.
                 buttonHandler.SetActiveState(true);
+                buttonHandler.SetActive();
 
 
             }

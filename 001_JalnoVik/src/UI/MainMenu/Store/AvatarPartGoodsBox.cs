@@ -27,8 +27,8 @@ namespace JalnoVik.UI.MainMenu.Store
             headSprite.gameObject.SetActive(false);
             upperBodySprite.gameObject.SetActive(false);
             lowerBodySprite.gameObject.SetActive(false);
-            previewButton.SetActive();
             previewButton.SetActiveState(true);
+            previewButton.SetActive();
 
             // Ownership is applied before the icons, so the buy button and price match the
             // player's current inventory.
