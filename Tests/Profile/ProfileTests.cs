@@ -260,6 +260,26 @@ namespace JalnoVik.Tests.Profile
         }
 
         [Fact]
+        public void BooksTakenBackFromTheLevelCapCanBeAddedAgain()
+        {
+            SeededPlayer(p =>
+            {
+                p.Units.Add(Archer("ARCnine001", 9, false));
+                Give(p, "ITE1010", 6);
+            });
+            Play("tap TeamButton HomeMenuButtonEvent",
+                "tap Archery@Archery TeamSportButtonEvent SportButtonHandler",
+                "tap Nine@ARCnine001 TeamUnitButtonEvent CommonUnitButtonHandler",
+                "tap AddExperienceButton TeamUnitDetailButtonEvent");
+            for (int book = 0; book < 6; book++)
+                Play("tap PlusButton SmallBookEvent");
+            Assert.Contains("Unit level maxed", Shown);
+
+            Play("tap MinusButton SmallBookEvent", "tap PlusButton SmallBookEvent");
+            Assert.Contains("quantityText: 6 / 6", Shown);
+        }
+
+        [Fact]
         public void TeamPromotesAssignsReadsBooksAndRetires()
         {
             Player player = SeededPlayer(p =>

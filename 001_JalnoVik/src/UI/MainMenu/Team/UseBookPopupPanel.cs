@@ -59,6 +59,15 @@ namespace JalnoVik.UI.MainMenu.Team
             // it cannot afford the next one or reaches the cap.
             if (currLevel < this.unitData.MaxLevel)
             {
+                // Cleared first, so a preview lowered from the cap unblocks the boxes even when it
+                // gains no level.
+                for (int i = 0; i < this.bookBoxList.Count; i++)
+                {
+                    this.bookBoxList[i].isReachMaxLevel = false;
+                }
+
+                this.errorText.gameObject.SetActive(false);
+
                 while (currExp >= this.NextLevelExp(currLevel))
                 {
                     if (currLevel < this.unitData.MaxLevel)
