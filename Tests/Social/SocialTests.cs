@@ -155,9 +155,15 @@ namespace JalnoVik.Tests.Social
             Engine.RunUntil(() => Shown.Contains("timerText: <color=red>"), 20f);
             Assert.Contains("timerText: <color=red>3</color>", Shown);
 
+            // Once rejected, the challenge is no longer polled for an answer.
+            int answersPolled = 0;
+            System.Action<string> count = line => answersPolled += line.Contains("\"Accepted\" : false") ? 1 : 0;
+            Debug.LogWritten += count;
             Play("tap cancelButton");
             Assert.Contains("popupTextMessage: Challenge Rejected", Shown);
             Play("wait 3", "tap cancelButton");
+            Debug.LogWritten -= count;
+            Assert.Equal(0, answersPolled);
 
             Api("Bobcats", "/api/challenge/send", new BsonDocument { { "TargetID", Id("Annies") }, { "SportID", 10 } });
             Play("until challenge", "wait 1", "tap successButton");
@@ -173,11 +179,17 @@ namespace JalnoVik.Tests.Social
         public void SentChallengeIsCanceled()
         {
             Friends();
+            // Once canceled, the challenge is no longer polled for an answer.
+            int answersPolled = 0;
+            System.Action<string> count = line => answersPolled += line.Contains("\"Canceled\" : true") ? 1 : 0;
+            Debug.LogWritten += count;
             Play("tap ChallengeButton HomeMenuButtonEvent", "wait 6",
                 "tap Select@Bobcats FriendSelectEvent FriendButtonHandler",
                 "tap SendChallenge ChallengeButtonEvent",
-                "tap cancelButton");
+                "tap cancelButton", "wait 3");
+            Debug.LogWritten -= count;
 
+            Assert.Equal(0, answersPolled);
             Assert.Contains("popupTextMessage: Challenge Canceled", Shown);
             Assert.False(Api("Bobcats", "/api/challenge/check", null).Contains("ChallengeID"));
             lock (server.State.Sync)

@@ -553,6 +553,7 @@ namespace JalnoVik.UI.MainMenu
                     PopupEffect.Elastic, PopupEffect.Elastic);
 
                 mainMenuUIController.ShowPopup(popupDetail);
+                challengeState = ChallengeState.None;
             }
             else if (action == "Cancel")
             {
@@ -568,6 +569,7 @@ namespace JalnoVik.UI.MainMenu
                     PopupEffect.Elastic, PopupEffect.Elastic);
 
                 mainMenuUIController.ShowPopup(popupDetail);
+                challengeState = ChallengeState.None;
             }
             else if (action == "Done")
             {
