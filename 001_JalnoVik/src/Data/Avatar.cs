@@ -88,8 +88,8 @@ namespace JalnoVik.Data
         }
 
         /// <summary>
-        /// Merges the effects of the four slots, summing values of the same effect type. Empty slot
-        /// IDs are not skipped here, unlike the string overload.
+        /// Merges the effects of the four slots, summing values of the same effect type. An empty
+        /// accessory slot adds nothing, as in the string overload.
         /// </summary>
         public List<AvatarEffect> GetAvatarStatus()
         {
@@ -132,6 +132,9 @@ namespace JalnoVik.Data
                     break;
                 }
             }
+
+            if (accessoryAvatar == string.Empty)
+                return avatarEffectList;
 
             avatarDetail = AvatarData.GetAvatarData(accessoryAvatar);
             for (int i = 0; i < avatarEffectList.Count; i++)
