@@ -497,7 +497,8 @@ namespace JalnoVik.Competition.Soccer
 
         private void CheckTimer()
         {
-            if (currentState != GameState.None)
+            // Stop is game over: the timer halts, so a run out of time ends only once.
+            if (currentState != GameState.None && currentState != GameState.Stop)
             {
                 StartTimer();
             }
