@@ -144,6 +144,24 @@ namespace JalnoVik.Tests.Framework
         }
 
         [Fact]
+        public void CanvasElementMovedUnderACameraAwayFromTheOriginStaysWhereItIsPut()
+        {
+            uiCamera.transform.position = new Vector3(3f, 2f, -10f);
+            uiCamera.gameObject.AddComponent<CameraHandler>();
+            GameObject canvas = new GameObject("Canvas");
+            canvas.transform.SetParent(uiCamera.transform, false);
+            canvas.AddComponent<CanvasHandler>();
+            CanvasComponent element = new GameObject("Element").AddComponent<CanvasComponent>();
+            element.transform.SetParent(canvas.transform, false);
+            Engine.RunFrames(2);
+
+            element.transform.localPosition = new Vector3(1f, 0.5f, 0f);
+            Engine.RunFrames(2);
+
+            Assert.Equal(new Vector3(4f, 2.5f, -10f + uiCamera.GetComponent<CameraHandler>().cameraDistance), element.transform.position);
+        }
+
+        [Fact]
         public void TextFieldTakesTypedTextAndMasksPasswords()
         {
             TextFieldHandler field = MakeWidget<TextFieldHandler>("PasswordTextField", "LoginTextEvent");

@@ -133,9 +133,11 @@ namespace CyroNix.UI.Canvas
                         if (isParentCanvas)
                         {
                             // Top-level elements sit at the camera distance plus zOffset, in
-                            // pixels like the rest of position.
+                            // pixels like the rest of position. The anchors lie in the canvas's
+                            // own space, which shares the camera's turn and centre line, so the
+                            // point is placed from the camera's space, where that distance counts.
                             position.z = (cameraHandler.cameraDistance + zOffset) * DPI;
-                            transform.position = canvasHandler.Anchors[(int)anchor] + position / DPI;
+                            transform.position = cameraHandler.transform.TransformPoint(canvasHandler.Anchors[(int)anchor] + position / DPI);
                         }
                         else
                         {
