@@ -144,8 +144,10 @@ namespace JalnoVik.Host
 
             // The challenge menu's three tabs (friends, requests, add friend) each hold their
             // list's rows in the tab's object, so a tab hides its rows with it (set after the
-            // developer scenes, whose field values come first).
+            // developer scenes, whose field values come first); the friends tab's rows lie in the
+            // panel it shows while there are friends.
             GameObject[] friendTabs = null;
+            GameObject hasFriendPanel = null;
             string[] friendTabLists = { "friendGroupParent", "friendRequestGroupParent", "addFriendGroupParent" };
             Func<string, FieldInfo, object> fieldValue = Engine.SceneFieldValue;
             Engine.SceneFieldValue = (scene, field) =>
@@ -165,11 +167,20 @@ namespace JalnoVik.Host
                     group.SetTabList(tabs);
                     return group;
                 }
+                if (field.Name == "hasFriendPanel" && hasFriendPanel != null)
+                    return hasFriendPanel;
                 int tab = Array.IndexOf(friendTabLists, field.Name);
                 if (tab < 0)
                     return fieldValue(scene, field);
                 GameObject list = new GameObject(field.Name);
-                list.transform.SetParent(friendTabs[tab].transform);
+                if (tab == 0)
+                {
+                    hasFriendPanel = new GameObject("hasFriendPanel");
+                    hasFriendPanel.transform.SetParent(friendTabs[0].transform);
+                    list.transform.SetParent(hasFriendPanel.transform);
+                }
+                else
+                    list.transform.SetParent(friendTabs[tab].transform);
                 return list;
             };
 

@@ -112,6 +112,38 @@ namespace JalnoVik.Tests.Social
         }
 
         [Fact]
+        public void UnfriendRemovesTheFriendWhoseProfileIsOpenThoughTheListReorders()
+        {
+            TwoFriends();
+            Play("tap ChallengeButton HomeMenuButtonEvent", "wait 6",
+                "tap Profile@Bobcats FriendProfileButtonEvent FriendButtonHandler");
+            // Bobcats goes offline while his profile is open: the list now puts Carla first.
+            lock (server.State.Sync)
+            {
+                Record("Bobcats").UserStatus = 2;
+            }
+            Play("wait 6", "tap UnfriendButton FriendProfilePopupButtonEvent", "tap successButton");
+
+            lock (server.State.Sync)
+            {
+                Assert.Equal(Record("Carla").UserID, Record("Annies").Friends.Single().UserID);
+            }
+        }
+
+        [Fact]
+        public void FriendTabShowsEveryFriendAgainAfterASearch()
+        {
+            TwoFriends();
+            Play("tap ChallengeButton HomeMenuButtonEvent", "wait 6",
+                "type FriendSearchTextField FriendTextField Bob",
+                "tap FriendSearchButton FriendSearchButtonEvent");
+            Assert.DoesNotContain("nameText: Carla", Shown);
+
+            Play("tap RequestButton FriendButtonEvent", "tap FriendButton FriendButtonEvent", "wait 6");
+            Assert.Contains("nameText: Carla", Shown);
+        }
+
+        [Fact]
         public void AcceptedChallengeIsPlayedAndBothScoresAreShown()
         {
             Friends();
@@ -217,6 +249,24 @@ namespace JalnoVik.Tests.Social
             TwoPlayers();
             Api("Annies", "/api/friend/add", new BsonDocument("UserID", Id("Bobcats")));
             Api("Bobcats", "/api/friend/confirm", new BsonDocument("UserID", Id("Annies")));
+        }
+
+        /// <summary>
+        /// Annies on the device with two friends, Bobcats and Carla, both online.
+        /// </summary>
+        private void TwoFriends()
+        {
+            NewPlayerInMainMenu("bobby", "bob@mail.io", "Bobcats");
+            Restart(Path.Combine(dataPath, "carla"));
+            NewPlayerInMainMenu("carla", "carla@mail.io", "Carla");
+            Restart(Path.Combine(dataPath, "ann"));
+            NewPlayerInMainMenu("annie", "ann@mail.io", "Annies");
+            Play("tap CloseButton DailyLoginButtonEvent");
+            foreach (string friend in new[] { "Bobcats", "Carla" })
+            {
+                Api("Annies", "/api/friend/add", new BsonDocument("UserID", Id(friend)));
+                Api(friend, "/api/friend/confirm", new BsonDocument("UserID", Id("Annies")));
+            }
         }
 
         private void LogIn(string email)

@@ -111,6 +111,9 @@ namespace JalnoVik.UI.MainMenu.Challenge
             {
                 if (buttonObject.name == "FriendButton")
                 {
+                    // The tab shows the whole list with an empty search box, so the refresh
+                    // stops filtering by the earlier search too.
+                    searchFriendText = string.Empty;
                     challengeMenuUIController.SetFriendTab(0);
                     currActiveTab = 0;
                 }                    
@@ -772,8 +775,9 @@ namespace JalnoVik.UI.MainMenu.Challenge
                 Debug.Log(EnumHelper.GetDescriptionValue((PlayerRank)PlayerData.Rank));
             }
 
-            // Update friend if in friend tab
-            if(currActiveTab == 0 || currActiveTab == 1)
+            // Update friend if in friend tab, while the menu takes input: a refresh refills the
+            // rows in a new order, so an open profile's row would turn into another friend.
+            if((currActiveTab == 0 || currActiveTab == 1) && AcceptInput)
             {
                 updateFriendListTimer += Time.deltaTime;
 
